@@ -1,0 +1,45 @@
+using System;
+using DG.Tweening.Core;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Lets a ColorFunc be used where DOTween needs a getter for the tweened color.
+	/// </summary>
+	[Serializable]
+	internal sealed class FyColorGetterAdapter {
+		protected ColorFunc source;
+
+		public FyColorGetterAdapter(ColorFunc from) {
+			this.source = from;
+		}
+
+		public Color Invoke() {
+			return this.source();
+		}
+
+		public static DOGetter<Color> Adapt(ColorFunc from) {
+			return new DOGetter<Color>(new FyColorGetterAdapter(from).Invoke);
+		}
+	}
+
+	/// <summary>
+	/// Passes each interpolated color from DOTween straight to the wrapped setter.
+	/// </summary>
+	[Serializable]
+	internal sealed class FzColorSetterAdapter {
+		protected ColorSetterDelegate source;
+
+		public FzColorSetterAdapter(ColorSetterDelegate from) {
+			this.source = from;
+		}
+
+		public void Invoke(Color x) {
+			this.source(x);
+		}
+
+		public static DOSetter<Color> Adapt(ColorSetterDelegate from) {
+			return new DOSetter<Color>(new FzColorSetterAdapter(from).Invoke);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using Holoville.HOTween.Core;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Wraps a Vector3Getter as a HOTween callback; the returned vector is discarded.
+	/// </summary>
+	[Serializable]
+	internal sealed class FwTweenCallbackAdapter {
+		protected Vector3Getter source;
+
+		public FwTweenCallbackAdapter(Vector3Getter from) {
+			this.source = from;
+		}
+
+		public void Invoke() {
+			this.source();
+		}
+
+		public static TweenDelegate.TweenCallback Adapt(Vector3Getter from) {
+			return new TweenDelegate.TweenCallback(new FwTweenCallbackAdapter(from).Invoke);
+		}
+	}
+}

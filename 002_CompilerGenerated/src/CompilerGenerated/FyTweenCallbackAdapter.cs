@@ -1,0 +1,25 @@
+using System;
+using Holoville.HOTween.Core;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Wraps a ColorFunc as a HOTween callback and ignores the returned color.
+	/// </summary>
+	[Serializable]
+	internal sealed class FyTweenCallbackAdapter {
+		protected ColorFunc source;
+
+		public FyTweenCallbackAdapter(ColorFunc from) {
+			this.source = from;
+		}
+
+		public void Invoke() {
+			this.source();
+		}
+
+		public static TweenDelegate.TweenCallback Adapt(ColorFunc from) {
+			return new TweenDelegate.TweenCallback(new FyTweenCallbackAdapter(from).Invoke);
+		}
+	}
+}

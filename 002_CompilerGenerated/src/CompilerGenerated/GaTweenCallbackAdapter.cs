@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Wraps a BoolFunc as a HOTween callback; the boolean result is discarded.
+	/// </summary>
+	[Serializable]
+	internal sealed class GaTweenCallbackAdapter {
+		protected BoolFunc source;
+
+		public GaTweenCallbackAdapter(BoolFunc from) {
+			this.source = from;
+		}
+
+		public void Invoke() {
+			this.source();
+		}
+
+		public static Holoville.HOTween.Core.TweenDelegate.TweenCallback Adapt(BoolFunc from) {
+			return new Holoville.HOTween.Core.TweenDelegate.TweenCallback(new GaTweenCallbackAdapter(from).Invoke);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using Holoville.HOTween.Core;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Wraps a GameStatusSetterDelegate so HOTween can call it with no arguments.
+	/// </summary>
+	[Serializable]
+	internal sealed class GbTweenCallbackAdapter {
+		protected GameStatusSetterDelegate source;
+
+		public GbTweenCallbackAdapter(GameStatusSetterDelegate from) {
+			this.source = from;
+		}
+
+		public void Invoke() {
+			this.source();
+		}
+
+		public static TweenDelegate.TweenCallback Adapt(GameStatusSetterDelegate from) {
+			return new TweenDelegate.TweenCallback(new GbTweenCallbackAdapter(from).Invoke);
+		}
+	}
+}

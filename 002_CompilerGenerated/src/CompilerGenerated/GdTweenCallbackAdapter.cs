@@ -1,0 +1,25 @@
+using System;
+using Holoville.HOTween.Core;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Wraps a DelayedTweenDelegate so HOTween can call it on tween events.
+	/// </summary>
+	[Serializable]
+	internal sealed class GdTweenCallbackAdapter {
+		protected DelayedTweenDelegate source;
+
+		public GdTweenCallbackAdapter(DelayedTweenDelegate from) {
+			this.source = from;
+		}
+
+		public void Invoke() {
+			this.source();
+		}
+
+		public static TweenDelegate.TweenCallback Adapt(DelayedTweenDelegate from) {
+			return new TweenDelegate.TweenCallback(new GdTweenCallbackAdapter(from).Invoke);
+		}
+	}
+}

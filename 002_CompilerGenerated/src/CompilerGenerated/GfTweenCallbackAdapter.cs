@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Wraps a Vector2Func as a HOTween callback and drops the returned vector.
+	/// </summary>
+	[Serializable]
+	internal sealed class GfTweenCallbackAdapter {
+		protected Vector2Func source;
+
+		public GfTweenCallbackAdapter(Vector2Func from) {
+			this.source = from;
+		}
+
+		public void Invoke() {
+			this.source();
+		}
+
+		public static Holoville.HOTween.Core.TweenDelegate.TweenCallback Adapt(Vector2Func from) {
+			return new Holoville.HOTween.Core.TweenDelegate.TweenCallback(new GfTweenCallbackAdapter(from).Invoke);
+		}
+	}
+}

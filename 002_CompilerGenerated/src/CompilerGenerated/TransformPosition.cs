@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Forwards every Vector3 step of a DOTween tween to the wrapped setter, which applies it.
+	/// </summary>
+	[Serializable]
+	internal sealed class FxVectorSetterAdapter {
+		protected Vector3Setter source;
+
+		public FxVectorSetterAdapter(Vector3Setter from) {
+			this.source = from;
+		}
+
+		public void Invoke(Vector3 translation) {
+			this.source(translation);
+		}
+
+		public static DG.Tweening.Core.DOSetter<Vector3> Adapt(Vector3Setter from) {
+			return new DG.Tweening.Core.DOSetter<Vector3>(new FxVectorSetterAdapter(from).Invoke);
+		}
+	}
+
+	/// <summary>
+	/// Lets a Vector3Getter provide the current value that DOTween reads when the tween starts.
+	/// </summary>
+	[Serializable]
+	internal sealed class FwVectorGetterAdapter {
+		protected Vector3Getter source;
+
+		public FwVectorGetterAdapter(Vector3Getter from) {
+			this.source = from;
+		}
+
+		public Vector3 Invoke() {
+			return this.source();
+		}
+
+		public static DG.Tweening.Core.DOGetter<Vector3> Adapt(Vector3Getter from) {
+			return new DG.Tweening.Core.DOGetter<Vector3>(new FwVectorGetterAdapter(from).Invoke);
+		}
+	}
+}

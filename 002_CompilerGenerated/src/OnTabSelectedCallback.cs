@@ -1,0 +1,6 @@
+/// <summary>
+/// Receives the name of the selected tab.
+/// </summary>
+public interface OnTabSelectedCallback {
+	void onTabSelected(string tabName);
+}

@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+using Boo.Lang;
+using UnityScript.Lang;
+using Object = System.Object;
+
+[Serializable]
+public class SingletonObject2 : MonoBehaviour {
+	[NonSerialized]public static SingletonObject2 Instance;
+	public SingletonObject2 (){
+	}
+	public virtual void Awake (){
+		// A later copy destroys its own GameObject immediately, so only the first instance
+		// survives scene loads and Instance always points to it.
+		if(Instance != null )UnityEngine.Object.DestroyImmediate(((UnityEngine.Component)this).gameObject); else { 
+		UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) ((UnityEngine.Component) this).gameObject );
+		Instance = this;
+		}
+	}
+}
