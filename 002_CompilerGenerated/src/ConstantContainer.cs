@@ -59,6 +59,14 @@ public class ConstantContainer : MonoBehaviour {
 	public static System.Single parallaxMul = 1.3f;
 
 	/// <summary>
+	/// The chance in percent that the next level plays by itself after the path to it is drawn on
+	/// the levels map (when that choice is enabled there).
+	/// Default value equals to 50.
+	/// </summary>
+	[System.NonSerialized]
+	public static System.Single chanceToAutoplay = 50;
+
+	/// <summary>
 	/// Null until some code assigns it; nothing here sets it, so readers must handle the unset
 	/// case.
 	/// </summary>

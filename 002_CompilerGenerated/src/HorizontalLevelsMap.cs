@@ -702,26 +702,26 @@ public class HorizontalLevelsMap : MonoBehaviour
 				if(currLevel == 2 && !Utils.isStage2Unlocked())
 				{
 					unlclockPrevStageDialog.SetActive(true);
-					((BuyDialog)unlclockPrevStageDialog.GetComponent(typeof(BuyDialog))).OnDialogSubmitted = () => {
+					((BuyDialog)unlclockPrevStageDialog.GetComponent(typeof(BuyDialog))).OnDialogSubmitted = new CompilerGenerated.ActionCallable(() => {
 							openningLevel = false;
 							dialogShown = false;
-					};
+					});
 				}
 				else
 				{
 					goToShopDialog.SetActive(true);
-					((BuyDialog)goToShopDialog.GetComponent(typeof(BuyDialog))).OnDialogSubmitted = () => 
+					((BuyDialog)goToShopDialog.GetComponent(typeof(BuyDialog))).OnDialogSubmitted = new CompilerGenerated.ActionCallable(() => 
 					{
 						// The item bought depends on which unlock is missing, not on the tapped
 						// card. While the desert stage is locked, the desert item is bought first.
 						// The flags are reset by the Splash listeners set in Start.
 						StoreInventory.BuyItem((!Utils.isStage2Unlocked()) ? ("stage_desert") : ("stage_island"));
-					};
-					((BuyDialog)goToShopDialog.GetComponent(typeof(BuyDialog))).OnDialogCanceled = () => 
+					});
+					((BuyDialog)goToShopDialog.GetComponent(typeof(BuyDialog))).OnDialogCanceled = new CompilerGenerated.ActionCallable(() => 
 					{
 						openningLevel = false;
 						dialogShown = false;
-					};
+					});
 				}
 			});
 		}
@@ -987,12 +987,12 @@ public class HorizontalLevelsMap : MonoBehaviour
 
 		// Splash is a singleton, so these listeners are replaced each time this screen starts.
 		// Both clear the input locks that the purchase flow set.
-		Splash.getInstance().onItemCancelListener = () => {
+		Splash.getInstance().onItemCancelListener = new CompilerGenerated.ActionCallable(() => {
 			openningLevel = false;
 			dialogShown = false;
-		};
+		});
 
-		Splash.getInstance().onItemBoughtListener = (string id) =>
+		Splash.getInstance().onItemBoughtListener = new CompilerGenerated.StringAction((string id) =>
 		{
 			Transform tr = null;
 			Debug.Log("ON ITEM BOUGHT");
@@ -1016,7 +1016,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 				tr.Find("lockContainer").Find("Image").gameObject.SetActive(false);
 				((Animator)tr.Find("lockContainer").Find("open_lock").GetComponent(typeof(Animator))).Play("open");
 			}
-		};
+		});
 		levelsMap = this.gameObject;
 		levelsMapTransform = levelsMap.transform;
 		allDrawObjects = levelsMapTransform.parent.gameObject;

@@ -448,16 +448,15 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 
 	/// <summary>
 	/// Builds one path point as a Hashtable-backed Hash with keys "x" and "y". The parameters are
-	/// object, so each literal is boxed as written. Whole-number literals such as 4623 arrive as
-	/// int, and the rest arrive as float. Code that reads "x" or "y" must therefore convert the
-	/// value, not unbox it straight to float.
+	/// object, so whole-number literals such as 4623 arrive as int; both are stored as float, so
+	/// readers can unbox "x" and "y" straight to float.
 	/// </summary>
 	private static Hash PathPoint(object x, object y){
 		// A new Hash is created for every point, so no two path entries share an instance.
 		// Changing one point never affects another.
 		Hash point = new Hash();
-		((System.Collections.Hashtable)point).Add("x", x);
-		((System.Collections.Hashtable)point).Add("y", y);
+		((System.Collections.Hashtable)point).Add("x", System.Convert.ToSingle(x));
+		((System.Collections.Hashtable)point).Add("y", System.Convert.ToSingle(y));
 		// Hashtable.Add throws on a duplicate key, but "x" and "y" are each added only once here.
 		return point;
 	}

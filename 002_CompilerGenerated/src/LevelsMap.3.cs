@@ -521,9 +521,8 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 			}, // yes button calback 
 			delegate{
 				Utils.disableFirstShowRate();
-				// DateTime.Now.Millisecond is only the 0–999 millisecond part of the current
-				// second.
-				Utils.setFistRunTime(DateTime.Now.Millisecond);
+				// Asks again a day from now.
+				Utils.setFistRunTime(Utils.getTimeInMinutes());
 			}, // no buton callback
 			delegate{
 				Utils.disableShowRate();

@@ -8,7 +8,7 @@ using Holoville.HOTween;
 using DG.Tweening.Plugins.Options;
 
 public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
-	public override void processUsersShowDialog ()
+	public virtual void processUsersShowDialog ()
 	{
 		// The rating prompt is offered once per stage, at marker 5. Each stage has its own shown
 		// flag, so stages beyond the third never prompt.
@@ -46,27 +46,35 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 			}
 		}
 	}
-	public override void processLifeCounter()
+	public virtual void processLifeCounter()
 	{
 		
 	}
 	
-	public override void timeLoopStart ()
+	public virtual void timeLoopStart ()
 	{
 	}
 	
-	public override void timeTick (int secondsLeft)
+	public virtual void timeTick (int secondsLeft)
 	{
 	}
 	
-	public override void lifeAdded (object lifesCount)
+	public virtual void lifeAdded (object lifesCount)
 	{
 	}
 	
-	public override void timeLoopEnd ()
+	public virtual void timeLoopEnd ()
 	{
 	}
-	public override void openTutorial ()
+
+	public virtual void lifesCountChange ()
+	{
+	}
+
+	public virtual void updateLifesCount ()
+	{
+	}
+	public virtual void openTutorial ()
 	{
 		// Stage 0's skin and the tutorial flag are set before the fade, so mainScene opens as the
 		// tutorial.
@@ -80,7 +88,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 			OnComplete(() => Application.LoadLevel("mainScene")));
 		
 	}
-	public override void initializeParalax()
+	public virtual void initializeParalax()
 	{
 		RectTransform paralaxRectTransform = (RectTransform)paralaxTransform;
 		float screenWidth = Screen.width;
@@ -91,7 +99,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		paralaxRectTransform.sizeDelta = new Vector2(levelImageSize.x, ((levelImageSize.y - levelImageSize.x*(screenHeight/screenWidth)) * parallaxMul + levelImageSize.x*(screenHeight/screenWidth)));
 		paralaxTransform.position = allDrawObjects.transform.position;
 	}
-	public override void addImageToParalax(float x, float y, string img, ImageCenter center, bool needMul, bool isRaw, Vector2 sizeView)
+	public virtual void addImageToParalax(float x, float y, string img, ImageCenter center, bool needMul, bool isRaw, Vector2 sizeView)
 	{
 		RectTransform paralaxRectTransform = (RectTransform)paralaxTransform;
 		GameObject tempGObject = new GameObject();
@@ -128,7 +136,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		
 		tempGObject.transform.localScale = Vector3.one;
 	}
-	public override void addImageTo3DParalax(float x, float y, string img, Vector2 sizeView, float actualWidth, float zOffset)
+	public virtual void addImageTo3DParalax(float x, float y, string img, Vector2 sizeView, float actualWidth, float zOffset)
 	{
 		GameObject tempGObject = (GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load(img, typeof(GameObject)));
 		var tScale = tempGObject.transform.localScale;
@@ -141,9 +149,9 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 
 		tempGObject.transform.localPosition = new Vector3(sizeView.x*x, sizeView.y*y, -zOffset);
 	}
-	public override void NewScrollToStart()
+	public virtual void NewScrollToStart()
 	{
-		UnityScript.Lang.Array rangePoints = (UnityScript.Lang.Array)pointIndexes[currentLevel];
+		UnityScript.Lang.Array rangePoints = MyConverter.ToArray(pointIndexes[currentLevel]);
 		
 		
 		DOSetter<Vector3> f = x => setScrollPosition(new Vector2(x.x, x.y));
@@ -194,7 +202,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		complitedMarkerNumber = -1;
 	}
 	
-	public override void addNewFogForAnimation()
+	public virtual void addNewFogForAnimation()
 	{
 		Debug.Log("Add new Fog");
 		
@@ -270,28 +278,28 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 	/// <summary>
 	/// Only y is kept; x and z are always 0.
 	/// </summary>
-	public override Vector3 clampMapPosition(Vector2 pos) {
+	public virtual Vector3 clampMapPosition(Vector2 pos) {
 		return new Vector3 {
 			y = Mathf.Clamp (pos.y, getMapYMin(), getMapYMax())
 		}; 
 	}
 	
-	public override float getMapYMax() {
+	public virtual float getMapYMax() {
 		return 0;
 	}
 	
 	/// <summary>
 	/// Scrolling stays within [-newMapMaxY, 0].
 	/// </summary>
-	public override float getMapYMin() {
+	public virtual float getMapYMin() {
 		return -newMapMaxY;
 	}
 	
-	public override Vector3 clampMapShift(Vector2 delta) {
+	public virtual Vector3 clampMapShift(Vector2 delta) {
 		return clampMapPosition (new Vector2 (0, levelMap3dTransform.localPosition.y + delta.y));
 	}
 	
-	public override void setFadeToBlackZero()
+	public virtual void setFadeToBlackZero()
 	{
 		// A zero scale hides the fade overlay without changing its colour.
 		fadeImage.transform.localScale = new Vector3(0,0,0);
@@ -314,7 +322,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		}
 	}
 	
-	public override void Update()
+	public virtual void Update()
 	{
 		processBackButton();
 		animateRounds();
@@ -477,7 +485,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 	/// <summary>
 	/// Cubic ease-in-out over duration d from b to b + c. At t = d / 2 the result is b + c / 2.
 	/// </summary>
-	public override float easeInOutCubic(float t, float b, float c, float d) {
+	public virtual float easeInOutCubic(float t, float b, float c, float d) {
 		t /= d/2;
 		if (t < 1) return c/2*t*t*t + b;
 		t -= 2;
@@ -499,7 +507,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		return -1;
 	}
 	
-	public override void animateRounds()
+	public virtual void animateRounds()
 	{
 		if(lights != null)
 		{
@@ -522,7 +530,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		}
 	}
 	
-	public override void showLevelsMap()
+	public virtual void showLevelsMap()
 	{
 		float toLocation = getToLocation();
 		float fromLocation = getFromLocation();
@@ -532,7 +540,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		HOTween.To(allDrawObjects.transform, 3, new TweenParms().Prop("position", new Vector3(0, toLocation, 0)).Ease(EaseType.EaseOutCubic).Delay(0.3f));
 	}
 	
-	public override float getToLocation()
+	public virtual float getToLocation()
 	{
 		// The result is kept within [initialObjectPositionY + Screen.height, 0]. Without a target
 		// marker the map goes to 0.
@@ -540,7 +548,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		                                                initialObjectPositionY + Screen.height, 0) : 0;
 	}
 	
-	public override float getFromLocation()
+	public virtual float getFromLocation()
 	{
 		// Without a source marker the map starts at the lower bound, initialObjectPositionY +
 		// Screen.height.
@@ -548,7 +556,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		                                              initialObjectPositionY + Screen.height, 0) : initialObjectPositionY + Screen.height;
 	}
 	
-	public override void processBackgroundAnimation()
+	public virtual void processBackgroundAnimation()
 	{
 		if(newBackground != null)
 		{
@@ -612,10 +620,10 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		}
 	}
 	
-	public override void curentMarkerComplited()
+	public virtual void curentMarkerComplited()
 	{
-		// Guards against a second run while the path animation is playing. The flag is cleared in
-		// the callback only when no level auto-starts.
+		// Guards against a second run while the path animation is playing. The callback clears the
+		// flag, before the delayed start when a level auto-starts.
 		if(isToNewLevelAnimationPlay == true)
 			return;
 		isToNewLevelAnimationPlay = true;
@@ -630,7 +638,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		markerFromPath = currentLevelMarker.GetMarkerButton();
 		markerNeedToPath = nextLevelMarker.GetMarkerButton();
 		
-		UnityScript.Lang.Array points = (UnityScript.Lang.Array)pointIndexes[currentLevel];
+		UnityScript.Lang.Array points = MyConverter.ToArray(pointIndexes[currentLevel]);
 		int pointIndex = (int) points[myCompletedMarkerNumber+1];
 		int curPoint = (int) points[myCompletedMarkerNumber];
 
@@ -653,7 +661,9 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		// This is captured before autoPlayNewLevel is reset at the end of this method, so the
 		// callback sees the value from when the animation started.
 		bool startsLevelAfter = autoPlayNewLevel;
+		LevelCompleteCallback levelComplete = new LevelCompleteCallback(new MarkerAnimationState { Marker = nextLevelMarker, StartsLevelAfter = startsLevelAfter }, this);
 		TweenCallback tc = () => { 
+			levelComplete.Invoke();
 			if(startsLevelAfter == false) { 
 				isToNewLevelAnimationPlay = false;
 				if(autoPlayAfterCrystaledAnimation == true)
@@ -716,6 +726,17 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 			setFogPosition(startPosition + ((-NEW_FOG_SIZE/3)-startPosition)*(x)); 
 		}, 1, 2).SetEase(Ease.InCubic);
 	}
+
+	/// <summary>
+	/// Sets the opening fog by where animateFogOnOpen has its edge, from 5 (closed: the pieces at
+	/// their start) to -NEW_FOG_SIZE / 3 (open). FogAnimator gets the share of that run covered so
+	/// far: each piece slides out along its own vector by up to NEW_FOG_SIZE while they fade out.
+	/// </summary>
+	private void setFogPosition(float position)
+	{
+		float closedPosition = 5;
+		new FogAnimator(this, new FogOpenState { TravelScale = NEW_FOG_SIZE }).Invoke((closedPosition - position) / (closedPosition + NEW_FOG_SIZE / 3));
+	}
 	
 	private void animateLightAdd(LightContainer light)
 	{
@@ -736,12 +757,12 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		Application.LoadLevel("mainScene");
 	}
 	
-	public override void hideLevelsMap()
+	public virtual void hideLevelsMap()
 	{
 		fadeToBlack();
 	}
 	
-	public override void playSound(int index) {
+	public virtual void playSound(int index) {
 		if(!Utils.isSoundActive())
 			return;
 		

@@ -158,4 +158,24 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
     /// slots unused or indexes out of range.
     /// </summary>
     private FogObject[] fogObjects = new FogObject[50];
+    /// <summary>
+    /// The fog pieces that addNewFogForAnimation fans out at the newly opened marker and that
+    /// setFogPosition slides away; null until that first runs.
+    /// </summary>
+    private AnimatedFogObject[] animatedFogs;
+    /// <summary>
+    /// How far, in map units, each opening fog piece slides out: the radius of the circle that
+    /// updateFogPosition clears around a marker.
+    /// </summary>
+    private const float NEW_FOG_SIZE = 9;
+    /// <summary>
+    /// Resting scale of a path dot; the dots of a newly drawn path shrink back to it.
+    /// </summary>
+    private Vector3 pointScaleValue = Vector3.one;
+    /// <summary>
+    /// When set, a path animation that starts no level ends by choosing at random
+    /// (ConstantContainer.chanceToAutoplay) whether the next level auto-plays and going back to the
+    /// stage map. Off.
+    /// </summary>
+    private bool autoPlayAfterCrystaledAnimation = false;
 }

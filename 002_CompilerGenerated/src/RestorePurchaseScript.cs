@@ -20,14 +20,14 @@ public class RestorePurchaseScript : MonoBehaviour {
 	}
 
 	public virtual void Restore() {
-		((BuyDialog)transactionsRestoredDialog.GetComponent(typeof(BuyDialog))).OnDialogSubmitted = delegate {
+		((BuyDialog)transactionsRestoredDialog.GetComponent(typeof(BuyDialog))).OnDialogSubmitted = new ActionCallable(delegate {
 			HOTween.To(fadeImage.gameObject.GetComponent<Image>(), ConstantContainer.fadeDuration / 2, new TweenParms().Prop("color", new Color(0f, 0f, 0f, 0f)).Ease(EaseType.EaseInCubic).OnComplete(() => {
 				var hiddenScale = fadeImage.localScale;
 				hiddenScale.x = 0;
 				fadeImage.localScale = hiddenScale;
 			}));
 			transactionsRestoredDialog.SetActive(false);
-		};
+		});
 		var vector = fadeImage.localScale;
 		// A nonzero X scale makes the overlay visible before it fades in; the fade-out sets it
 		// back to 0.
@@ -46,11 +46,11 @@ public class RestorePurchaseScript : MonoBehaviour {
 			} else {
 				// The listener sets the restored flag that both the delayed check and later calls
 				// rely on.
-				Splash.getInstance().onItemBoughtListener = delegate(string id) {
+				Splash.getInstance().onItemBoughtListener = new StringAction(delegate(string id) {
 					transactionsRestoredDialog.transform.Find("Text").GetComponent<Text>().text = "Purchases successfully restored!";
 					transactionsRestored = true;
 					transactionsRestoredDialog.SetActive(true);
-				};
+				});
 				Soomla.Store.SoomlaStore.RestoreTransactions();
 				// If no purchase callback arrives within 10 seconds, the overlay fades out and the
 				// dialog closes.

@@ -12,6 +12,7 @@ using Holoville.HOTween.Core;
 using Object = System.Object;
 using Soomla.Store;
 using Grow.Highway;
+using CompilerGenerated;
 
 [Serializable]
 public class Splash : MonoBehaviour {
@@ -100,8 +101,8 @@ public class Splash : MonoBehaviour {
 	private void finishScene (){
 		isSyncFinish = true;
 		try{
-			var stage2 = StoreInventory.GetItemBalance("unlock_stage2") > 0;
-			var stage3 = StoreInventory.GetItemBalance("unlock_stage3") > 0;
+			var stage2 = StoreInventory.GetItemBalance("stage_desert") > 0;
+			var stage3 = StoreInventory.GetItemBalance("stage_island") > 0;
 			if(stage2)Utils.unlockStage2();
 			if(stage3)Utils.unlockStage3();
 		}catch(System.Exception ){

@@ -43,6 +43,13 @@ public class Utils : MonoBehaviour {
 
 	public static string previousScene = null;
 
+	/// <summary>
+	/// A random float from 0 to 100 inclusive, for comparing with a chance given in percent.
+	/// </summary>
+	public static float randomRange00To100() {
+		return UnityEngine.Random.Range(0f, 100f);
+	}
+
 	public static bool showFPSCounter() {
 		return false;
 	}
@@ -265,9 +272,7 @@ public class Utils : MonoBehaviour {
 		int res = PlayerPrefs.GetInt(firstRunTimeString, -100);
 
 		if (res == -100) {
-			// Millisecond is only the 0..999 part of the current second, so the stored value is
-			// always in 0..999.
-			res = DateTime.Now.Millisecond;
+			res = getTimeInMinutes();
 			setFistRunTime(res);
 		}
 
@@ -279,14 +284,21 @@ public class Utils : MonoBehaviour {
 		PlayerPrefs.Save();
 	}
 
+	/// <summary>
+	/// Whole minutes since 1 January 1970 (UTC), the unit of the first-run time: an int holds them
+	/// for thousands of years, so a day (24 * 60) can pass between two readings.
+	/// </summary>
+	public static int getTimeInMinutes() {
+		return (int) (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMinutes;
+	}
+
 	public static bool isTimeToFirstShowRate() {
-		// Both operands are in 0..999, so the difference never exceeds 999 and this comparison
-		// with 86,400,000 is always false.
-		return DateTime.Now.Millisecond - getFistRunTime() > 24 * 60 * 60 * 1000;
+		// A day has passed since the first run, or since "Not Now" stored a new time.
+		return getTimeInMinutes() - getFistRunTime() > 24 * 60;
 	}
 
 	public static bool isTimeToNotNowShowAgain() {
-		return DateTime.Now.Millisecond - getFistRunTime() > 24 * 60 * 60 * 1000;
+		return getTimeInMinutes() - getFistRunTime() > 24 * 60;
 	}
 
 	public static bool isPostedToFacebook() {

@@ -15,7 +15,7 @@ namespace CompilerGenerated {
 		}
 
 		public Color Invoke() {
-			return this.source();
+			return this.source.Invoke();
 		}
 
 		public static DOGetter<Color> Adapt(ColorFunc from) {
@@ -35,7 +35,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke(Color x) {
-			this.source(x);
+			this.source.Invoke(x);
 		}
 
 		public static DOSetter<Color> Adapt(ColorSetterDelegate from) {

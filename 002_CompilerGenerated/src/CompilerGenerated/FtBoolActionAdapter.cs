@@ -14,7 +14,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke(bool value) {
-			this.source();
+			this.source.Invoke();
 		}
 
 		public static UnityEngine.Events.UnityAction<bool> Adapt(ActionCallable from) {

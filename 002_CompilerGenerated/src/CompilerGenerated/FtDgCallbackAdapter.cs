@@ -14,7 +14,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke() {
-			this.source();
+			this.source.Invoke();
 		}
 
 		public static DG.Tweening.TweenCallback Adapt(ActionCallable from) {

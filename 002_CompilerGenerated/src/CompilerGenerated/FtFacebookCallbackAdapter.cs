@@ -15,7 +15,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke(FBResult result) {
-			this.source();
+			this.source.Invoke();
 		}
 
 		public static Facebook.FacebookDelegate Adapt(ActionCallable from) {

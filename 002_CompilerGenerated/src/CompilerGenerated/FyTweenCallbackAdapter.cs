@@ -15,7 +15,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke() {
-			this.source();
+			this.source.Invoke();
 		}
 
 		public static TweenDelegate.TweenCallback Adapt(ColorFunc from) {

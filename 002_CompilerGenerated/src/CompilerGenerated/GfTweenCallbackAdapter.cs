@@ -14,7 +14,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke() {
-			this.source();
+			this.source.Invoke();
 		}
 
 		public static Holoville.HOTween.Core.TweenDelegate.TweenCallback Adapt(Vector2Func from) {

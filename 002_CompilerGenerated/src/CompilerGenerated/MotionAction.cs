@@ -15,7 +15,7 @@ namespace CompilerGenerated {
 		}
 
 		public float Invoke() {
-			return this.source();
+			return this.source.Invoke();
 		}
 
 		public static DOGetter<float> Adapt(FloatGetterDelegate from) {
@@ -36,7 +36,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke(float seconds) {
-			this.source(seconds);
+			this.source.Invoke(seconds);
 		}
 
 		public static DOSetter<float> Adapt(FloatSetterDelegate from) {

@@ -14,7 +14,7 @@ namespace CompilerGenerated {
 		}
 
 		public void Invoke(Vector3 translation) {
-			this.source(translation);
+			this.source.Invoke(translation);
 		}
 
 		public static DG.Tweening.Core.DOSetter<Vector3> Adapt(Vector3Setter from) {
@@ -34,7 +34,7 @@ namespace CompilerGenerated {
 		}
 
 		public Vector3 Invoke() {
-			return this.source();
+			return this.source.Invoke();
 		}
 
 		public static DG.Tweening.Core.DOGetter<Vector3> Adapt(Vector3Getter from) {

@@ -1,0 +1,41 @@
+// The host's table of the game's scenes: for each, the objects and the scripts on them, the names
+// that scripts look up with GameObject.Find, and the counts that matter. Everything else a scene
+// held is a placeholder (see ../shared/design.md).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes {
+	public static readonly Dictionary<string, Action> Table = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase) {
+		{ "splash", SplashScene },
+	};
+
+	/// Builds the named scene; false when the table doesn't hold it.
+	public static bool Build(string name) {
+		Action build;
+		if (!Table.TryGetValue(name, out build)) return false;
+		build();
+		return true;
+	}
+
+	/// A scene object with the given components, under the given parent (a path of the scene) if any.
+	public static GameObject Obj(string name, params Type[] components) {
+		string[] path = name.Split('/');
+		GameObject go = Engine.Placeholder(path[path.Length - 1]);
+		if (path.Length > 1) go.transform.SetParent(GameObject.Find(string.Join("/", path, 0, path.Length - 1)).transform, false);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	static void Camera() { Obj("Main Camera", typeof(Camera)).tag = "MainCamera"; }
+
+	static void SplashScene() {
+		Camera();
+		Obj("Splash", typeof(Image), typeof(AudioSource), typeof(Splash));
+		Obj("GAv3", typeof(GoogleAnalyticsV3), typeof(SingletonObject2));
+		Obj("SponsorPayPluginPrefab", typeof(SponsorPayScript), typeof(SingletonObject));
+		Obj("LifeCounter", typeof(LifeCounter));
+		Obj("GrowHighway", typeof(Grow.Highway.GrowSync));
+	}
+}

@@ -1,0 +1,114 @@
+// Stand-in for the game engine's UI system (UnityEngine.UI, UnityEngine.EventSystems,
+// UnityEngine.Events): the components keep their state, buttons and toggles call their
+// listeners; there is no layout or drawing, and UI ray casts find nothing.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events {
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent {
+		List<UnityAction> listeners = new List<UnityAction>();
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+	}
+
+	public class UnityEvent<T0> {
+		List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
+	}
+}
+
+namespace UnityEngine.EventSystems {
+	public class UIBehaviour : MonoBehaviour { }
+
+	public class BaseEventData {
+		public BaseEventData(EventSystem eventSystem) { }
+	}
+
+	public class PointerEventData : BaseEventData {
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public Vector2 position, delta, pressPosition;
+		public bool dragging;
+		public GameObject pointerPress;
+	}
+
+	public struct RaycastResult {
+		public GameObject gameObject;
+	}
+
+	public class EventSystem : UIBehaviour {
+		public static EventSystem current { get { return (EventSystem)Object.FindObjectOfType(typeof(EventSystem)); } }
+		public GameObject currentSelectedGameObject { get; private set; }
+		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+		/// There is no layout, so nothing is under any point.
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+	}
+}
+
+namespace UnityEngine {
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public class CanvasGroup : Component {
+		public float alpha = 1f;
+		public bool interactable = true, blocksRaycasts = true;
+	}
+}
+
+namespace UnityEngine.UI {
+	public class Graphic : UIBehaviour {
+		public Color color = Color.white;
+		public Material material;
+		public bool raycastTarget = true;
+	}
+
+	public class MaskableGraphic : Graphic { }
+
+	public class Text : MaskableGraphic {
+		public string text = "";
+		public int fontSize = 14;
+		public Font font;
+		public TextAnchor alignment;
+	}
+
+	public class Image : MaskableGraphic {
+		public Sprite sprite;
+		public float fillAmount = 1f;
+	}
+
+	public class RawImage : MaskableGraphic {
+		public Texture texture;
+	}
+
+	public class Selectable : UIBehaviour {
+		public bool interactable = true;
+	}
+
+	public class Button : Selectable {
+		public class ButtonClickedEvent : Events.UnityEvent { }
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+		/// What a press does: the listeners, when the button is interactable.
+		public void Press() { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
+	}
+
+	public class Toggle : Selectable {
+		public class ToggleEvent : Events.UnityEvent<bool> { }
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		bool on = true;
+		public bool isOn {
+			get { return on; }
+			set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
+		}
+	}
+
+	public class ScrollRect : UIBehaviour {
+		public RectTransform content;
+		public Vector2 normalizedPosition;
+		public float horizontalNormalizedPosition, verticalNormalizedPosition;
+	}
+}

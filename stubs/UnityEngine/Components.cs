@@ -1,0 +1,214 @@
+// Stand-in for the game engine's built-in components and assets: renderers, meshes, materials,
+// textures with real pixels, cameras, lights, animators and audio keep their state; nothing is
+// drawn or played, and ray casts find nothing (there are no colliders).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine {
+	public class Material : Object {
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public Shader shader;
+		Dictionary<string, float> floats = new Dictionary<string, float>();
+		public Material() { }
+		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; floats = new Dictionary<string, float>(source.floats); }
+		public void SetFloat(string property, float value) { floats[property] = value; }
+		public float GetFloat(string property) { float v; return floats.TryGetValue(property, out v) ? v : 0f; }
+	}
+	public class Shader : Object { }
+
+	public class Texture : Object {
+		public virtual int width { get; protected set; }
+		public virtual int height { get; protected set; }
+	}
+
+	public class Texture2D : Texture {
+		Color32[] pixels;
+		public Texture2D() : this(2, 2) { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
+		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
+		public void SetPixels32(Color32[] colors) {
+			if (colors.Length != pixels.Length) throw new ArgumentException("SetPixels32 needs width * height colours");
+			pixels = (Color32[])colors.Clone();
+		}
+		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
+		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
+		public void Apply() { }
+	}
+
+	public class Sprite : Object {
+		public Texture2D texture;
+	}
+
+	public class Font : Object { }
+	public class AudioClip : Object { }
+	public class AnimationClip : Object { }
+	public class RuntimeAnimatorController : Object { }
+
+	public struct Bounds {
+		public Vector3 center, size;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 extents { get { return size * 0.5f; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
+	}
+
+	public class Renderer : Component {
+		Material materialValue;
+		public bool enabled = true;
+		public bool receiveShadows, castShadows;
+		public Material sharedMaterial { get { return materialValue; } set { materialValue = value; } }
+		/// The renderer's own copy of its material, made on first use, as the engine does.
+		public Material material {
+			get {
+				if (materialValue == null) materialValue = new Material();
+				else if (!ownMaterial) materialValue = new Material(materialValue);
+				ownMaterial = true;
+				return materialValue;
+			}
+			set { materialValue = value; ownMaterial = false; }
+		}
+		bool ownMaterial;
+		public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
+		/// World bounds of the mesh on the same object (a unit cube when there is none).
+		public Bounds bounds {
+			get {
+				var filter = GetComponent<MeshFilter>();
+				Vector3 size = filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds.size : Vector3.one;
+				return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
+			}
+		}
+	}
+	public class MeshRenderer : Renderer { }
+	public class SpriteRenderer : Renderer {
+		public Sprite sprite;
+		public Color color = Color.white;
+	}
+
+	public struct CombineInstance {
+		public Mesh mesh;
+		public Matrix4x4 transform;
+	}
+
+	public class Mesh : Object {
+		public Vector3[] vertices = new Vector3[0];
+		public int[] triangles = new int[0];
+		/// The given instances merged: their vertices moved by their matrices, their triangles renumbered.
+		public void CombineMeshes(CombineInstance[] combine) {
+			var v = new List<Vector3>();
+			var t = new List<int>();
+			foreach (CombineInstance c in combine) {
+				if (c.mesh == null) continue;
+				int offset = v.Count;
+				v.AddRange(c.mesh.vertices.Select(p => c.transform.MultiplyPoint3x4(p)));
+				t.AddRange(c.mesh.triangles.Select(i => i + offset));
+			}
+			vertices = v.ToArray();
+			triangles = t.ToArray();
+		}
+		public Bounds bounds {
+			get {
+				if (vertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
+				Vector3 min = vertices[0], max = vertices[0];
+				foreach (Vector3 p in vertices) {
+					min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
+					max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
+				}
+				return new Bounds((min + max) * 0.5f, max - min);
+			}
+		}
+	}
+
+	public class MeshFilter : Component {
+		public Mesh sharedMesh;
+		public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; } set { sharedMesh = value; } }
+	}
+
+	public class TextMesh : Component {
+		public string text = "";
+		public Color color = Color.white;
+	}
+
+	public class Collider : Component { public bool enabled = true; }
+	public class BoxCollider : Collider { }
+
+	public class Rigidbody : Component {
+		public bool isKinematic, useGravity = true;
+		public Vector3 velocity;
+	}
+
+	public enum LightType { Spot, Directional, Point }
+	public class Light : Behaviour {
+		public Color color = Color.white;
+		public float intensity = 1f, range = 10f;
+	}
+
+	public class Animator : Behaviour {
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public float speed = 1f;
+		/// The state last asked for, and the parameters set; nothing is animated.
+		public string currentState;
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public void Play(string stateName) { currentState = stateName; }
+		public void Play(string stateName, int layer) { currentState = stateName; }
+		public void SetTrigger(string name) { parameters[name] = true; }
+		public void ResetTrigger(string name) { parameters.Remove(name); }
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
+		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
+	}
+
+	public class AudioSource : Behaviour {
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f;
+		public bool loop, mute, playOnAwake = true;
+		public bool isPlaying { get; private set; }
+		/// How often Play was asked for; nothing is heard.
+		public int playCount;
+		public void Play() { isPlaying = true; playCount++; }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip c) { playCount++; }
+	}
+
+	public class Camera : Behaviour {
+		public float orthographicSize = 5f, fieldOfView = 60f;
+		public bool orthographic;
+		public Color backgroundColor;
+		public static Camera main {
+			get { GameObject g = GameObject.FindGameObjectWithTag("MainCamera"); return g == null ? null : g.GetComponent<Camera>(); }
+		}
+		/// A plain top-down projection around the camera's position: world x and z to screen x and y.
+		public Vector3 WorldToScreenPoint(Vector3 p) {
+			Vector3 c = transform.position;
+			float scale = Screen.height / (2f * orthographicSize);
+			return new Vector3(Screen.width / 2f + (p.x - c.x) * scale, Screen.height / 2f + (p.z - c.z) * scale, c.y - p.y);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 s) {
+			Vector3 c = transform.position;
+			float scale = Screen.height / (2f * orthographicSize);
+			return new Vector3(c.x + (s.x - Screen.width / 2f) / scale, c.y - s.z, c.z + (s.y - Screen.height / 2f) / scale);
+		}
+		public Ray ScreenPointToRay(Vector3 s) { return new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, 0)), Vector3.down); }
+	}
+
+	public struct Ray {
+		public Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+	}
+
+	public struct RaycastHit {
+		public Collider collider { get; set; }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public Vector3 point { get; set; }
+	}
+
+	public static class Physics {
+		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = new RaycastHit(); return false; }
+	}
+}
