@@ -6,9 +6,15 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes {
+public static partial class Scenes {
 	public static readonly Dictionary<string, Action> Table = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase) {
 		{ "splash", SplashScene },
+		{ "mainMenu", MainMenuScene },
+		{ "instractions", InstructionsScene },
+		{ "horizontal-levels-map", StageMapScene },
+		{ "levels-map", LevelMapScene },
+		{ "mainScene", GameScene },
+		{ "shop", ShopScene },
 	};
 
 	/// Builds the named scene; false when the table doesn't hold it.
@@ -28,7 +34,7 @@ public static class Scenes {
 		return go;
 	}
 
-	static void Camera() { Obj("Main Camera", typeof(Camera)).tag = "MainCamera"; }
+	internal static void Camera() { Obj("Main Camera", typeof(Camera)).tag = "MainCamera"; }
 
 	static void SplashScene() {
 		Camera();

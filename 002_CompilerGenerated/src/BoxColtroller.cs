@@ -686,7 +686,7 @@ public partial class BoxColtroller : MonoBehaviour
 			box.transform.position = new Vector3(box.transform.position.x, currentSceneState.prevBoxPosition.y, box.transform.position.z);
 		}
 
-		var undoTxtColor = (currentSceneState.undoTextVisible)? 1f : 0f;
+		var undoTxtColor = System.Convert.ToBoolean(currentSceneState.undoTextVisible)? 1f : 0f;
 		undoCountText.color = new Color(undoCountText.color.r, undoCountText.color.g, undoCountText.color.b, undoTxtColor);
 
 		UndoField(currentSceneState.prevFieldArr);
@@ -1005,6 +1005,7 @@ public partial class BoxColtroller : MonoBehaviour
 
 		crystalObject.transform.parent = rootGameObject.transform;
 		crystalObject.transform.position = new Vector3(x * cellSize, cellYposition + 0.75f, y * cellSize);
+		crystalObject.name = "rune_" + x + "_" + y;
 		fieldGameElements.push(crystalObject);
 	}
 

@@ -21,6 +21,7 @@ namespace Boo.Lang.Runtime {
 		public static object Coerce(object value, Type toType) {
 			if (value == null || toType.IsInstanceOfType(value)) return value;
 			if (toType.IsArray && value is UnityScript.Lang.Array) return ((UnityScript.Lang.Array)value).ToBuiltin(toType.GetElementType());
+			if (toType == typeof(UnityScript.Lang.Array) && value is IEnumerable) return new UnityScript.Lang.Array((IEnumerable)value);
 			if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(toType)) return Convert.ChangeType(value, toType, CultureInfo.InvariantCulture);
 			return value;
 		}

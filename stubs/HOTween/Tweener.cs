@@ -44,12 +44,12 @@ namespace Holoville.HOTween {
 			onComplete = function;
 			return this;
 		}
-
 	}
 
 	public static class TweenParmsExtensions {
-		/// The OnComplete that passes a TweenEvent. An extension method, so that a parameterless
-		/// `delegate { ... }` given to OnComplete picks the instance method above unambiguously.
+		/// The OnComplete whose callback gets a TweenEvent with the given parameters. It is an
+		/// extension method so that an anonymous method without a parameter list, as the scripts
+		/// pass, binds to the instance OnComplete instead of being ambiguous between the two.
 		public static TweenParms OnComplete(this TweenParms parms, TweenDelegate.TweenCallbackWParms function, params object[] funcParms) {
 			parms.onCompleteWParms = function;
 			parms.onCompleteParms = funcParms;

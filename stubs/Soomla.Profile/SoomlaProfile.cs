@@ -10,7 +10,15 @@ namespace Soomla {
 }
 
 namespace Soomla.Profile {
-	public enum Provider { FACEBOOK, TWITTER }
+	/// <summary>A social network; its name, as ToString gives it, is lowercase ("facebook"), as the
+	/// scripts compare it.</summary>
+	public sealed class Provider {
+		public static readonly Provider FACEBOOK = new Provider("facebook");
+		public static readonly Provider TWITTER = new Provider("twitter");
+		readonly string name;
+		Provider(string name) { this.name = name; }
+		public override string ToString() { return name; }
+	}
 
 	public enum SocialActionType { UPDATE_STORY }
 
@@ -40,21 +48,23 @@ namespace Soomla.Profile {
 		public static System.Action<Provider, SocialActionType, string> OnSocialActionFinished;
 
 		static ProfileEvents instance;
-		static readonly List<System.Action> pending = new List<System.Action>();
+		static readonly List<(int frame, System.Action answer)> pending = new List<(int, System.Action)>();
 
 		internal static void Later(System.Action answer) {
 			if (instance == null) {
+				pending.Clear(); // answers due to a holder that was destroyed are lost with it
 				var holder = new GameObject("ProfileEvents");
 				DontDestroyOnLoad(holder);
 				instance = holder.AddComponent<ProfileEvents>();
 			}
-			pending.Add(answer);
+			pending.Add((Time.frameCount, answer));
 		}
 
+		/// <summary>Delivers the answers to calls made in earlier frames.</summary>
 		public void Update() {
-			var answers = pending.ToArray();
-			pending.Clear();
-			foreach (var answer in answers) answer();
+			var due = pending.FindAll(p => p.frame < Time.frameCount);
+			pending.RemoveAll(p => p.frame < Time.frameCount);
+			foreach (var p in due) p.answer();
 		}
 	}
 }

@@ -83,21 +83,23 @@ namespace Soomla.Store {
 		public static System.Action<int> OnUnexpectedStoreError;
 
 		static StoreEvents instance;
-		static readonly List<System.Action> pending = new List<System.Action>();
+		static readonly List<(int frame, System.Action answer)> pending = new List<(int, System.Action)>();
 
 		internal static void Later(System.Action answer) {
 			if (instance == null) {
+				pending.Clear(); // answers due to a holder that was destroyed are lost with it
 				var holder = new GameObject("StoreEvents");
 				DontDestroyOnLoad(holder);
 				instance = holder.AddComponent<StoreEvents>();
 			}
-			pending.Add(answer);
+			pending.Add((Time.frameCount, answer));
 		}
 
+		/// <summary>Delivers the answers to calls made in earlier frames.</summary>
 		public void Update() {
-			var answers = pending.ToArray();
-			pending.Clear();
-			foreach (var answer in answers) answer();
+			var due = pending.FindAll(p => p.frame < Time.frameCount);
+			pending.RemoveAll(p => p.frame < Time.frameCount);
+			foreach (var p in due) p.answer();
 		}
 	}
 }

@@ -52,6 +52,7 @@ namespace UnityEngine.EventSystems {
 }
 
 namespace UnityEngine {
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public class CanvasGroup : Component {
@@ -61,6 +62,9 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.UI {
+	public enum HorizontalWrapMode { Wrap, Overflow }
+	public enum VerticalWrapMode { Truncate, Overflow }
+
 	public class Graphic : UIBehaviour {
 		public Color color = Color.white;
 		public Material material;
@@ -74,11 +78,16 @@ namespace UnityEngine.UI {
 		public int fontSize = 14;
 		public Font font;
 		public TextAnchor alignment;
+		public FontStyle fontStyle;
+		public HorizontalWrapMode horizontalOverflow;
+		public VerticalWrapMode verticalOverflow;
 	}
 
 	public class Image : MaskableGraphic {
 		public Sprite sprite;
 		public float fillAmount = 1f;
+		/// The size of the sprite's texture (no layout otherwise).
+		public void SetNativeSize() { if (sprite != null && sprite.texture != null) transform.sizeDelta = new Vector2(sprite.texture.width, sprite.texture.height); }
 	}
 
 	public class RawImage : MaskableGraphic {

@@ -12,9 +12,17 @@ namespace UnityEngine {
 		public Shader shader;
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Material() { }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; floats = new Dictionary<string, float>(source.floats); }
+		public Material(Material source) {
+			color = source.color; mainTexture = source.mainTexture; shader = source.shader; floats = new Dictionary<string, float>(source.floats);
+			textureOffsets = new Dictionary<string, Vector2>(source.textureOffsets); textureScales = new Dictionary<string, Vector2>(source.textureScales);
+		}
 		public void SetFloat(string property, float value) { floats[property] = value; }
 		public float GetFloat(string property) { float v; return floats.TryGetValue(property, out v) ? v : 0f; }
+		/// "_Color" is the main colour; texture offsets and scales are kept by property name.
+		public void SetColor(string property, Color value) { if (property == "_Color") color = value; }
+		public Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>(), textureScales = new Dictionary<string, Vector2>();
+		public void SetTextureOffset(string property, Vector2 offset) { textureOffsets[property] = offset; }
+		public void SetTextureScale(string property, Vector2 scale) { textureScales[property] = scale; }
 	}
 	public class Shader : Object { }
 
@@ -127,6 +135,7 @@ namespace UnityEngine {
 
 	public class TextMesh : Component {
 		public string text = "";
+		public float characterSize = 1f;
 		public Color color = Color.white;
 	}
 
@@ -135,7 +144,10 @@ namespace UnityEngine {
 
 	public class Rigidbody : Component {
 		public bool isKinematic, useGravity = true;
-		public Vector3 velocity;
+		public Vector3 velocity, angularVelocity;
+		/// No physics is simulated: forces are added to the velocities, unit mass.
+		public void AddForce(Vector3 force) { velocity = velocity + force; }
+		public void AddTorque(Vector3 torque) { angularVelocity = angularVelocity + torque; }
 	}
 
 	public enum LightType { Spot, Directional, Point }
@@ -193,6 +205,16 @@ namespace UnityEngine {
 			return new Vector3(c.x + (s.x - Screen.width / 2f) / scale, c.y - s.z, c.z + (s.y - Screen.height / 2f) / scale);
 		}
 		public Ray ScreenPointToRay(Vector3 s) { return new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, 0)), Vector3.down); }
+	}
+
+	public class LightmapData {
+		public Texture2D lightmapFar;
+	}
+	public static class LightmapSettings {
+		public static LightmapData[] lightmaps = new LightmapData[0];
+	}
+	public static class RenderSettings {
+		public static Material skybox;
 	}
 
 	public struct Ray {

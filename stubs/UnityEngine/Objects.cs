@@ -79,6 +79,7 @@ namespace UnityEngine {
 		}
 		public bool CompareTag(string t) { return tag == t; }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
 
 		public Component AddComponent(Type type) {
 			if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
@@ -165,6 +166,7 @@ namespace UnityEngine {
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public Renderer renderer { get { return owner.renderer; } }
+		public bool active { get { return owner.active; } set { owner.active = value; } }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
@@ -245,7 +247,12 @@ namespace UnityEngine {
 
 		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
+		/// On a placeholder, the missing children up to index are created as placeholders, as Find does.
+		public Transform GetChild(int index) {
+			while (index >= children.Count && index >= 0 && gameObject.placeholder)
+				new GameObject("Child" + children.Count, true, gameObject.isAsset).transform.SetParent(this, false);
+			return children[index];
+		}
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public Transform Find(string path) {
 			Transform t = this;

@@ -1,0 +1,84 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes {
+	/// The main menu: the fade overlays, the containers of the light rays and leaves, the menu music
+	/// (kept across scenes), the daily bonus, settings and quit dialogs, the free-coins offer and the
+	/// frame counter.
+	static void MainMenuScene() {
+		Camera();
+		GameObject music = Obj("Music", typeof(AudioSource), typeof(AudioSource), typeof(SingletonObject));
+		music.GetComponent<AudioSource>().volume = 0.25f;
+		music.GetComponent<AudioSource>().loop = true;
+
+		MainMenu menu = Obj("MainMenu", typeof(MainMenu)).GetComponent<MainMenu>();
+		menu.music = music.GetComponent<AudioSource>();
+		menu.lightsContainer = Obj("Lights").transform;
+		menu.lightsContainer.sizeDelta = new Vector2(Screen.width, Screen.height);
+		menu.leafMainContainer = Obj("Leafs").transform;
+		menu.leafCrystalContainer = Obj("CrystalLeafs").transform;
+		menu.textShadow = Obj("TextShadow").transform;
+		menu.pressEffectImage = Obj("Play", typeof(Button)).transform.Find("PressEffect").gameObject;
+		Obj("Settings", typeof(Button));
+		Obj("Instructions", typeof(Button));
+		Obj("FreeCoins", typeof(Button), typeof(FreeCoinsScript));
+		GameObject fps = Obj("FpsCounter", typeof(Text), typeof(FpsCounter));
+		fps.GetComponent<FpsCounter>().text = fps.GetComponent<Text>();
+		menu.spritesArray = Array.ConvertAll(new[] { "power_up", "undo", "hint", "skip_level", "render" }, n => new Sprite { name = n });
+
+		// The daily bonus: a rune for each day of the streak, revealed when clicked.
+		menu.bonusDialog = Obj("BonusDialog", typeof(BuyDialog), typeof(Animator));
+		Obj("BonusDialog/Bonuses");
+		for (int day = 1; day <= 4; day++) {
+			string slot = "BonusDialog/Bonuses/Bonus" + day;
+			Obj(slot);
+			Obj(slot + "/Container", typeof(Button)).GetComponent<Button>().interactable = false;
+			Obj(slot + "/Container/content", typeof(Animator), typeof(RuneScript)).GetComponent<RuneScript>().mainMenu = menu;
+			Obj(slot + "/Container/content/back");
+			Obj(slot + "/Container/content/icon");
+			Obj(slot + "/Container/content/Image", typeof(Animator)).GetComponent<Animator>().enabled = false;
+			Obj(slot + "/Container/Award", typeof(CanvasGroup)).GetComponent<CanvasGroup>().alpha = 0;
+			Obj(slot + "/Container/Award/Image", typeof(Image));
+			Obj(slot + "/Container/Award/Text", typeof(Text));
+			Obj(slot + "/Container/CoinsAward", typeof(CanvasGroup)).GetComponent<CanvasGroup>().alpha = 0;
+			Obj(slot + "/Container/CoinsAward/Text", typeof(Text));
+			Obj(slot + "/Container/fade");
+			Obj(slot + "/Day");
+			Obj(slot + "/Day/On").SetActive(false);
+			Text dayText = Obj(slot + "/Day/Text", typeof(Text)).GetComponent<Text>();
+			dayText.text = "Day " + day;
+			dayText.color = new Color(0.5f, 0.5f, 0.5f, 1);
+		}
+		Obj("BonusDialog/Buttons");
+		GameObject bonusOk = Obj("BonusDialog/Buttons/Ok", typeof(Image), typeof(Button));
+		bonusOk.GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f, 1);
+		bonusOk.GetComponent<Button>().interactable = false;
+		menu.bonusDialog.GetComponent<BuyDialog>().okButton = bonusOk.GetComponent<Button>();
+
+		menu.settingsDialog = MenuDialog("SettingsDialog");
+		menu.soundsToggle = Obj("SettingsDialog/SoundsToggle", typeof(Toggle)).GetComponent<Toggle>();
+		menu.musicToggle = Obj("SettingsDialog/MusicToggle", typeof(Toggle)).GetComponent<Toggle>();
+		menu.quitDialog = MenuDialog("QuitDialog");
+
+		menu.fadeImage2 = Obj("FadeImage2", typeof(Image)).transform;
+		menu.fadeImage2.localScale = new Vector3(0, 1, 1);
+		menu.fadeImage2.GetComponent<Image>().color = Color.clear;
+		menu.fadeImage = Obj("FadeImage", typeof(Image)).GetComponent<Image>();
+		menu.fadeImage.color = Color.black;
+
+		menu.bonusDialog.SetActive(false);
+		menu.settingsDialog.SetActive(false);
+		menu.quitDialog.SetActive(false);
+	}
+
+	/// A dialog with OK and Cancel buttons, closed by BuyDialog.
+	static GameObject MenuDialog(string name) {
+		GameObject dialog = Obj(name, typeof(BuyDialog), typeof(Animator));
+		Obj(name + "/Buttons");
+		BuyDialog buy = dialog.GetComponent<BuyDialog>();
+		buy.okButton = Obj(name + "/Buttons/Ok", typeof(Button)).GetComponent<Button>();
+		buy.cancelButton = Obj(name + "/Buttons/Cancel", typeof(Button)).GetComponent<Button>();
+		return dialog;
+	}
+}
