@@ -27,6 +27,7 @@ public static class Host {
 				Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
 			}
 		}
+		Engine.Broadcast("OnApplicationQuit");
 	}
 
 	/// Runs one command; false for quit.

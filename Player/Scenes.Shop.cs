@@ -52,7 +52,6 @@ public static partial class Scenes {
 		shop.itemTemplate.tag = "ShopItem";
 		Obj("Prefabs/ShopItem/Start").SetActive(false);
 		Obj("Prefabs/ShopItem/lock_container").SetActive(false);
-		shop.coinsItemTemplate = shop.itemTemplate;
 		prefabs.SetActive(false);
 
 		Engine.ArrayLengths["Shop.actionsCardsSprites"] = 14;

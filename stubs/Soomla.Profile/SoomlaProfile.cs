@@ -10,8 +10,7 @@ namespace Soomla {
 }
 
 namespace Soomla.Profile {
-	/// <summary>A social network; its name, as ToString gives it, is lowercase ("facebook"), as the
-	/// scripts compare it.</summary>
+	/// <summary>A social network; ToString gives its name in lowercase, as the scripts compare it.</summary>
 	public sealed class Provider {
 		public static readonly Provider FACEBOOK = new Provider("facebook");
 		public static readonly Provider TWITTER = new Provider("twitter");

@@ -45,7 +45,6 @@ namespace UnityEngine.EventSystems {
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get { return (EventSystem)Object.FindObjectOfType(typeof(EventSystem)); } }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		/// There is no layout, so nothing is under any point.
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
 	}
@@ -57,7 +56,7 @@ namespace UnityEngine {
 
 	public class CanvasGroup : Component {
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true;
+		public bool interactable = true;
 	}
 }
 
@@ -68,12 +67,9 @@ namespace UnityEngine.UI {
 	public class Graphic : UIBehaviour {
 		public Color color = Color.white;
 		public Material material;
-		public bool raycastTarget = true;
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Text : MaskableGraphic {
+	public class Text : Graphic {
 		public string text = "";
 		public int fontSize = 14;
 		public Font font;
@@ -83,14 +79,13 @@ namespace UnityEngine.UI {
 		public VerticalWrapMode verticalOverflow;
 	}
 
-	public class Image : MaskableGraphic {
+	public class Image : Graphic {
 		public Sprite sprite;
-		public float fillAmount = 1f;
 		/// The size of the sprite's texture (no layout otherwise).
 		public void SetNativeSize() { if (sprite != null && sprite.texture != null) transform.sizeDelta = new Vector2(sprite.texture.width, sprite.texture.height); }
 	}
 
-	public class RawImage : MaskableGraphic {
+	public class RawImage : Graphic {
 		public Texture texture;
 	}
 
@@ -117,7 +112,5 @@ namespace UnityEngine.UI {
 
 	public class ScrollRect : UIBehaviour {
 		public RectTransform content;
-		public Vector2 normalizedPosition;
-		public float horizontalNormalizedPosition, verticalNormalizedPosition;
 	}
 }

@@ -8,12 +8,10 @@ using System.Linq;
 namespace UnityEngine {
 	public class Material : Object {
 		public Color color = Color.white;
-		public Texture mainTexture;
-		public Shader shader;
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Material() { }
 		public Material(Material source) {
-			color = source.color; mainTexture = source.mainTexture; shader = source.shader; floats = new Dictionary<string, float>(source.floats);
+			color = source.color; floats = new Dictionary<string, float>(source.floats);
 			textureOffsets = new Dictionary<string, Vector2>(source.textureOffsets); textureScales = new Dictionary<string, Vector2>(source.textureScales);
 		}
 		public void SetFloat(string property, float value) { floats[property] = value; }
@@ -24,7 +22,6 @@ namespace UnityEngine {
 		public void SetTextureOffset(string property, Vector2 offset) { textureOffsets[property] = offset; }
 		public void SetTextureScale(string property, Vector2 scale) { textureScales[property] = scale; }
 	}
-	public class Shader : Object { }
 
 	public class Texture : Object {
 		public virtual int width { get; protected set; }
@@ -40,8 +37,6 @@ namespace UnityEngine {
 			if (colors.Length != pixels.Length) throw new ArgumentException("SetPixels32 needs width * height colours");
 			pixels = (Color32[])colors.Clone();
 		}
-		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
 		public void Apply() { }
 	}
 
@@ -57,15 +52,12 @@ namespace UnityEngine {
 	public struct Bounds {
 		public Vector3 center, size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
 	}
 
 	public class Renderer : Component {
 		Material materialValue;
 		public bool enabled = true;
-		public bool receiveShadows, castShadows;
+		public bool receiveShadows;
 		public Material sharedMaterial { get { return materialValue; } set { materialValue = value; } }
 		/// The renderer's own copy of its material, made on first use, as the engine does.
 		public Material material {
@@ -89,10 +81,6 @@ namespace UnityEngine {
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer {
-		public Sprite sprite;
-		public Color color = Color.white;
-	}
 
 	public struct CombineInstance {
 		public Mesh mesh;
@@ -140,17 +128,14 @@ namespace UnityEngine {
 	}
 
 	public class Collider : Component { public bool enabled = true; }
-	public class BoxCollider : Collider { }
 
 	public class Rigidbody : Component {
-		public bool isKinematic, useGravity = true;
 		public Vector3 velocity, angularVelocity;
 		/// No physics is simulated: forces are added to the velocities, unit mass.
 		public void AddForce(Vector3 force) { velocity = velocity + force; }
 		public void AddTorque(Vector3 torque) { angularVelocity = angularVelocity + torque; }
 	}
 
-	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour {
 		public Color color = Color.white;
 		public float intensity = 1f, range = 10f;
@@ -165,31 +150,26 @@ namespace UnityEngine {
 		public void Play(string stateName) { currentState = stateName; }
 		public void Play(string stateName, int layer) { currentState = stateName; }
 		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
 	}
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public float volume = 1f;
+		public bool loop, mute;
 		public bool isPlaying { get; private set; }
 		/// How often Play was asked for; nothing is heard.
 		public int playCount;
 		public void Play() { isPlaying = true; playCount++; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { playCount++; }
 	}
 
 	public class Camera : Behaviour {
-		public float orthographicSize = 5f, fieldOfView = 60f;
+		public float orthographicSize = 5f;
 		public bool orthographic;
-		public Color backgroundColor;
 		public static Camera main {
 			get { GameObject g = GameObject.FindGameObjectWithTag("MainCamera"); return g == null ? null : g.GetComponent<Camera>(); }
 		}
@@ -231,6 +211,5 @@ namespace UnityEngine {
 	public static class Physics {
 		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = new RaycastHit(); return false; }
 	}
 }

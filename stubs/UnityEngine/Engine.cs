@@ -84,7 +84,8 @@ namespace UnityEngine {
 		static Object PlaceholderOf(Type type, string name, List<MonoBehaviour> built) {
 			if (type == typeof(Object) || type == typeof(GameObject)) return Placeholder(name);
 			if (typeof(Component).IsAssignableFrom(type)) {
-				if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return Placeholder(name).transform;
+				if (type == typeof(Component)) return Placeholder(name).transform;
+				if (type.IsAbstract || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
 				sceneBuild = built;
 				try { return Placeholder(name).AddComponent(type); } finally { sceneBuild = null; }
 			}
@@ -162,7 +163,7 @@ namespace UnityEngine {
 			Transform st = source.transform, ct = copy.transform;
 			if (parent != null) ct.SetParent(parent, false);
 			ct.localPosition = st.localPosition; ct.localRotation = st.localRotation; ct.localScale = st.localScale;
-			ct.sizeDelta = st.sizeDelta; ct.anchorMin = st.anchorMin; ct.anchorMax = st.anchorMax; ct.pivot = st.pivot;
+			ct.sizeDelta = st.sizeDelta; ct.pivot = st.pivot;
 			foreach (Component c in source.components) {
 				if (c is Transform) continue;
 				var n = (Component)Activator.CreateInstance(c.GetType(), true);
@@ -271,9 +272,11 @@ namespace UnityEngine {
 			Time.frameCount++;
 			while (fixedTime + Time.fixedDeltaTime <= Time.time + 1e-6f) {
 				fixedTime += Time.fixedDeltaTime;
+				Time.deltaTime = Time.fixedDeltaTime; // as the engine answers inside FixedUpdate
 				Each("FixedUpdate");
 				Resume(co => co.waiting is WaitForFixedUpdate);
 			}
+			Time.deltaTime = 1f / 60f;
 			foreach (MonoBehaviour b in Live())
 				if (b && b.awoken && !b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
 			Each("Update");
@@ -321,9 +324,7 @@ namespace UnityEngine {
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
-		public static float timeScale = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return time; } }
 	}
 
 	public static class Screen {
@@ -337,20 +338,15 @@ namespace UnityEngine {
 			Engine.Log.Add(line);
 			Console.WriteLine(line);
 		}
-		public static void LogError(object message) { Log(message); }
-		public static void LogWarning(object message) { Log(message); }
 	}
 
 	public static class Application {
 		public static int targetFrameRate;
 		public static string loadedLevelName { get; internal set; }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static void Quit() { Debug.Log("Application.Quit"); Engine.QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 	}
-
-	public enum RuntimePlatform { Android, IPhonePlayer }
 
 	/// Saved to the file that the PLAYERPREFS_PATH environment variable names (playerprefs.txt by default).
 	public static class PlayerPrefs {
@@ -377,8 +373,6 @@ namespace UnityEngine {
 				+ Uri.EscapeDataString(Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture))));
 		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void SetInt(string key, int value) { Values[key] = value; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
@@ -401,7 +395,6 @@ namespace UnityEngine {
 		};
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type type) {
 			string dir = Path.Combine(Engine.ResourcesPath, Path.GetDirectoryName(path) ?? "");
 			if (!Directory.Exists(dir)) return null;

@@ -8,11 +8,9 @@ namespace UnityEngine {
 	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
 
 	public struct Touch {
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input {
@@ -33,7 +31,7 @@ namespace UnityEngine {
 
 		/// Host side: one touch of the next frame.
 		public static void AddTouch(Vector2 position, Vector2 delta, TouchPhase phase) {
-			touchList.Add(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, tapCount = 1 });
+			touchList.Add(new Touch { position = position, deltaPosition = delta, phase = phase });
 		}
 		/// Host side: the mouse for the next frame (down: pressed this frame, up: released this frame).
 		public static void SetMouse(Vector2 position, bool down, bool held, bool up) {

@@ -44,7 +44,6 @@ namespace UnityEngine {
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None }
 
 	public class GameObject : Object {
 		internal List<Component> components = new List<Component>();
@@ -77,7 +76,6 @@ namespace UnityEngine {
 			activeSelfValue = value;
 			if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 
@@ -101,20 +99,6 @@ namespace UnityEngine {
 		public Component GetComponent(string type) { Type t = Engine.FindType(type); return t == null ? null : GetComponent(t); }
 		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-		public Component GetComponentInChildren(Type type) {
-			if (activeInHierarchy) foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-			foreach (Transform child in transform.children) {
-				Component c = child.gameObject.GetComponentInChildren(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public T[] GetComponentsInChildren<T>() {
-			var list = new List<T>(GetComponents<T>());
-			foreach (Transform child in transform.children) list.AddRange(child.gameObject.GetComponentsInChildren<T>());
-			return list.ToArray();
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -143,9 +127,7 @@ namespace UnityEngine {
 			}
 			return Engine.objects.FirstOrDefault(g => g && g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return Engine.objects.FirstOrDefault(g => g && g.tag == tag && g.activeInHierarchy); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.Where(g => g && g.tag == tag && g.activeInHierarchy).ToArray(); }
 
 		internal override void DestroyNow() {
 			if (destroyed) return;
@@ -172,13 +154,9 @@ namespace UnityEngine {
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
-		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public bool CompareTag(string t) { return owner.tag == t; }
 		internal override void DestroyNow() {
 			if (destroyed) return;
 			if (this is Transform) { owner.DestroyNow(); return; }
@@ -215,10 +193,7 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null)); }
 		public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable {
@@ -267,7 +242,6 @@ namespace UnityEngine {
 			}
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
 
 		public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
 		public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value.Normalized(); } }
@@ -309,16 +283,10 @@ namespace UnityEngine {
 		public void Rotate(Vector3 axis, float angle, Space space) {
 			if (space == Space.Self) Rotate(axis, angle); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 
 		// RectTransform's part: no layout is done, the values are kept.
-		public Vector2 anchoredPosition { get { return localPositionValue; } set { localPositionValue = new Vector3(value.x, value.y, localPositionValue.z); } }
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 	}
 
@@ -328,8 +296,4 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
 }
