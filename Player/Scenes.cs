@@ -40,7 +40,8 @@ public static partial class Scenes {
 		Camera();
 		Obj("Splash", typeof(Image), typeof(AudioSource), typeof(Splash));
 		Obj("GAv3", typeof(GoogleAnalyticsV3), typeof(SingletonObject2));
-		Obj("SponsorPayPluginPrefab", typeof(SponsorPayScript), typeof(SingletonObject));
+		// The plug-in keeps its object across scenes itself; SingletonObject belongs to the menu music.
+		UnityEngine.Object.DontDestroyOnLoad(Obj("SponsorPayPluginPrefab", typeof(SponsorPayScript)));
 		Obj("LifeCounter", typeof(LifeCounter));
 		Obj("GrowHighway", typeof(Grow.Highway.GrowSync));
 	}

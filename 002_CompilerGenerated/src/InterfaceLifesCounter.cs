@@ -120,6 +120,7 @@ public class InterfaceLifesCounter : MonoBehaviour, OnLifesCountListener
 	}
 	
 	public virtual void updateLifesCount (  ){
-		lifesCountText.text = string.Empty + CurrencyManager.getInstance().getLifes() + "/1500";
+		lastLifeCount = CurrencyManager.getInstance().getLifes();
+		lifesCountText.text = string.Empty + lastLifeCount + "/1500";
 	}
 }

@@ -173,8 +173,8 @@ public class LifeCounter : MonoBehaviour {
             int lifesLost = maxLeafsCount - manager.getLifes();
             if (lifesLost > 0) {
                 // The notification delay rounds the deficit up to whole batches, e.g. a deficit of
-                // 25 gives (2 + 1) * 120 = 360.
-                lifesLost = (((lifesLost / addlifesCount) + 1) * timeNeedToEllipsed);
+                // 25 gives 3 * 120 = 360 and one of 100 gives 10 * 120 = 1200.
+                lifesLost = ((lifesLost + addlifesCount - 1) / addlifesCount) * timeNeedToEllipsed;
                 NotificationUtils.setPushNotificationToShow("Rune Guardian", "Etherian Crystals restored!", lifesLost);
             }
             // Analytics events fire only when the GAv3 object was found in Awake.

@@ -432,7 +432,10 @@ public class MainMenu : MonoBehaviour
 		// Captured before the first Update, because moveLight oscillates around this position.
 		savedShadowPosition = textShadow.position;
 		
-		if(music != null && Utils.isMusicActive()) music.Play();
+		// The Music object kept from an earlier visit plays on; this scene's copy destroyed itself.
+		GameObject keptMusic = GameObject.Find("Music");
+		if (keptMusic != null) music = keptMusic.GetComponent(typeof(AudioSource)) as AudioSource;
+		if(music != null && Utils.isMusicActive() && !music.isPlaying) music.Play();
 	
 		GameObject go = GameObject.Find("GAv3");
 		if (go != null)
