@@ -29,7 +29,7 @@ namespace Soomla.Profile {
 
 		public static void Login(Provider provider, string payload = "", Reward reward = null) {
 			Debug.Log("Profile: login to " + provider + " failed (not signed in)");
-			ProfileEvents.Later(() => { if (ProfileEvents.OnLoginFailed != null) ProfileEvents.OnLoginFailed(provider, "Login to " + provider + " is not available", false, payload); });
+			Engine.Later(() => { if (ProfileEvents.OnLoginFailed != null) ProfileEvents.OnLoginFailed(provider, "Login to " + provider + " is not available", false, payload); });
 		}
 
 		public static void UpdateStory(Provider provider, string message, string name, string caption, string description, string link, string pictureUrl, string payload = "", Reward reward = null) {
@@ -37,33 +37,13 @@ namespace Soomla.Profile {
 		}
 	}
 
-	/// <summary>The sign-in events, and the object that delivers answers a frame after the call.</summary>
-	public class ProfileEvents : MonoBehaviour {
+	/// <summary>The sign-in events; answers come a frame after the call.</summary>
+	public class ProfileEvents {
 		/// <summary>Arguments: the user profile as JSON, whether the login was automatic, the payload.</summary>
 		public static System.Action<string, bool, string> OnLoginFinished;
 		public static System.Action<Provider, bool, string> OnLoginCancelled;
 		/// <summary>Arguments: provider, message, whether the login was automatic, the payload.</summary>
 		public static System.Action<Provider, string, bool, string> OnLoginFailed;
 		public static System.Action<Provider, SocialActionType, string> OnSocialActionFinished;
-
-		static ProfileEvents instance;
-		static readonly List<(int frame, System.Action answer)> pending = new List<(int, System.Action)>();
-
-		internal static void Later(System.Action answer) {
-			if (instance == null) {
-				pending.Clear(); // answers due to a holder that was destroyed are lost with it
-				var holder = new GameObject("ProfileEvents");
-				DontDestroyOnLoad(holder);
-				instance = holder.AddComponent<ProfileEvents>();
-			}
-			pending.Add((Time.frameCount, answer));
-		}
-
-		/// <summary>Delivers the answers to calls made in earlier frames.</summary>
-		public void Update() {
-			var due = pending.FindAll(p => p.frame < Time.frameCount);
-			pending.RemoveAll(p => p.frame < Time.frameCount);
-			foreach (var p in due) p.answer();
-		}
 	}
 }

@@ -56,7 +56,7 @@ namespace Soomla.Store {
 			var item = SoomlaStore.Find(itemId) as PurchasableVirtualItem;
 			if (item == null) throw new VirtualItemNotFoundException(itemId);
 			Debug.Log("Store: market purchase of " + itemId + " cancelled (no payment)");
-			StoreEvents.Later(() => { if (StoreEvents.OnMarketPurchaseCancelled != null) StoreEvents.OnMarketPurchaseCancelled(item); });
+			Engine.Later(() => { if (StoreEvents.OnMarketPurchaseCancelled != null) StoreEvents.OnMarketPurchaseCancelled(item); });
 		}
 
 		/// <summary>For tests only: sets the balance of a catalogue item and raises its
@@ -71,7 +71,7 @@ namespace Soomla.Store {
 		}
 	}
 
-	/// <summary>The store's events, and the object that delivers its answers a frame after the call.</summary>
+	/// <summary>The store's events; answers come a frame after the call.</summary>
 	public class StoreEvents : MonoBehaviour {
 		public delegate void Action();
 
@@ -81,25 +81,5 @@ namespace Soomla.Store {
 		public static System.Action<PurchasableVirtualItem> OnMarketPurchaseCancelled;
 		public static Action OnBillingNotSupported;
 		public static System.Action<int> OnUnexpectedStoreError;
-
-		static StoreEvents instance;
-		static readonly List<(int frame, System.Action answer)> pending = new List<(int, System.Action)>();
-
-		internal static void Later(System.Action answer) {
-			if (instance == null) {
-				pending.Clear(); // answers due to a holder that was destroyed are lost with it
-				var holder = new GameObject("StoreEvents");
-				DontDestroyOnLoad(holder);
-				instance = holder.AddComponent<StoreEvents>();
-			}
-			pending.Add((Time.frameCount, answer));
-		}
-
-		/// <summary>Delivers the answers to calls made in earlier frames.</summary>
-		public void Update() {
-			var due = pending.FindAll(p => p.frame < Time.frameCount);
-			pending.RemoveAll(p => p.frame < Time.frameCount);
-			foreach (var p in due) p.answer();
-		}
 	}
 }

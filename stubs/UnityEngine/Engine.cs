@@ -16,6 +16,7 @@ namespace UnityEngine {
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 		internal static List<Invocation> invokes = new List<Invocation>();
+		static List<KeyValuePair<int, Action>> answers = new List<KeyValuePair<int, Action>>();
 		static List<MonoBehaviour> sceneBuild;
 		static string pendingLevel;
 		static float fixedTime;
@@ -33,7 +34,7 @@ namespace UnityEngine {
 		/// Back to a new process: no objects, time 0, PlayerPrefs read again from their file.
 		public static void Reset() {
 			foreach (GameObject g in objects.ToArray()) g.DestroyNow();
-			objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear();
+			objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); answers.Clear();
 			Log.Clear(); Exceptions.Clear(); Resources.cache.Clear(); ArrayLengths.Clear();
 			pendingLevel = null; QuitRequested = false; fixedTime = 0;
 			Time.time = 0; Time.frameCount = 0;
@@ -280,6 +281,8 @@ namespace UnityEngine {
 			foreach (MonoBehaviour b in Live())
 				if (b && b.awoken && !b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
 			Each("Update");
+			foreach (var a in answers.ToArray())
+				if (a.Key < Time.frameCount) { answers.Remove(a); a.Value(); }
 			foreach (Invocation i in invokes.ToArray())
 				if (i.at <= Time.time + 1e-6f) {
 					invokes.Remove(i);
@@ -305,6 +308,9 @@ namespace UnityEngine {
 		}
 
 		internal static void RequestLevel(string name) { pendingLevel = name; }
+
+		/// An outside service's answer to a call, delivered in the next frame, as such services answer later.
+		internal static void Later(Action answer) { answers.Add(new KeyValuePair<int, Action>(Time.frameCount, answer)); }
 
 		/// Tells every script that the application gained or lost focus, or is quitting.
 		public static void Broadcast(string method, params object[] args) {
