@@ -719,7 +719,8 @@ public partial class BoxColtroller : MonoBehaviour
 		// After restoring, the dialog that was open before leaving the scene is shown again.
 		if(gameStatus == GAME_FALE)
 		{
-			if(stepsCount >= stepCountEdge)
+			failedOutOfMoves = currentSceneState.failedOutOfMoves;
+			if(failedOutOfMoves)
 				showOutOfMovesDialog();
 			else
 				showFailDialog();
@@ -1577,8 +1578,8 @@ public partial class BoxColtroller : MonoBehaviour
 				faleType = SIMPLE_FALE;
 				faleFromBlockType = EMPTY_AREA;
 			}
-			// A standing full block breaks a wood tile; small blocks may rest on it.
-			if (value == WOOD_ELEMENT && !smallBoxesMode) {
+			// A standing full block breaks a wood tile, a rune on it or not; small blocks may rest on it.
+			if ((value == WOOD_ELEMENT || value == WOOD_ELEMENT_WITH_CRYSTAL) && !smallBoxesMode) {
 				gameStatus = GAME_FALE;
 				faleType = SIMPLE_FALE;
 				destroyWood = "wood" + px + "_" + py;
@@ -1776,6 +1777,7 @@ public partial class BoxColtroller : MonoBehaviour
 	public virtual void addMorePower(bool isSaveToDatabase)
 	{
 		powerUpAddedCount += 5;
+		failedOutOfMoves = false;
 		setStepsCount (stepsCount);
 			
 		setAchievePosition ();
@@ -1977,8 +1979,9 @@ public partial class BoxColtroller : MonoBehaviour
 		this.setStepsCount (stepsCount -= 1);
 
 		// An undo costs one use and one step; only one level of undo exists, so the button locks
-		// until the next move.
-		undoCount--;
+		// until the next move. The teaching dialog's undo (unsaved, outside the tutorial) is free.
+		if(saveToDB || isTutorialScene)
+			undoCount--;
 		if(saveToDB)
 			Utils.saveUndoCount(undoCount);
 		undoCountText.text = string.Empty + undoCount;
@@ -2458,6 +2461,7 @@ public partial class BoxColtroller : MonoBehaviour
 		currentSceneState.powerUpAddedCount = this.powerUpAddedCount;
 		currentSceneState.runeCollectedCount = this.runeCollectedCount;
 		currentSceneState.gameStatus = this.gameStatus;
+		currentSceneState.failedOutOfMoves = this.failedOutOfMoves;
 
 		currentSceneState.stepsFromStart = this.stepsFromStart;
 		currentSceneState.isLevelRestarted = this.isLevelRestarted;
@@ -2482,13 +2486,15 @@ public partial class BoxColtroller : MonoBehaviour
 		if(!isCompleteNewLevel && !LevelMarker.isLevelMarkerPassed(levelToLoad, markerToLoad))
 			isCompleteNewLevel = true;
 
+		// After a hint the level restarts in afterWinAction, which clears isPlayHowTo.
+		bool isHintWin = this.isPlayHowTo;
 		userInterfaceHelper.afterWinAction(stepNeedToAchivment, stepsCount, isPlayHowTo, powerUpAddedCount);
 
 		if(!isTutorialScene)
 		{
 			if(this.googleAnalytics != null)
 			{
-				if(this.isPlayHowTo)
+				if(isHintWin)
 				{
 					this.googleAnalytics.LogEvent(new EventHitBuilder()
 					                              .SetEventCategory(Utils.getStageName(levelToLoad))
@@ -3129,11 +3135,10 @@ public partial class BoxColtroller : MonoBehaviour
 					if(distance > 30)
 					{
 						// Atan2(x, y) + 180 maps a swipe to 0..360 degrees. Example: a swipe
-						// straight down (0, -50) gives 0 + 180 = 180, index 2, which is "up" in
-						// this camera's board space. A result of exactly 360 would give index 4,
-						// one past the table.
+						// straight up (0, 50) gives 0 + 180 = 180, index 2, "up"; straight down
+						// gives exactly 360, which wraps to index 0, "down".
 						angle = Mathf.Atan2(xx, yy) / Mathf.PI * 180 + 180;
-						directionSwitcher = (int)Mathf.Floor(angle / 90);
+						directionSwitcher = (int)Mathf.Floor(angle / 90) % 4;
 						
 						swipeOrientation = (string) directionsSwipes[directionSwitcher];
 						Debug.Log(xx + " " + yy + " " + distance + " " + angle);

@@ -29,6 +29,7 @@ public class SceneState {
 	public int prevStepsCount = new int();
 	public int prevStepCountEdge = new int();
 	public bool stepBackEnabled = new bool();
+	public bool failedOutOfMoves = new bool();
 	public SceneState prevSceneState;
 	/// <summary>
 	/// These object fields start null and have no fixed type.

@@ -634,6 +634,8 @@ public class TutorialInterface : AbsInterface
             CanvasGroup canvasGroup = tutorialDialogCanvasGroup;
             Transform localScale = tutorialDialogTransform;
             mainScript.restart(false);
+            // The move-11 message left Next disabled and wired to its own steps; paging comes back.
+            _Self_.startProcessButtonsContainer();
             isPrevButtonActive = false;
             localScale.localScale = dialogsScale * 0.8f;
             tutorialText.text = "You can do better!\nKeep mana level above the line when getting into portal.\nTry PowerUp action!";
@@ -767,7 +769,7 @@ public class TutorialInterface : AbsInterface
             buttons.prevButton = ((Button)(tutorialPrevButton.GetComponent(typeof(Button))));
             // The next/prev buttons lose the paging listeners here. startProcessButtonsContainer
             // restores OnNextPressed/OnPrevPressed, because it clears all listeners before adding
-            // them, whenever setupInitialDialogState runs.
+            // them, whenever setupInitialDialogState or the level-4 win check's message runs.
             buttons.nextButton.onClick.RemoveAllListeners();
             buttons.nextButton.onClick.AddListener(new PowerUpHintStepHandler(buttons, this).Invoke);
             buttons.prevButton.onClick.RemoveAllListeners();
@@ -1170,11 +1172,11 @@ public class TutorialInterface : AbsInterface
         if (!RuntimeServices.EqualityOperator(callable, null))
             if (RuntimeServices.UnboxBoolean(callable.Call(new object[0])))
                 return;
-        // After the last level there is nothing to load, so the tutorial flags are cleared and the
-        // closing dialog is shown instead.
+        // After the last level there is nothing to load, so the auto-play flag is cleared and the
+        // closing dialog is shown instead. The scene stays the tutorial's until the dialog's OK
+        // (or quit) leaves it, so the win is not reported as a level's.
         if (tutorialLevel + 1 >= tutorialMainInfo.Length)
         {
-            BoxColtroller.isTutorialScene = false;
             Utils.setAutoPlayTutorial(false);
             _Self_.showTutorialCompleteView();
             return;
@@ -1202,6 +1204,10 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void restoreInterfaceState()
     {
+        // A restart's own interface tweens are stopped, so the level's hiding rules hold after it.
+        HOTween.Kill(powerBarCanvasGroup);
+        HOTween.Kill(buttonContainerCanvasGroup);
+        HOTween.Kill(mainScript.RuneContainer.GetComponent(typeof(CanvasGroup)));
         mainScript.cheatButtonContainer.SetActive(true);
         mainScript.StepCounter.SetActive(true);
         HintButton.SetActive(true);
