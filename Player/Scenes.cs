@@ -29,7 +29,8 @@ public static partial class Scenes {
 	public static GameObject Obj(string name, params Type[] components) {
 		string[] path = name.Split('/');
 		GameObject go = Engine.Placeholder(path[path.Length - 1]);
-		if (path.Length > 1) go.transform.SetParent(GameObject.Find(string.Join("/", path, 0, path.Length - 1)).transform, false);
+		if (path.Length > 2) go.transform.SetParent(GameObject.Find(path[0]).transform.Find(string.Join("/", path, 1, path.Length - 2)), false);
+		else if (path.Length > 1) go.transform.SetParent(GameObject.Find(path[0]).transform, false);
 		foreach (Type t in components) go.AddComponent(t);
 		return go;
 	}

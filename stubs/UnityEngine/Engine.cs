@@ -68,6 +68,7 @@ namespace UnityEngine {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
 					Type ft = f.FieldType;
+					if (ft == typeof(string) && f.GetValue(b) == null) f.SetValue(b, "");
 					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) {
 						var arr = (System.Array)f.GetValue(b);
 						if (arr != null && arr.Length > 0) continue;

@@ -120,7 +120,7 @@ namespace UnityEngine {
 				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
 				foreach (GameObject root in Engine.objects.ToArray())
 					if (root && root.transform.parent == null && root.name == parts[0] && root.activeInHierarchy) {
-						Transform t = root.transform.Find(parts[1]);
+						Transform t = root.transform.Find(parts[1], false);
 						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 					}
 				return null;
@@ -229,12 +229,14 @@ namespace UnityEngine {
 			return children[index];
 		}
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public Transform Find(string path) {
+		public Transform Find(string path) { return Find(path, true); }
+		/// GameObject.Find looks a path up without making placeholder children.
+		internal Transform Find(string path, bool makePlaceholders) {
 			Transform t = this;
 			foreach (string part in path.Split('/')) {
 				Transform next = t.children.FirstOrDefault(c => c.name == part);
 				if (next == null) {
-					if (!t.gameObject.placeholder) return null;
+					if (!t.gameObject.placeholder || !makePlaceholders) return null;
 					next = new GameObject(part, true, t.gameObject.isAsset).transform;
 					next.SetParent(t, false);
 				}
