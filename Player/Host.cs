@@ -67,11 +67,13 @@ public static class Host {
 	}
 
 	/// A finger (and the mouse) from the centre of the screen, 200 pixels in the direction.
-	public static void Swipe(string direction) {
-		var c = new Vector2(Screen.width / 2f, Screen.height / 2f);
+	public static void Swipe(string direction) { Swipe(direction, new Vector2(Screen.width / 2f, Screen.height / 2f)); }
+
+	/// The same from the given point of the screen.
+	public static void Swipe(string direction, Vector2 from) {
 		Vector2 d = direction == "up" ? new Vector2(0, 200) : direction == "down" ? new Vector2(0, -200)
 			: direction == "left" ? new Vector2(-200, 0) : new Vector2(200, 0);
-		Drag(c, c + d);
+		Drag(from, from + d);
 	}
 
 	public static void Drag(Vector2 from, Vector2 to) {

@@ -58,14 +58,9 @@ public class GameSceneTests : GameTest {
 	void Roll(params string[] moves) {
 		foreach (string move in moves) {
 			Settle();
-			Vector2 from = game.mCamera.WorldToScreenPoint(game.boxPositionGizmo.transform.position);
-			Host.Drag(from, from + Offset(move));
+			Host.Swipe(move, game.mCamera.WorldToScreenPoint(game.boxPositionGizmo.transform.position));
 		}
 		Settle();
-	}
-
-	static Vector2 Offset(string move) {
-		return move == "up" ? new Vector2(0, 200) : move == "down" ? new Vector2(0, -200) : move == "left" ? new Vector2(-200, 0) : new Vector2(200, 0);
 	}
 
 	/// Plays moves [from, to) of the level's walkthrough: the swipes, and the swap button for 32.

@@ -74,8 +74,7 @@ public class TutorialTests : GameTest, IDisposable {
 	void Roll(params string[] moves) {
 		foreach (string move in moves) {
 			Settle();
-			Vector2 from = game.mCamera.WorldToScreenPoint(game.boxPositionGizmo.transform.position);
-			Host.Drag(from, from + (move == "up" ? new Vector2(0, 200) : move == "down" ? new Vector2(0, -200) : move == "left" ? new Vector2(-200, 0) : new Vector2(200, 0)));
+			Host.Swipe(move, game.mCamera.WorldToScreenPoint(game.boxPositionGizmo.transform.position));
 		}
 		Settle();
 	}
