@@ -74,21 +74,13 @@ public class GameSceneTests : GameTest {
 		Settle();
 	}
 
-	/// The active object at that path, or null (looked up without making missing children, as the
-	/// engine stand-in's placeholders would).
-	static GameObject At(string path) {
-		string[] parts = path.Split('/');
-		Transform t = GameObject.Find(parts[0]) == null ? null : GameObject.Find(parts[0]).transform;
-		for (int i = 1; t != null && i < parts.Length; i++) t = t.Cast<Transform>().FirstOrDefault(c => c.name == parts[i]);
-		return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-	}
-	static bool Active(string path) { return At(path) != null; }
-	static string TextAt(string path) { return At(path).GetComponent<Text>().text; }
+	static bool Active(string path) { return GameObject.Find(path) != null; }
+	static string TextAt(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 	/// A container of the end view on screen: active, and the view open.
-	static bool Showing(string container) { return Active(container) && At(End).transform.localScale.x > 0; }
+	static bool Showing(string container) { return Active(container) && GameObject.Find(End).transform.localScale.x > 0; }
 	Vector2 Cell { get { return game.boxPoistion; } }
 	int Tile(int row, int column) { return game.getFieldVal(row, column); }
-	static float Height(string name) { return At("Level/" + name).transform.position.y; }
+	static float Height(string name) { return GameObject.Find("Level/" + name).transform.position.y; }
 	AudioSource[] Sounds() { return game.sounds.Cast<AudioSource>().ToArray(); }
 	static int Coins { get { return CurrencyManager.getInstance().getCurrentCurrency(); } }
 	static int Lives { get { return CurrencyManager.getInstance().getLifes(); } }
@@ -230,7 +222,7 @@ public class GameSceneTests : GameTest {
 		Assert.True(game.smallBoxesMode);
 		Assert.False(game.box.renderer.enabled);
 		Assert.True(game.smallBox1.renderer.enabled && game.smallBox2.renderer.enabled);
-		Assert.Equal(1, At(UI + "/SwapBoxesButton").GetComponent<Image>().color.a);
+		Assert.Equal(1, GameObject.Find(UI + "/SwapBoxesButton").GetComponent<Image>().color.a);
 		Assert.Equal(new Vector2(0, 6), Cell);
 		Walk(7, 10);
 		Assert.Equal(new Vector2(3, 6), Cell);
@@ -241,7 +233,7 @@ public class GameSceneTests : GameTest {
 		Assert.True(game.box.renderer.enabled);
 		Assert.Equal(new Vector2(3, 6.5f), Cell);
 		Engine.Run(0.5f);
-		Assert.Equal(0, At(UI + "/SwapBoxesButton").GetComponent<Image>().color.a);
+		Assert.Equal(0, GameObject.Find(UI + "/SwapBoxesButton").GetComponent<Image>().color.a);
 		Walk(13);
 		Assert.Equal(BoxColtroller.GAME_WIN, game.gameStatus);
 		NoExceptions();
@@ -446,8 +438,8 @@ public class GameSceneTests : GameTest {
 		Assert.False(Showing(Pause));
 
 		Host.Click(UI + "/BackButton");
-		At(Pause + "/SoundsToggle").GetComponent<Toggle>().isOn = false;
-		At(Pause + "/MusicToggle").GetComponent<Toggle>().isOn = false;
+		GameObject.Find(Pause + "/SoundsToggle").GetComponent<Toggle>().isOn = false;
+		GameObject.Find(Pause + "/MusicToggle").GetComponent<Toggle>().isOn = false;
 		Host.Click(Pause + "/ResumeButton");
 		Engine.Run(1.5f);
 		Assert.False(Utils.isSoundActive() || Utils.isMusicActive());
@@ -455,7 +447,7 @@ public class GameSceneTests : GameTest {
 		Open(0, 0);
 		Assert.True(game.backgroundMusic.mute && Sounds().All(a => a.mute));
 		Host.Click(UI + "/BackButton");
-		Assert.False(At(Pause + "/SoundsToggle").GetComponent<Toggle>().isOn || At(Pause + "/MusicToggle").GetComponent<Toggle>().isOn);
+		Assert.False(GameObject.Find(Pause + "/SoundsToggle").GetComponent<Toggle>().isOn || GameObject.Find(Pause + "/MusicToggle").GetComponent<Toggle>().isOn);
 		NoExceptions();
 	}
 
