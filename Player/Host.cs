@@ -27,6 +27,12 @@ public static class Host {
 				Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
 			}
 		}
+		Quit();
+	}
+
+	/// The app loses focus, then quits, as on a phone.
+	public static void Quit() {
+		Engine.Broadcast("OnApplicationFocus", false);
 		Engine.Broadcast("OnApplicationQuit");
 	}
 
@@ -52,18 +58,45 @@ public static class Host {
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	/// The active texts, that is the screen.
+	/// The texts a player sees: active, not clear, and under no zero scale or transparent CanvasGroup.
 	public static string[] Texts() {
-		return UnityEngine.Object.FindObjectsOfType(typeof(Text)).Cast<Text>().Where(t => t.text.Length > 0)
+		return UnityEngine.Object.FindObjectsOfType(typeof(Text)).Cast<Text>().Where(t => t.text.Length > 0 && Shown(t))
 			.Select(t => t.name + ": " + t.text).ToArray();
 	}
 
-	/// Presses the Button on the object at that path, then runs a frame.
+	static bool Shown(Text text) {
+		if (text.color.a <= 0) return false;
+		for (Transform t = text.transform; t != null; t = t.parent)
+			if (t.localScale.x == 0 || t.localScale.y == 0 || t.gameObject.GetComponents<CanvasGroup>().Any(g => g.alpha <= 0)) return false;
+		return true;
+	}
+
+	/// What a tap on the object at that path does: presses its Button, flips its Toggle, or else
+	/// taps it, the ray casts answering with it; then runs a frame.
 	public static void Click(string path) {
 		GameObject go = GameObject.Find(path);
 		if (go == null) { Console.WriteLine("no object " + path); return; }
-		go.GetComponent<Button>().Press();
+		Button button = go.GetComponents<Button>().FirstOrDefault();
+		Toggle toggle = go.GetComponents<Toggle>().FirstOrDefault();
+		if (button != null) button.Press();
+		else if (toggle != null) { if (toggle.IsInteractable()) toggle.isOn = !toggle.isOn; }
+		else Tap(go);
 		Engine.Frame();
+	}
+
+	/// A finger (and the mouse) down and up at the centre of the screen, each in a frame with a fixed
+	/// step, as the scripts read touches in Update or FixedUpdate.
+	static void Tap(GameObject go) {
+		Vector2 at = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		Engine.Tapped = go;
+		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended }) {
+			while (!Engine.FixedStepDue) Engine.Frame();
+			Input.AddTouch(at, Vector2.zero, phase);
+			Input.SetMouse(at, phase == TouchPhase.Began, phase == TouchPhase.Began, phase == TouchPhase.Ended);
+			Engine.Frame();
+		}
+		Input.SetMouse(at, false, false, false);
+		Engine.Tapped = null;
 	}
 
 	/// A finger (and the mouse) from the centre of the screen, 200 pixels in the direction.

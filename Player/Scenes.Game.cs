@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class Scenes {
@@ -47,6 +46,8 @@ public static partial class Scenes {
 		game.cheatButtonContainer = Obj(ui + "/ButtonsContainer", typeof(CanvasGroup));
 		game.UndoBtn = GameButton(ui + "/ButtonsContainer/Undo", game.stepBack).GetComponent<Button>();
 		game.UndoBtn.gameObject.AddComponent<Image>();
+		// Locked until the first move, as restart() leaves it.
+		game.UndoBtn.interactable = false;
 		game.undoCountText = Obj(ui + "/ButtonsContainer/Undo/Text", typeof(Text)).GetComponent<Text>();
 		GameButton(ui + "/ButtonsContainer/Hint", game.showHowToComplite);
 		game.hintCountText = Obj(ui + "/ButtonsContainer/Hint/Text", typeof(Text)).GetComponent<Text>();
@@ -154,12 +155,5 @@ public static partial class Scenes {
 		game.fadeImage = Obj("Canvas/Fade", typeof(RawImage)).GetComponent<RawImage>();
 		game.fadeImage.color = Color.black;
 		TutorialObjects();
-	}
-
-	/// A button of the game scene that calls the given BoxColtroller method.
-	static GameObject GameButton(string path, UnityAction onClick) {
-		GameObject go = Obj(path, typeof(Button));
-		go.GetComponent<Button>().onClick.AddListener(onClick);
-		return go;
 	}
 }

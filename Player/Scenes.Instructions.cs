@@ -1,12 +1,14 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes {
 	/// The instructions: three tabs (tagged for the script's tap test, each with its "Image" mark)
-	/// over three pages, and the fade overlay.
+	/// over three pages, the event system that the tap test asks, and the fade overlay.
 	static void InstructionsScene() {
 		Camera();
+		Obj("EventSystem", typeof(EventSystem));
 		Instructions instructions = Obj("Instructions", typeof(Instructions)).GetComponent<Instructions>();
 		instructions.tabsContainer = Obj("Tabs");
 		Obj("Pages");

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 public static partial class Scenes {
 	/// The main menu: the fade overlays, the containers of the light rays and leaves, the menu music
-	/// (kept across scenes), the daily bonus, settings and quit dialogs, the free-coins offer and the
-	/// frame counter.
+	/// (kept across scenes), the play, settings and instructions buttons, the daily bonus, settings
+	/// and quit dialogs and the frame counter.
 	static void MainMenuScene() {
 		Camera();
 		GameObject music = Obj("Music", typeof(AudioSource), typeof(AudioSource), typeof(SingletonObject));
@@ -19,10 +19,9 @@ public static partial class Scenes {
 		menu.leafMainContainer = Obj("Leafs").transform;
 		menu.leafCrystalContainer = Obj("CrystalLeafs").transform;
 		menu.textShadow = Obj("TextShadow").transform;
-		menu.pressEffectImage = Obj("Play", typeof(Button)).transform.Find("PressEffect").gameObject;
-		Obj("Settings", typeof(Button));
-		Obj("Instructions", typeof(Button));
-		Obj("FreeCoins", typeof(Button), typeof(FreeCoinsScript));
+		menu.pressEffectImage = GameButton("Play", menu.openStagesScene).transform.Find("PressEffect").gameObject;
+		GameButton("Settings", menu.openSettingsDialog);
+		GameButton("Instructions", menu.openInstructions);
 		GameObject fps = Obj("FpsCounter", typeof(Text), typeof(FpsCounter));
 		fps.GetComponent<FpsCounter>().text = fps.GetComponent<Text>();
 		menu.spritesArray = Array.ConvertAll(new[] { "power_up", "undo", "hint", "skip_level", "render" }, n => new Sprite { name = n });
@@ -33,7 +32,7 @@ public static partial class Scenes {
 		for (int day = 1; day <= 4; day++) {
 			string slot = "BonusDialog/Bonuses/Bonus" + day;
 			Obj(slot);
-			Obj(slot + "/Container", typeof(Button)).GetComponent<Button>().interactable = false;
+			GameButton(slot + "/Container", menu.onRuneClick).GetComponent<Button>().interactable = false;
 			Obj(slot + "/Container/content", typeof(Animator), typeof(RuneScript)).GetComponent<RuneScript>().mainMenu = menu;
 			Obj(slot + "/Container/content/back");
 			Obj(slot + "/Container/content/icon");

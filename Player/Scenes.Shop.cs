@@ -59,11 +59,13 @@ public static partial class Scenes {
 		Engine.ArrayLengths["Shop.etherianCrystalsCardsSprites"] = 3;
 	}
 
-	/// A tab of the shop: its highlight under Images, and the TabItem that tells the shop.
+	/// A tab of the shop: its highlight and its tapped image (tagged for the shop's tap test) under
+	/// Images, and the TabItem that tells the shop.
 	static GameObject ShopTab(string path, Shop shop) {
 		GameObject tab = Obj(path, typeof(TabItem));
 		((TabItem)tab.GetComponent(typeof(TabItem))).listener = shop;
 		Obj(path + "/Images/ActiveImage").SetActive(false);
+		Obj(path + "/Images/Image", typeof(Image)).tag = "TabItem";
 		return tab;
 	}
 

@@ -6,7 +6,8 @@ using UnityEngine.UI;
 public static partial class Scenes {
 	/// The stage map: the background with its blinks, leaves, light rays and runes, the paged row
 	/// of stage cards (HorizontalLevelsMap moves its own object, the cards are built under it from
-	/// the card template), the title, the money counter, and the two dialogs of a locked stage.
+	/// the card template, a tap on a card starts its stage), the title, the back button, the money
+	/// counter, the free-coins offer, and the two dialogs of a locked stage.
 	static void StageMapScene() {
 		Camera();
 		Obj("EventSystem", typeof(EventSystem));
@@ -26,7 +27,7 @@ public static partial class Scenes {
 		Obj("Canvas/AllDrawObjects/StagesMap/Buttons");
 
 		// The card the stages are cloned from: its lock is hidden, and the open lock inside it too.
-		Obj("Canvas/StageCardTemplate");
+		Obj("Canvas/StageCardTemplate", typeof(EventTrigger)).GetComponent<EventTrigger>().onPointerClick.AddListener(mapObject.GetComponent<HorizontalLevelsMap>().startLevelFromUI);
 		GameObject cardLock = Obj("Canvas/StageCardTemplate/lockContainer");
 		Obj("Canvas/StageCardTemplate/lockContainer/lock_image", typeof(Image));
 		Obj("Canvas/StageCardTemplate/lockContainer/Image", typeof(Image));
@@ -34,9 +35,10 @@ public static partial class Scenes {
 		cardLock.SetActive(false);
 
 		Obj("Canvas/StageName", typeof(Image));
-		Obj("Canvas/BackButton", typeof(Button));
+		GameButton("Canvas/BackButton", mapObject.GetComponent<HorizontalLevelsMap>().backToMainMenu);
 		Obj("Canvas/MoneyContainer");
 		Obj("Canvas/MoneyContainer/MoneyText", typeof(Text));
+		GameButton("Canvas/FreeCoins", mapObject.GetComponent<HorizontalLevelsMap>().openShopForFreeCoins).AddComponent<FreeCoinsScript>();
 		GameObject shopDialog = StageMapDialog("Canvas/GoToShopDialog");
 		GameObject prevStageDialog = StageMapDialog("Canvas/UnlockPrevStageDialog");
 		Obj("Canvas/FadeImage", typeof(Image));

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class Scenes {
@@ -32,6 +33,13 @@ public static partial class Scenes {
 		if (path.Length > 2) go.transform.SetParent(GameObject.Find(path[0]).transform.Find(string.Join("/", path, 1, path.Length - 2)), false);
 		else if (path.Length > 1) go.transform.SetParent(GameObject.Find(path[0]).transform, false);
 		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	/// A button of the scene that calls the given script method, as the scene wired it.
+	static GameObject GameButton(string path, UnityAction onClick) {
+		GameObject go = Obj(path, typeof(Button));
+		go.GetComponent<Button>().onClick.AddListener(onClick);
 		return go;
 	}
 

@@ -262,6 +262,11 @@ public class GameSceneTests : GameTest {
 	// Job 6: the undo.
 	[Fact]
 	public void UndoTakesBackOneMoveAndSpendsAnUndoWithNoneLeftTheShopIsOffered() {
+		// Locked before the first move.
+		Open(0, 0);
+		Engine.Run(1.5f);
+		Host.Click(UI + "/ButtonsContainer/Undo");
+		Assert.Equal(3, Utils.getUndoCount());
 		Open(0, 4);
 		Roll("right", "up");
 		Assert.Equal(BoxColtroller.OPENED_LEFT_BRIDGE, Tile(1, 4));
@@ -437,9 +442,13 @@ public class GameSceneTests : GameTest {
 		Engine.Run(0.5f);
 		Assert.False(Showing(Pause));
 
+		// The pause menu locks the interface behind it: the hint doesn't run.
 		Host.Click(UI + "/BackButton");
-		GameObject.Find(Pause + "/SoundsToggle").GetComponent<Toggle>().isOn = false;
-		GameObject.Find(Pause + "/MusicToggle").GetComponent<Toggle>().isOn = false;
+		Host.Click(UI + "/ButtonsContainer/Hint");
+		Assert.Equal(1, Utils.getHintCount());
+		Engine.Run(1.1f);
+		Host.Click(Pause + "/SoundsToggle");
+		Host.Click(Pause + "/MusicToggle");
 		Host.Click(Pause + "/ResumeButton");
 		Engine.Run(1.5f);
 		Assert.False(Utils.isSoundActive() || Utils.isMusicActive());
@@ -480,6 +489,7 @@ public class GameSceneTests : GameTest {
 		Settle();
 		Roll("up");
 		Host.Click(UI + "/BackButton");
+		Engine.Run(1.1f);
 		Host.Click(Pause + "/MainButtonsContainer/InstractionButton");
 		Engine.Run(1.1f);
 		Assert.Equal("instractions", Application.loadedLevelName);

@@ -39,7 +39,7 @@ public class LivesTests : GameTest {
 		Assert.Equal("1500/1500", Shown("LifesCount"));
 		Assert.Equal(215, Width());
 
-		Host.Execute("call LevelsMap.startLevelFromUI 0 0");
+		Host.Click("Map3D/LevelMap3D/ButtonsContainer/0/ButtonElementsConatiner/BackGround");
 		float spent = Time.time;
 		Assert.Equal(1400, Lifes());
 		Assert.Equal("1400/1500", Shown("LifesCount"));
@@ -112,6 +112,14 @@ public class LivesTests : GameTest {
 		Engine.Run(0.6f);
 		Assert.Equal(215, Width());
 		NoExceptions();
+	}
+
+	[Fact]
+	public void QuittingWithLivesMissingSchedulesTheNotification() {
+		OpenLevelMap();
+		CurrencyManager.getInstance().SpendLife(100);
+		Host.Quit();
+		Assert.EndsWith("Etherian Crystals restored!, 1200)", Notification());
 	}
 
 	/// The saved leaving time moved back, as if the player had been away that long.

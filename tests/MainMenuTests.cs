@@ -90,12 +90,15 @@ public class MainMenuTests : GameTest {
 		Assert.False(ok.interactable);
 		Assert.False(Revealed(1));
 		Assert.True(Slot(1).Find("Container").GetComponent<Button>().interactable);
+		// On the screen: the four days, and no award before the rune reveals it.
+		Assert.Equal(4, Host.Texts().Count(t => t.StartsWith("Text: ")));
 
-		Host.Call("MainMenu.onRuneClick");
+		Host.Click("BonusDialog/Bonuses/Bonus1/Container");
 		Assert.Equal("RuneAnim", Slot(1).Find("Container/content").GetComponent<Animator>().currentState);
 		Host.Call("RuneScript.OnAnimationComplete");
 		Engine.Run(0.6f);
 		Assert.True(Revealed(1));
+		Assert.Equal(5, Host.Texts().Count(t => t.StartsWith("Text: ")));
 		Assert.True(ok.interactable);
 		Host.Click("BonusDialog/Buttons/Ok");
 		Assert.Null(At("BonusDialog"));
@@ -148,9 +151,8 @@ public class MainMenuTests : GameTest {
 	public void SettingsSwitchTheMusicLiveOkSavesAndCancelRestores() {
 		Utils.appOpened();
 		ToMenu();
-		Host.Call("MainMenu.openSettingsDialog");
-		MusicToggle().isOn = false;
-		Engine.Frame();
+		Host.Click("Settings");
+		Host.Click("SettingsDialog/MusicToggle");
 		Assert.False(Music().isPlaying);
 		Assert.Equal(0, Music().volume);
 		Host.Click("SettingsDialog/Buttons/Cancel");
@@ -158,25 +160,24 @@ public class MainMenuTests : GameTest {
 		Assert.True(Music().isPlaying);
 		Assert.True(Utils.isMusicActive());
 
-		Host.Call("MainMenu.openSettingsDialog");
-		MusicToggle().isOn = false;
-		At("SettingsDialog/SoundsToggle").GetComponent<Toggle>().isOn = false;
+		Host.Click("Settings");
+		Host.Click("SettingsDialog/MusicToggle");
+		Host.Click("SettingsDialog/SoundsToggle");
 		Host.Click("SettingsDialog/Buttons/Ok");
 		Assert.False(Utils.isMusicActive());
 		Assert.False(Utils.isSoundActive());
 		Assert.Null(At("SettingsDialog"));
 
 		// Back in the menu from another scene, the music that plays on is the one the toggle switches.
-		Host.Call("MainMenu.openInstructions");
+		Host.Click("Instructions");
 		Engine.Run(1.1f);
 		Host.Execute("key Escape");
 		Engine.Run(1.1f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.False(Music().isPlaying);
-		Host.Call("MainMenu.openSettingsDialog");
+		Host.Click("Settings");
 		Assert.False(MusicToggle().isOn);
-		MusicToggle().isOn = true;
-		Engine.Frame();
+		Host.Click("SettingsDialog/MusicToggle");
 		Assert.True(Music().isPlaying);
 		Assert.Equal(0.25f, Music().volume);
 		NoExceptions();
@@ -191,8 +192,8 @@ public class MainMenuTests : GameTest {
 		Host.Call("RuneScript.OnAnimationComplete");
 		Host.Click("BonusDialog/Buttons/Ok");
 
-		Host.Call("MainMenu.openSettingsDialog");
-		MusicToggle().isOn = false;
+		Host.Click("Settings");
+		Host.Click("SettingsDialog/MusicToggle");
 		Host.Execute("key Escape");
 		Assert.Null(At("SettingsDialog"));
 		Assert.Null(At("QuitDialog"));
@@ -213,7 +214,7 @@ public class MainMenuTests : GameTest {
 	public void PlayOpensTheFirstLevelOnTheFirstRunAndTheStageMapAfterwards() {
 		Utils.appOpened();
 		ToMenu();
-		Host.Call("MainMenu.openStagesScene");
+		Host.Click("Play");
 		NoExceptions();
 		Engine.Run(1.1f);
 		Assert.Equal("mainScene", Application.loadedLevelName);
@@ -221,7 +222,7 @@ public class MainMenuTests : GameTest {
 
 		Relaunch(0);
 		ToMenu();
-		Host.Call("MainMenu.openStagesScene");
+		Host.Click("Play");
 		Engine.Run(1.1f);
 		Assert.Equal("horizontal-levels-map", Application.loadedLevelName);
 	}
@@ -232,7 +233,7 @@ public class MainMenuTests : GameTest {
 		ToMenu();
 		AudioSource music = Music();
 		int plays = music.playCount;
-		Host.Call("MainMenu.openInstructions");
+		Host.Click("Instructions");
 		Engine.Run(1.1f);
 		Assert.Equal("instractions", Application.loadedLevelName);
 		Assert.True(music.isPlaying);
@@ -240,7 +241,7 @@ public class MainMenuTests : GameTest {
 		Assert.Null(At("Pages/Page2"));
 		Assert.NotNull(At("Tabs/Tab1/Image"));
 		foreach (int tab in new[] { 3, 2 }) {
-			At("Tabs/Tab" + tab).GetComponent<TabItem>().OnClick();
+			Host.Click("Tabs/Tab" + tab);
 			Assert.NotNull(At("Pages/Page" + tab));
 			Assert.NotNull(At("Tabs/Tab" + tab + "/Image"));
 			Assert.Equal(1, Enumerable.Range(1, 3).Count(i => At("Pages/Page" + i) != null));
@@ -253,20 +254,6 @@ public class MainMenuTests : GameTest {
 		Assert.Same(music, Music());
 		Assert.True(music.isPlaying);
 		Assert.Equal(plays, music.playCount);
-		NoExceptions();
-	}
-
-	[Fact]
-	public void TheFreeCoinsOfferIsHiddenOnceASocialPostWasMade() {
-		Utils.appOpened();
-		ToMenu();
-		Engine.Frame();
-		Assert.NotNull(At("FreeCoins"));
-		Utils.postedToFacebook();
-		Relaunch(0);
-		ToMenu();
-		Engine.Frame();
-		Assert.Null(At("FreeCoins"));
 		NoExceptions();
 	}
 }

@@ -27,12 +27,12 @@ public class MapTests : GameTest {
 	static string CardText(int stage, string path) { return Card(stage).transform.Find(path).GetComponent<Text>().text; }
 	static bool CardLocked(int stage) { return Card(stage).transform.Find("lockContainer").gameObject.activeSelf; }
 	static float MapX() { return Live<HorizontalLevelsMap>().transform.localPosition.x; }
-	static void TapCard(int stage) { Host.Execute("call HorizontalLevelsMap.startLevelFromUI " + stage); }
+	static void TapCard(int stage) { Host.Click("Canvas/AllDrawObjects/StagesMap/Buttons/" + stage); }
 	static bool Shown(string path) { return GameObject.Find(path) != null; }
 
 	static LevelMarker Marker(int i) { return Live<LevelsMap>().levels3DMarkers[i]; }
 	static bool MarkerLockShown(int i) { return Marker(i).GetMarkerButton().transform.Find("LockContainer").gameObject.activeSelf; }
-	static void TapMarker(int stage, int marker) { Host.Execute("call LevelsMap.startLevelFromUI " + stage + " " + marker); }
+	static void TapMarker(int marker) { Host.Click("Map3D/LevelMap3D/ButtonsContainer/" + marker + "/ButtonElementsConatiner/BackGround"); }
 	static bool TutorialMarkerShown() { return Live<LevelsMap>().buttons3DContainer.Cast<Transform>().Any(t => t.name == "-100"); }
 	static int AdRequests() { return Engine.Log.Count(l => l == "Ads: no interstitial available"); }
 
@@ -105,14 +105,14 @@ public class MapTests : GameTest {
 	}
 
 	[Fact]
-	public void StageMapSwipesBackToTheMenuAndToTheShopAndReturnsToTheCentredStage() {
+	public void StageMapSwipesOffersFreeCoinsInTheShopAndGoesBackToTheMenu() {
 		Engine.LoadScene("horizontal-levels-map");
 		Engine.Run(0.5f);
 		Host.Swipe("left");
 		Engine.Run(0.5f);
 		Assert.Equal(-500, MapX());
 
-		Host.Execute("call HorizontalLevelsMap.openShopForFreeCoins");
+		Host.Click("Canvas/FreeCoins");
 		Engine.Run(1.2f);
 		Assert.Equal("shop", Application.loadedLevelName);
 		Assert.Equal(0, Utils.selectedShopTab);
@@ -120,7 +120,12 @@ public class MapTests : GameTest {
 		Engine.Run(0.1f);
 		Assert.Equal(-500, MapX());
 
-		Host.Execute("key Escape");
+		// The free-coins offer is gone once a social post was made.
+		Utils.postedToFacebook();
+		Engine.LoadScene("horizontal-levels-map");
+		Engine.Run(0.1f);
+		Assert.False(Shown("Canvas/FreeCoins"));
+		Host.Click("Canvas/BackButton");
 		Engine.Run(1.2f);
 		Assert.Equal("mainMenu", Application.loadedLevelName);
 		NoExceptions();
@@ -143,7 +148,7 @@ public class MapTests : GameTest {
 
 		// A locked marker shakes with its sound and costs nothing.
 		Vector3 lockedAt = Marker(5).GetMarkerButton().transform.localPosition;
-		TapMarker(0, 5);
+		TapMarker(5);
 		Engine.Run(0.2f);
 		Assert.NotEqual(lockedAt, Marker(5).GetMarkerButton().transform.localPosition);
 		Assert.Equal(1, Live<LevelsMap>().sounds.GetComponents<AudioSource>()[5].playCount);
@@ -151,10 +156,10 @@ public class MapTests : GameTest {
 		Assert.Equal(lockedAt, Marker(5).GetMarkerButton().transform.localPosition);
 		Assert.Equal(1500, CurrencyManager.getInstance().getLifes());
 
-		TapMarker(0, 2);
+		TapMarker(2);
 		Assert.Equal(1400, CurrencyManager.getInstance().getLifes());
 		Assert.Equal("1400/1500", GameObject.Find("Canvas/Lifes/LifesCount").GetComponent<Text>().text);
-		TapMarker(0, 1);
+		TapMarker(1);
 		Engine.Run(2f);
 		Assert.Equal(1400, CurrencyManager.getInstance().getLifes());
 		Assert.Equal("mainScene", Application.loadedLevelName);
@@ -168,11 +173,14 @@ public class MapTests : GameTest {
 	public void WithoutLivesAMarkerOpensTheShopDialog() {
 		CurrencyManager.getInstance().setLifes(99);
 		OpenLevelMap(0);
-		TapMarker(0, 0);
+		TapMarker(0);
 		Assert.True(Shown("Canvas/GoToShopDialog"));
 		Assert.Equal("Start", GameObject.Find("Canvas/GoToShopDialog").GetComponent<Animator>().currentState);
 		Assert.Equal(99, CurrencyManager.getInstance().getLifes());
-		Host.Execute("call LevelsMap.openShopDialogSubmitted");
+		Host.Click("Canvas/GoToShopDialog/CancelButton");
+		Assert.False(Shown("Canvas/GoToShopDialog"));
+		TapMarker(0);
+		Host.Click("Canvas/GoToShopDialog/OkButton");
 		Engine.Run(1.2f);
 		Assert.Equal("shop", Application.loadedLevelName);
 		Assert.Equal(2, Utils.selectedShopTab);
@@ -183,7 +191,7 @@ public class MapTests : GameTest {
 	public void TheTutorialOpensFromTheFirstStageOnly() {
 		OpenLevelMap(0);
 		Assert.True(TutorialMarkerShown());
-		Host.Execute("call LevelsMap.openTutorial");
+		Host.Click("Map3D/LevelMap3D/ButtonsContainer/-100");
 		Engine.Run(1.2f);
 		Assert.Equal("mainScene", Application.loadedLevelName);
 		Assert.True(BoxColtroller.isTutorialScene);
@@ -231,7 +239,7 @@ public class MapTests : GameTest {
 		Engine.Run(4f);
 		Assert.Equal(LevelMarker.MarkerState.NEED_TO_PASSED, Marker(3).GetMarkerState());
 		Assert.Equal(1500, CurrencyManager.getInstance().getLifes());
-		TapMarker(0, 3);
+		TapMarker(3);
 		Engine.Run(2f);
 		Assert.Equal("mainScene", Application.loadedLevelName);
 		Assert.Equal(3, BoxColtroller.markerToLoad);
@@ -281,7 +289,7 @@ public class MapTests : GameTest {
 
 	// Job 5: the rate prompt, the interstitials, back, the shop.
 	[Fact]
-	public void TheRatePromptComesADayAfterTheFirstRunAndAfterNotNow() {
+	public void TheRatePromptComesADayAfterTheFirstRunAndAfterNotNowAndTheReviewPromptAtMarkerFive() {
 		OpenLevelMap(0);
 		Assert.Null(AndroidNativePopups.OpenDialogTitle);
 
@@ -300,6 +308,11 @@ public class MapTests : GameTest {
 		Utils.setFistRunTime(Utils.getTimeInMinutes() - 25 * 60);
 		OpenLevelMap(0);
 		Assert.Null(AndroidNativePopups.OpenDialogTitle);
+
+		// At marker 5 the rate plug-in shows its review prompt.
+		PassMarkers(0, 5);
+		OpenLevelMap(0);
+		Assert.True(Logged("HelpshiftRate: the review prompt is shown"));
 		NoExceptions();
 	}
 
@@ -336,14 +349,14 @@ public class MapTests : GameTest {
 		Assert.True(Shown("Canvas/GoToShopDialog"));
 		Host.Execute("key Escape");
 		Assert.False(Shown("Canvas/GoToShopDialog"));
-		Host.Execute("key Escape");
+		Host.Click("Canvas/BackButton");
 		Engine.Run(1.2f);
 		Assert.Equal("horizontal-levels-map", Application.loadedLevelName);
 		Assert.Equal(0, MapX());
 
 		TapCard(0);
 		Engine.Run(1.5f);
-		Host.Execute("call LevelsMap.openShopForFreeCoins");
+		Host.Click("Canvas/MoneyContainer");
 		Engine.Run(1.2f);
 		Assert.Equal("shop", Application.loadedLevelName);
 		Assert.Equal(0, Utils.selectedShopTab);

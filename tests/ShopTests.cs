@@ -21,12 +21,6 @@ public class ShopTests : GameTest {
 	static bool Shown(string path) { return GameObject.Find(path) != null; }
 	static string TextAt(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
-	/// A tap on a card: the shop's touch handling hands it to the card's ShopItem (the stand-in's
-	/// ray casts find nothing, so the test makes that last step).
-	static void Tap(string card) {
-		GameObject.Find(card).GetComponent<ShopItem>().OnClick();
-		Engine.Frame();
-	}
 
 	/// The market confirms a purchase of the item, as it would after a real payment.
 	static void MarketPurchase(string itemId) {
@@ -52,7 +46,7 @@ public class ShopTests : GameTest {
 		Assert.Equal(new[] { "3", "1", "3", "0" }, new[] { "Undo", "Hint", "PowerUp", "SkipLevel" }.Select(b => TextAt("Canvas/Buttons/" + b + "/Text")));
 		Assert.False(Dimmed());
 
-		GameObject.Find("Canvas/Tabs/Tab1").GetComponent<TabItem>().OnClick();
+		Host.Click("Canvas/Tabs/Tab1/Images/Image");
 		Assert.True(Shown(Coins));
 		Assert.False(Shown(Crystals) || Shown("Canvas/Tabs/Tab3/Images/ActiveImage"));
 		Assert.Equal("A PILE OF COINS", TextAt(Coins + "/3/Text"));
@@ -69,13 +63,13 @@ public class ShopTests : GameTest {
 	[Fact]
 	public void ActionsAreBoughtWithCoinsAndTooFewCoinsLeadToTheCoinsTab() {
 		OpenShop(1);
-		foreach (int card in new[] { 0, 3, 6, 9 }) Tap(Actions + "/" + card);
+		foreach (int card in new[] { 0, 3, 6, 9 }) Host.Click(Actions + "/" + card);
 		Assert.Equal(new[] { 4, 2, 4, 1 }, new[] { Utils.getUndoCount(), Utils.getHintCount(), Utils.getPowerUpCount(), Utils.getSkipLevelCount() });
 		Assert.Equal(new[] { "4", "2", "4", "1" }, new[] { "Undo", "Hint", "PowerUp", "SkipLevel" }.Select(b => TextAt("Canvas/Buttons/" + b + "/Text")));
 		Assert.Equal(0, CurrencyManager.getInstance().getCurrentCurrency());
 		Assert.Equal("0", TextAt("Canvas/Money/CoinsCount"));
 
-		Tap(Actions + "/1");
+		Host.Click(Actions + "/1");
 		Assert.Equal("Not enought coins.\nDo you want to get more?", TextAt("Canvas/BuyDialog/Text"));
 		Assert.Equal(4, Utils.getUndoCount());
 		Host.Click("Canvas/BuyDialog/OkButton");
@@ -88,11 +82,11 @@ public class ShopTests : GameTest {
 	[Fact]
 	public void TheNoCoinsDialogIsClosedByCancelOrTheBackKeyAndTheShopStays() {
 		OpenShop(1);
-		Tap(Actions + "/2");
+		Host.Click(Actions + "/2");
 		Host.Click("Canvas/BuyDialog/CancelButton");
 		Assert.False(Shown("Canvas/BuyDialog"));
 		Assert.True(Shown(Actions));
-		Tap(Actions + "/2");
+		Host.Click(Actions + "/2");
 		Host.Execute("key Escape");
 		Engine.Run(1.1f);
 		Assert.False(Shown("Canvas/BuyDialog"));
@@ -105,12 +99,12 @@ public class ShopTests : GameTest {
 	public void CrystalsAreBoughtWithCoins() {
 		OpenShop(2);
 		MarketPurchase("100_coins");
-		foreach (int card in new[] { 0, 1, 2 }) Tap(Crystals + "/" + card);
+		foreach (int card in new[] { 0, 1, 2 }) Host.Click(Crystals + "/" + card);
 		Assert.Equal(1500 + 500 + 1000 + 1500, CurrencyManager.getInstance().getLifes());
 		Assert.Equal("4500", TextAt("Canvas/Lifes/LifesCount"));
 		Assert.Equal(0, CurrencyManager.getInstance().getCurrentCurrency());
 		Assert.Equal("0", TextAt("Canvas/Money/CoinsCount"));
-		Tap(Crystals + "/0");
+		Host.Click(Crystals + "/0");
 		Assert.True(Shown("Canvas/BuyDialog"));
 		Assert.Equal(4500, CurrencyManager.getInstance().getLifes());
 		NoExceptions();
@@ -119,7 +113,7 @@ public class ShopTests : GameTest {
 	[Fact]
 	public void CoinPacksGoThroughTheStoreWhichDimsTheScreenUntilItAnswers() {
 		OpenShop(0);
-		GameObject.Find(Coins + "/3").GetComponent<ShopItem>().OnClick();
+		Host.Click(Coins + "/3");
 		Assert.True(Dimmed());
 		Engine.Run(1.1f);
 		Assert.True(Logged("market purchase of 100_coins cancelled"));
@@ -128,12 +122,13 @@ public class ShopTests : GameTest {
 
 		int coins = 20;
 		foreach (var pack in new[] { new { card = 3, id = "100_coins", amount = 100 }, new { card = 4, id = "250_coins", amount = 250 }, new { card = 5, id = "650_coins", amount = 650 } }) {
-			GameObject.Find(Coins + "/" + pack.card).GetComponent<ShopItem>().OnClick();
+			Host.Click(Coins + "/" + pack.card);
 			MarketPurchase(pack.id);
 			coins += pack.amount;
 			Assert.Equal(coins.ToString(), TextAt("Canvas/Money/CoinsCount"));
+			Engine.Run(0.3f);
 			Assert.Contains(Host.Texts(), t => t.EndsWith(": +" + pack.amount));
-			Engine.Run(1.6f);
+			Engine.Run(1.3f);
 			Assert.False(Dimmed());
 		}
 		Assert.Equal(20 + 100 + 250 + 650, CurrencyManager.getInstance().getCurrentCurrency());
@@ -143,7 +138,7 @@ public class ShopTests : GameTest {
 	[Fact]
 	public void WatchingAnAdIsReleasedWhenNoneIsAvailableAndItsAwardGivesTenCoins() {
 		OpenShop(0);
-		GameObject.Find(Coins + "/0").GetComponent<ShopItem>().OnClick();
+		Host.Click(Coins + "/0");
 		Assert.True(Dimmed());
 		Engine.Run(1.1f);
 		Assert.True(Logged("Ads: no video available"));
@@ -160,7 +155,7 @@ public class ShopTests : GameTest {
 		OpenShop(0);
 		int coins = 20;
 		foreach (var social in new[] { new { card = "1", provider = Provider.FACEBOOK }, new { card = "2", provider = Provider.TWITTER } }) {
-			GameObject.Find(Coins + "/" + social.card).GetComponent<ShopItem>().OnClick();
+			Host.Click(Coins + "/" + social.card);
 			Assert.True(Dimmed());
 			Engine.Run(1.1f);
 			Assert.True(Logged("login to " + social.provider + " failed"));
@@ -219,7 +214,7 @@ public class ShopTests : GameTest {
 	public void BackButtonOrKeyReturnsToTheStageMapThatOpenedTheShop() {
 		Engine.LoadScene("horizontal-levels-map");
 		Engine.Run(1.1f);
-		Host.Call("HorizontalLevelsMap.openShopForFreeCoins");
+		Host.Click("Canvas/FreeCoins");
 		Engine.Run(1.1f);
 		Assert.Equal("shop", Application.loadedLevelName);
 		Assert.True(Shown(Coins));

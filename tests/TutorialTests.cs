@@ -58,7 +58,7 @@ public class TutorialTests : GameTest, IDisposable {
 	void NextStep(int times = 1) {
 		for (int i = 0; i < times; i++) {
 			Host.Execute("key Escape");
-			Engine.Run(1.2f);
+			Engine.Run(1.6f);
 			Host.Click(Pause + "/MainButtonsContainer/NextStepButton(Clone)");
 			Engine.Run(2.5f);
 		}
@@ -85,7 +85,7 @@ public class TutorialTests : GameTest, IDisposable {
 		LevelsMap.currentLevel = 0;
 		Engine.LoadScene("levels-map");
 		Engine.Run(1.2f);
-		Host.Execute("call LevelsMap.openTutorial");
+		Host.Click("Canvas/TutorialButton");
 		Engine.Run(1.2f);
 		Assert.Equal("mainScene", Application.loadedLevelName);
 		game = Live<BoxColtroller>();
@@ -356,14 +356,14 @@ public class TutorialTests : GameTest, IDisposable {
 		Assert.Equal(0, game.cheatButtonContainer.GetComponent<CanvasGroup>().alpha);
 		Assert.Equal(1500, CurrencyManager.getInstance().getLifes());
 		Host.Execute("key Escape");
-		Engine.Run(1.2f);
+		Engine.Run(1.6f);
 		Assert.False(DialogShown());
 		Host.Click(Pause + "/ResumeButton");
 		Engine.Run(1.2f);
 		Assert.True(DialogShown());
 		Assert.False(game.InterfaceCanvasGroup.interactable);
 		Host.Execute("key Escape");
-		Engine.Run(1.2f);
+		Engine.Run(1.6f);
 		Host.Click(Pause + "/MainButtonsContainer/QuitTutorialButton(Clone)");
 		Engine.Run(1.2f);
 		Assert.Equal("horizontal-levels-map", Application.loadedLevelName);

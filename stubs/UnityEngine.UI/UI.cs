@@ -1,6 +1,6 @@
 // Stand-in for the game engine's UI system (UnityEngine.UI, UnityEngine.EventSystems,
 // UnityEngine.Events): the components keep their state, buttons and toggles call their
-// listeners; there is no layout or drawing, and UI ray casts find nothing.
+// listeners; there is no layout or drawing, and UI ray casts find only the object the host taps.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -45,8 +45,30 @@ namespace UnityEngine.EventSystems {
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get { return (EventSystem)Object.FindObjectOfType(typeof(EventSystem)); } }
 		public GameObject currentSelectedGameObject { get; private set; }
-		/// There is no layout, so nothing is under any point.
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+		/// There is no layout: the only object under the finger is the one the host taps.
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) {
+			raycastResults.Clear();
+			if (Engine.Tapped) raycastResults.Add(new RaycastResult { gameObject = Engine.Tapped });
+		}
+
+		/// A tap that ends on an object is a click of the nearest EventTrigger on it or above it.
+		void Update() {
+			if (!Engine.Tapped || Input.touchCount == 0 || Input.GetTouch(0).phase != TouchPhase.Ended) return;
+			for (Transform t = Engine.Tapped.transform; t != null; t = t.parent)
+				foreach (EventTrigger trigger in t.gameObject.GetComponents<EventTrigger>()) {
+					var e = new PointerEventData(this);
+					e.position = e.pressPosition = Input.GetTouch(0).position;
+					e.pointerPress = t.gameObject;
+					trigger.onPointerClick.Invoke(e);
+					return;
+				}
+		}
+	}
+
+	/// The scene's wiring of a click on an object with no Button to a script's method.
+	public class EventTrigger : MonoBehaviour {
+		public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+		public TriggerEvent onPointerClick = new TriggerEvent();
 	}
 }
 
@@ -91,13 +113,20 @@ namespace UnityEngine.UI {
 
 	public class Selectable : UIBehaviour {
 		public bool interactable = true;
+		/// Active, interactable, and no CanvasGroup on it or above it that locks it.
+		public bool IsInteractable() {
+			if (!interactable || !isActiveAndEnabled) return false;
+			for (Transform t = transform; t != null; t = t.parent)
+				foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>()) if (!g.interactable) return false;
+			return true;
+		}
 	}
 
 	public class Button : Selectable {
 		public class ButtonClickedEvent : Events.UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 		/// What a press does: the listeners, when the button is interactable.
-		public void Press() { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
+		public void Press() { if (IsInteractable()) onClick.Invoke(); }
 	}
 
 	public class Toggle : Selectable {

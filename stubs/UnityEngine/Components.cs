@@ -1,6 +1,6 @@
 // Stand-in for the game engine's built-in components and assets: renderers, meshes, materials,
 // textures with real pixels, cameras, lights, animators and audio keep their state; nothing is
-// drawn or played, and ray casts find nothing (there are no colliders).
+// drawn or played, and ray casts find only the object the host taps (there are no colliders).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -203,13 +203,11 @@ namespace UnityEngine {
 	}
 
 	public struct RaycastHit {
-		public Collider collider { get; set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Vector3 point { get; set; }
+		public Transform transform { get; set; }
 	}
 
 	public static class Physics {
-		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
+		/// The only object under the finger is the one the host taps.
+		public static RaycastHit[] RaycastAll(Ray ray) { return Engine.Tapped ? new[] { new RaycastHit { transform = Engine.Tapped.transform } } : new RaycastHit[0]; }
 	}
 }

@@ -29,6 +29,8 @@ namespace UnityEngine {
 		public static List<string> Log = new List<string>();
 		public static List<Exception> Exceptions = new List<Exception>();
 		public static bool QuitRequested;
+		/// The object the host taps: while it is set, ray casts answer with it, as a hit test would.
+		public static GameObject Tapped;
 		public static string ResourcesPath = Environment.GetEnvironmentVariable("GAME_RESOURCES") ?? Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		/// Back to a new process: no objects, time 0, PlayerPrefs read again from their file.
@@ -36,7 +38,7 @@ namespace UnityEngine {
 			foreach (GameObject g in objects.ToArray()) g.DestroyNow();
 			objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); answers.Clear();
 			Log.Clear(); Exceptions.Clear(); Resources.cache.Clear(); ArrayLengths.Clear();
-			pendingLevel = null; QuitRequested = false; fixedTime = 0;
+			pendingLevel = null; QuitRequested = false; Tapped = null; fixedTime = 0;
 			Time.time = 0; Time.frameCount = 0;
 			Application.loadedLevelName = null;
 			Input.Clear();
@@ -301,6 +303,9 @@ namespace UnityEngine {
 				LoadScene(level);
 			}
 		}
+
+		/// Whether the next frame runs a fixed step (where some scripts read touches).
+		public static bool FixedStepDue { get { return fixedTime + Time.fixedDeltaTime <= Time.time + 1f / 60f + 1e-6f; } }
 
 		/// Runs the frames of the given simulated time.
 		public static void Run(float seconds) {
