@@ -494,6 +494,19 @@ public class GameSceneTests : GameTest {
 		NoExceptions();
 	}
 
+	[Fact]
+	public void TheInstructionsBeforeTheFirstMoveReturnToTheLevel() {
+		Open(0, 0);
+		Host.Click(UI + "/BackButton");
+		Host.Click(Pause + "/MainButtonsContainer/InstractionButton");
+		Engine.Run(1.1f);
+		Host.Execute("key Escape");
+		Engine.Run(1.1f);
+		Joined();
+		Assert.True(Showing(Pause));
+		NoExceptions();
+	}
+
 	// Job 13: leaving the level.
 	[Fact]
 	public void LeavingForTheLevelMapTheNextLevelOrTheStageMenu() {

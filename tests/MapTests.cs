@@ -267,6 +267,21 @@ public class MapTests : GameTest {
 	}
 
 	[Fact]
+	public void AfterTheNewStageIsOpenedAWinLeftByTheMenuStartsNoLevel() {
+		PassMarkers(0, 12);
+		WinAndPressNext(0, 12, true);
+		Engine.Run(0.1f);
+		// The new stage's first level won, then the complete dialog's main-menu button.
+		LevelMarker.markLevelMarkerPassed(1, 0, 1);
+		LevelsMap.complitedMarkerNumber = 0;
+		OpenLevelMap(1);
+		Engine.Run(6f);
+		Assert.Equal("levels-map", Application.loadedLevelName);
+		Assert.Equal(1500, CurrencyManager.getInstance().getLifes());
+		NoExceptions();
+	}
+
+	[Fact]
 	public void TheLastStageFinishedGoesBackToItsCardWithNothingMoreToOpen() {
 		Utils.unlockStage2();
 		Utils.unlockStage3();
@@ -277,6 +292,18 @@ public class MapTests : GameTest {
 		Assert.Equal(-1000, MapX());
 		Assert.True(CardLocked(3));
 		NoExceptions();
+	}
+
+	// A 2048 x 4096 map image packed from two 2048 x 2048 halves (TextureHandler is in no scene).
+	[Fact]
+	public void TwoTexturesPackIntoOneWithTheSecondBelowTheFirst() {
+		Func<byte, Texture2D> half = red => { var t = new Texture2D(2048, 2048); t.SetPixels32(Enumerable.Repeat(new Color32(red, 0, 0, 255), 2048 * 2048).ToArray()); return t; };
+		TextureHandler handler = new GameObject("TextureHandler").AddComponent<TextureHandler>();
+		handler.textures = new[] { half(200), half(100) };
+		Texture2D packed = handler.getPackTexture();
+		Assert.Equal(new[] { 2048, 4096 }, new[] { packed.width, packed.height });
+		Color32[] pixels = packed.GetPixels32();
+		Assert.Equal(new byte[] { 100, 100, 200, 200 }, new[] { 0, 2048 * 2048 - 1, 2048 * 2048, pixels.Length - 1 }.Select(i => pixels[i].r));
 	}
 
 	// Job 5: the rate prompt, the interstitials, back, the shop.

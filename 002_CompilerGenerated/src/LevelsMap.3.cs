@@ -463,6 +463,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 			Utils.disableFirstLevelShow(currentLevel);
 			isShowVideo = true;
 			complitedMarkerNumber = -1;
+			autoPlayNewLevel = false;
 
 			// There is no next stage after the last one, so nothing is unlocked there.
 			if(currentLevel + 1 < pointIndexes.length)

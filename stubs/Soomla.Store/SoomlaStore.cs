@@ -1,9 +1,12 @@
 // Stand-in for the in-app store plug-in: the store answers unpaid. Every balance is 0, a market
 // purchase is cancelled (its event fires a frame after the call, as the market's answer would),
-// and restoring finds no purchases. Only a test sets a balance (StoreInventory.SetBalanceForTest)
-// or raises a purchase event (the StoreEvents fields are public).
+// and restoring finds no purchases. Only a test sets a balance (StoreInventory.SetBalanceForTest,
+// internal, seen by the tests' assembly) or raises a purchase event (the StoreEvents fields are
+// public; the host's call reaches methods only).
 using System.Collections.Generic;
 using UnityEngine;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
 
 namespace Soomla.Store {
 	public static class SoomlaStore {
@@ -61,7 +64,7 @@ namespace Soomla.Store {
 
 		/// <summary>For tests only: sets the balance of a catalogue item and raises its
 		/// balance-changed event, as the store does when a balance changes.</summary>
-		public static void SetBalanceForTest(string itemId, int balance) {
+		internal static void SetBalanceForTest(string itemId, int balance) {
 			var item = SoomlaStore.Find(itemId);
 			int added = balance - GetItemBalance(itemId);
 			balances[itemId] = balance;

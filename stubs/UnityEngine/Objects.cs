@@ -116,6 +116,7 @@ namespace UnityEngine {
 		}
 
 		public static GameObject Find(string name) {
+			if (name == null) return null;
 			if (name.Contains("/")) {
 				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
 				foreach (GameObject root in Engine.objects.ToArray())
