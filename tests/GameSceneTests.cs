@@ -507,12 +507,15 @@ public class GameSceneTests : GameTest {
 	[Fact]
 	public void TheInstructionsBeforeTheFirstMoveReturnToTheLevel() {
 		Open(0, 0);
+		Engine.Run(1.5f);
 		Host.Click(UI + "/BackButton");
+		Engine.Run(1.1f);
 		Host.Click(Pause + "/MainButtonsContainer/InstractionButton");
 		Engine.Run(1.1f);
 		Host.Execute("key Escape");
 		Engine.Run(1.1f);
 		Joined();
+		Engine.Run(1f);
 		Assert.True(Showing(Pause));
 		NoExceptions();
 	}
