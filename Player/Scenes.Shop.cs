@@ -13,8 +13,7 @@ public static partial class Scenes {
 		Obj("Canvas");
 		Shop shop = (Shop)Obj("Canvas/Shop", typeof(Shop)).GetComponent(typeof(Shop));
 		shop.MainCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
-		shop.backButton = Obj("Canvas/BackButton", typeof(Button));
-		shop.backButton.GetComponent<Button>().onClick.AddListener(shop.backToPreviousScene);
+		shop.backButton = GameButton("Canvas/BackButton", shop.backToPreviousScene);
 		shop.moneyContainer = Obj("Canvas/Money");
 		shop.coinsCountText = Obj("Canvas/Money/CoinsCount", typeof(Text));
 		shop.lifesTransform = Obj("Canvas/Lifes").transform;

@@ -23,11 +23,11 @@ public static partial class Scenes {
 		Obj("Canvas/TopLeafs");
 		Obj("Canvas/BottomLeafs");
 		Obj("Canvas/AllDrawObjects");
-		GameObject mapObject = Obj("Canvas/AllDrawObjects/StagesMap", typeof(HorizontalLevelsMap));
+		var map = Obj("Canvas/AllDrawObjects/StagesMap", typeof(HorizontalLevelsMap)).GetComponent<HorizontalLevelsMap>();
 		Obj("Canvas/AllDrawObjects/StagesMap/Buttons");
 
 		// The card the stages are cloned from: its lock is hidden, and the open lock inside it too.
-		Obj("Canvas/StageCardTemplate", typeof(EventTrigger)).GetComponent<EventTrigger>().onPointerClick.AddListener(mapObject.GetComponent<HorizontalLevelsMap>().startLevelFromUI);
+		Obj("Canvas/StageCardTemplate", typeof(EventTrigger)).GetComponent<EventTrigger>().onPointerClick.AddListener(map.startLevelFromUI);
 		GameObject cardLock = Obj("Canvas/StageCardTemplate/lockContainer");
 		Obj("Canvas/StageCardTemplate/lockContainer/lock_image", typeof(Image));
 		Obj("Canvas/StageCardTemplate/lockContainer/Image", typeof(Image));
@@ -35,15 +35,14 @@ public static partial class Scenes {
 		cardLock.SetActive(false);
 
 		Obj("Canvas/StageName", typeof(Image));
-		GameButton("Canvas/BackButton", mapObject.GetComponent<HorizontalLevelsMap>().backToMainMenu);
+		GameButton("Canvas/BackButton", map.backToMainMenu);
 		Obj("Canvas/MoneyContainer");
 		Obj("Canvas/MoneyContainer/MoneyText", typeof(Text));
-		GameButton("Canvas/FreeCoins", mapObject.GetComponent<HorizontalLevelsMap>().openShopForFreeCoins).AddComponent<FreeCoinsScript>();
+		GameButton("Canvas/FreeCoins", map.openShopForFreeCoins).AddComponent<FreeCoinsScript>();
 		GameObject shopDialog = StageMapDialog("Canvas/GoToShopDialog");
 		GameObject prevStageDialog = StageMapDialog("Canvas/UnlockPrevStageDialog");
 		Obj("Canvas/FadeImage", typeof(Image));
 
-		var map = mapObject.GetComponent<HorizontalLevelsMap>();
 		map.buttonsContainer = GameObject.Find("Canvas/AllDrawObjects/StagesMap/Buttons");
 		map.markerTemplate = GameObject.Find("Canvas/StageCardTemplate");
 		map.backgroundImage = GameObject.Find("Canvas/Background").GetComponent<Image>();
