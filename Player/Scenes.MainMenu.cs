@@ -33,7 +33,11 @@ public static partial class Scenes {
 			string slot = "BonusDialog/Bonuses/Bonus" + day;
 			Obj(slot);
 			GameButton(slot + "/Container", menu.onRuneClick).GetComponent<Button>().interactable = false;
-			Obj(slot + "/Container/content", typeof(Animator), typeof(RuneScript)).GetComponent<RuneScript>().mainMenu = menu;
+			GameObject content = Obj(slot + "/Container/content", typeof(Animator), typeof(RuneScript));
+			content.GetComponent<RuneScript>().mainMenu = menu;
+			// The rune clip's length is in the missing art; it ends with the event that reveals the award.
+			Animator rune = content.GetComponent<Animator>();
+			rune.endState = "RuneAnim"; rune.endLength = 1f; rune.endEvent = "OnAnimationComplete";
 			Obj(slot + "/Container/content/back");
 			Obj(slot + "/Container/content/icon");
 			Obj(slot + "/Container/content/Image", typeof(Animator)).GetComponent<Animator>().enabled = false;

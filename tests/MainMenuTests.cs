@@ -95,8 +95,10 @@ public class MainMenuTests : GameTest {
 
 		Host.Click("BonusDialog/Bonuses/Bonus1/Container");
 		Assert.Equal("RuneAnim", Slot(1).Find("Container/content").GetComponent<Animator>().currentState);
-		Host.Call("RuneScript.OnAnimationComplete");
-		Engine.Run(0.6f);
+		Engine.Run(0.9f);
+		Assert.False(Revealed(1));
+		Assert.False(ok.interactable);
+		Engine.Run(0.7f);
 		Assert.True(Revealed(1));
 		Assert.Equal(5, Host.Texts().Count(t => t.StartsWith("Text: ")));
 		Assert.True(ok.interactable);
@@ -189,7 +191,8 @@ public class MainMenuTests : GameTest {
 		Engine.Run(0.6f);
 		Host.Execute("key Escape");
 		Assert.Null(At("QuitDialog"));
-		Host.Call("RuneScript.OnAnimationComplete");
+		Host.Click("BonusDialog/Bonuses/Bonus1/Container");
+		Engine.Run(1f);
 		Host.Click("BonusDialog/Buttons/Ok");
 
 		Host.Click("Settings");

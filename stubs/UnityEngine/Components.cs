@@ -1,6 +1,7 @@
 // Stand-in for the game engine's built-in components and assets: renderers, meshes, materials,
-// textures with real pixels, cameras, lights, animators and audio keep their state; nothing is
-// drawn or played, and ray casts find only the object the host taps (there are no colliders).
+// textures with real pixels, cameras, lights, animators (and the end event of a state whose clip
+// the scene table describes) and audio keep their state; nothing is drawn or played, and ray casts
+// find only the object the host taps (there are no colliders).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -147,8 +148,17 @@ namespace UnityEngine {
 		/// The state last asked for, and the parameters set; nothing is animated.
 		public string currentState;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
-		public void Play(string stateName) { currentState = stateName; }
-		public void Play(string stateName, int layer) { currentState = stateName; }
+		/// One state's clip length in seconds and its end event, as the scene table sets them for the missing clip.
+		public string endState, endEvent;
+		public float endLength;
+		int plays;
+		public void Play(string stateName) {
+			currentState = stateName;
+			int play = ++plays;
+			if (stateName == endState)
+				Engine.At(Time.time + endLength, () => { if (this && plays == play) gameObject.SendMessage(endEvent); });
+		}
+		public void Play(string stateName, int layer) { Play(stateName); }
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
