@@ -14,8 +14,6 @@ namespace UnityEngine {
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<KeyValuePair<float, Object>> pendingDestroy = new List<KeyValuePair<float, Object>>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
-		internal static List<Invocation> invokes = new List<Invocation>();
 		static List<KeyValuePair<int, Action>> answers = new List<KeyValuePair<int, Action>>();
 		static List<KeyValuePair<float, Action>> timed = new List<KeyValuePair<float, Action>>();
 		static List<MonoBehaviour> sceneBuild;
@@ -37,7 +35,7 @@ namespace UnityEngine {
 		/// Back to a new process: no objects, time 0, PlayerPrefs read again from their file.
 		public static void Reset() {
 			foreach (GameObject g in objects.ToArray()) g.DestroyNow();
-			objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); answers.Clear(); timed.Clear();
+			objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); answers.Clear(); timed.Clear();
 			Log.Clear(); Exceptions.Clear(); Resources.cache.Clear(); ArrayLengths.Clear();
 			pendingLevel = null; QuitRequested = false; Tapped = null; fixedTime = 0;
 			Time.time = 0; Time.frameCount = 0;
@@ -287,11 +285,6 @@ namespace UnityEngine {
 			Each("Update");
 			foreach (var a in answers.ToArray())
 				if (a.Key < Time.frameCount) { answers.Remove(a); a.Value(); }
-			foreach (Invocation i in invokes.ToArray())
-				if (i.at <= Time.time + 1e-6f) {
-					invokes.Remove(i);
-					if (i.owner && i.owner.gameObject.activeInHierarchy) Call(i.owner, i.method);
-				}
 			foreach (var t in timed.ToArray())
 				if (t.Key <= Time.time + 1e-6f) { timed.Remove(t); t.Value(); }
 			Resume(co => co.waiting == null || co.waiting is WaitForSeconds && co.resumeAt <= Time.time + 1e-6f || co.waiting is Coroutine && ((Coroutine)co.waiting).done);
@@ -321,7 +314,7 @@ namespace UnityEngine {
 		/// An outside service's answer to a call, delivered in the next frame, as such services answer later.
 		internal static void Later(Action answer) { answers.Add(new KeyValuePair<int, Action>(Time.frameCount, answer)); }
 
-		/// Runs the action in the first frame at or after the given engine time (an animation's end event).
+		/// Runs the action in the first frame at or after the given engine time (an Invoke, an animation's end event).
 		internal static void At(float time, Action action) { timed.Add(new KeyValuePair<float, Action>(time, action)); }
 
 		/// Tells every script that the application gained or lost focus, or is quitting.

@@ -194,7 +194,7 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null)); }
 		public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.done = true; }
-		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time }); }
+		public void Invoke(string methodName, float time) { Engine.At(Time.time + time, () => { if (this && gameObject.activeInHierarchy) Engine.Call(this, methodName); }); }
 	}
 
 	public class Transform : Component, IEnumerable {
