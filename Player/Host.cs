@@ -84,13 +84,11 @@ public static class Host {
 		Engine.Frame();
 	}
 
-	/// A finger (and the mouse) down and up at the centre of the screen, each in a frame with a fixed
-	/// step, as the scripts read touches in Update or FixedUpdate.
+	/// A finger (and the mouse) down and up at the centre of the screen, each in a frame of its own.
 	static void Tap(GameObject go) {
 		Vector2 at = new Vector2(Screen.width / 2f, Screen.height / 2f);
 		Engine.Tapped = go;
 		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended }) {
-			while (!Engine.FixedStepDue) Engine.Frame();
 			Input.AddTouch(at, Vector2.zero, phase);
 			Input.SetMouse(at, phase == TouchPhase.Began, phase == TouchPhase.Began, phase == TouchPhase.Ended);
 			Engine.Frame();

@@ -21,4 +21,7 @@ public abstract class GameTest : IDisposable {
 	protected static T Live<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
 	protected static bool Logged(string line) { return Engine.Log.Any(l => l.Contains(line)); }
 	protected static void NoExceptions() { Assert.Empty(Engine.Exceptions); }
+	/// Runs frames until the next one runs no fixed step: 50 steps a second against 60 frames leave
+	/// every sixth frame without one.
+	protected static void ToAFrameWithoutAFixedStep() { while (Time.frameCount % 6 != 0) Engine.Frame(); }
 }

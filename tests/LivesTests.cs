@@ -93,14 +93,16 @@ public class LivesTests : GameTest {
 		Assert.Equal(30, Utils.getLastSavedTimeSeconds());
 		Assert.Equal("Native call com.cytarex_plugins.notifications.NotificationSender.sendNotification(com.unity3d.player.UnityPlayer.currentActivity, Rune Guardian, Etherian Crystals restored!, 1200)", Notification());
 
-		// Away for 250 s: with the 30 s counted before, a ten for each whole minute away, and the
-		// 40 s left over count on towards the next 120 s of play.
+		// Away for 250 s: with the 30 s counted before, a ten for each whole 120 s, as in play, and
+		// the 40 s left over count on towards the next 120 s of play.
 		Away(250);
 		Host.Execute("focus true");
-		Assert.Equal(1440, Lifes());
-		Assert.Equal("1440/1500", Shown("LifesCount"));
-		Engine.Run(80.1f);
-		Assert.Equal(1450, Lifes());
+		Assert.Equal(1420, Lifes());
+		Assert.Equal("1420/1500", Shown("LifesCount"));
+		Engine.Run(79.9f);
+		Assert.Equal(1420, Lifes());
+		Engine.Run(0.2f);
+		Assert.Equal(1430, Lifes());
 		Assert.Equal(new[] { "+10" }, Labels());
 
 		// Away long enough for all of them: full, and the timer ends.

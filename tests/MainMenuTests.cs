@@ -244,6 +244,7 @@ public class MainMenuTests : GameTest {
 		Assert.Null(At("Pages/Page2"));
 		Assert.NotNull(At("Tabs/Tab1/Image"));
 		foreach (int tab in new[] { 3, 2 }) {
+			ToAFrameWithoutAFixedStep();
 			Host.Click("Tabs/Tab" + tab);
 			Assert.NotNull(At("Pages/Page" + tab));
 			Assert.NotNull(At("Tabs/Tab" + tab + "/Image"));

@@ -63,7 +63,10 @@ public class ShopTests : GameTest {
 	[Fact]
 	public void ActionsAreBoughtWithCoinsAndTooFewCoinsLeadToTheCoinsTab() {
 		OpenShop(1);
-		foreach (int card in new[] { 0, 3, 6, 9 }) Host.Click(Actions + "/" + card);
+		foreach (int card in new[] { 0, 3, 6, 9 }) {
+			ToAFrameWithoutAFixedStep();
+			Host.Click(Actions + "/" + card);
+		}
 		Assert.Equal(new[] { 4, 2, 4, 1 }, new[] { Utils.getUndoCount(), Utils.getHintCount(), Utils.getPowerUpCount(), Utils.getSkipLevelCount() });
 		Assert.Equal(new[] { "4", "2", "4", "1" }, new[] { "Undo", "Hint", "PowerUp", "SkipLevel" }.Select(b => TextAt("Canvas/Buttons/" + b + "/Text")));
 		Assert.Equal(0, CurrencyManager.getInstance().getCurrentCurrency());

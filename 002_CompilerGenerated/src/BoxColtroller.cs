@@ -865,8 +865,7 @@ public partial class BoxColtroller : MonoBehaviour
 
 		UnityScript.Lang.Array stones = currentSkin.getRockSkin().getStoneResources();
 		UnityScript.Lang.Array columns = currentSkin.getRockSkin().getColumnsResources();
-		// Random.value can be exactly 1.0; that gives an index equal to the length.
-		int rockIndex = (int)Mathf.Floor(UnityEngine.Random.value * stones.length);
+		int rockIndex = UnityEngine.Random.Range(0, stones.length);
 		gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(stones[rockIndex] as string, typeof(GameObject)));
 		gameObject.transform.parent = this.toCombineObjectTiles.transform;
 
@@ -876,7 +875,7 @@ public partial class BoxColtroller : MonoBehaviour
 		}
 		gameObject.isStatic = true;
 
-		rockIndex = (int)Mathf.Floor(UnityEngine.Random.value * columns.length);
+		rockIndex = UnityEngine.Random.Range(0, columns.length);
 		
 		gameObject.transform.position = new Vector3(x * cellSize, cellYposition, y * cellSize);
 		

@@ -1063,17 +1063,17 @@ public class HorizontalLevelsMap : MonoBehaviour
 		else if(LevelsMap.currentLevel == 1)
 		{
 			stageName.sprite = (Sprite)Resources.Load("Stage Select/New/Desert", typeof(Sprite));
-			currentPos = 512;
+			currentPos = -500;
 		}
 		else if(LevelsMap.currentLevel == 2)
 		{
 			stageName.sprite = (Sprite)Resources.Load("Stage Select/New/Island", typeof(Sprite));
-			currentPos = 1024;
+			currentPos = -1000;
 		}
 		else if(LevelsMap.currentLevel == 3)
 		{
 			stageName.sprite = (Sprite)Resources.Load("Stage Select/New/Comming-Soon", typeof(Sprite));
-			currentPos = 1536;
+			currentPos = -1500;
 		}
 
 		// targetPos and the map x must agree, or the first release snaps to the wrong page.
@@ -1109,17 +1109,17 @@ public class HorizontalLevelsMap : MonoBehaviour
 			else if(prevSelectedStage == 1)
 			{
 				stageName.sprite = (Sprite)Resources.Load("Stage Select/New/Desert", typeof(Sprite));
-				currentPos = 512;
+				currentPos = -500;
 			}
 			else if(prevSelectedStage == 2)
 			{
 				stageName.sprite = (Sprite)Resources.Load("Stage Select/New/Island", typeof(Sprite));
-				currentPos = 1024;
+				currentPos = -1000;
 			}
 			else if(prevSelectedStage == 3)
 			{
 				stageName.sprite = (Sprite)Resources.Load("Stage Select/New/Comming-Soon", typeof(Sprite));
-				currentPos = 1536;
+				currentPos = -1500;
 			}
 			prevSelectedStage = -1;
 		}

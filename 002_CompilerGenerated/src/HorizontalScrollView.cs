@@ -92,7 +92,7 @@ public class HorizontalScrollView : MonoBehaviour
 		if(sX > 0f || sX < (pageCount - 1)*-pageSize) {
 			delta.x = delta.x/2;
 		}
-		if(sY < 0f && sY > maxY) {
+		if(sY < 0f || sY > maxY) {
 			delta.y = delta.y/2;
 		}
 		if(isHorizontalScroll) delta.y = 0f;
@@ -142,6 +142,8 @@ public class HorizontalScrollView : MonoBehaviour
 		buildPages();
 		setScale();
 		scrollViewTransform.localPosition = scrollViewTransform.localPosition.WithX(-1*startPosition*pageSize);
+		currentPage = (int)startPosition;
+		currentPos = targetPos = -1*startPosition*pageSize;
 		activePageIndicatorItem.transform.localPosition = activePageIndicatorItem.transform.localPosition.WithX(startPosition*50);
 		initialized = true;
 	}
@@ -156,6 +158,7 @@ public class HorizontalScrollView : MonoBehaviour
 			Touch touch = Input.touches[0];
 			if(touch.phase == TouchPhase.Began){
 				inertioning = false;
+				HOTween.Kill(scrollViewTransform);
 				startTouchPosition = touch.position;
 			}
 			else if(touch.phase == TouchPhase.Moved){
@@ -191,6 +194,7 @@ public class HorizontalScrollView : MonoBehaviour
 		if(Input.GetMouseButtonDown(0))
 		{
 			inertioning = false;
+			HOTween.Kill(scrollViewTransform);
 			startTouchPosition = Input.mousePosition;
 		}
 		else if(Input.GetMouseButton(0))
@@ -237,7 +241,7 @@ public class HorizontalScrollView : MonoBehaviour
 			if (Mathf.Abs(dist) > swipeTolerance) {
 				// Rounds toward the swipe direction: dragging left (dist > 0) floors, so sX =
 				// -1200 gives page 2; dragging right ceils, giving page 1.
-				currentPage = (int)-(dist > 0? Mathf.Floor(1f*sX/pageSize): Mathf.Ceil(1f*sX/pageSize) );
+				currentPage = (int)Mathf.Clamp(-(dist > 0? Mathf.Floor(1f*sX/pageSize): Mathf.Ceil(1f*sX/pageSize) ), 0, pageCount - 1);
 				targetPos = -pageSize * currentPage;
 				if (targetPos > 0) targetPos = 0;
 				if (targetPos <= -(pageCount*pageSize)) targetPos = (pageCount - 1)*-pageSize;

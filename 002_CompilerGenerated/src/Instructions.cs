@@ -98,14 +98,15 @@ public class Instructions : MonoBehaviour, OnTabSelectedCallback
 	
 	public virtual void Update (  ){
 		processBackButton();
+		processTouch();
 	}
 	
 	private bool backClicked;
 	/// <summary>
 	/// A touch counts as a tap when it ends within 30 pixels of where it began. Canceled touches
-	/// reset the start point.
+	/// reset the start point. Touches are read each frame, as their phases last one frame.
 	/// </summary>
-	public virtual void FixedUpdate (  ){
+	private void processTouch (  ){
 		if(Input.touchCount > 0){
 			Touch touch = Input.touches[0];
 			if(touch.phase == TouchPhase.Began){

@@ -30,9 +30,9 @@ public class LevelsMapMarkerAnimator : MonoBehaviour {
             }
             var rowNumber = index / columns;
             var columnNumber = index % columns;
-            // Offsets step across each row, e.g. with 8 columns frame 10 is row 1, column 2, at
-            // offset (0.25, 0.875).
-            Vector2 offset = new Vector2((columnNumber * size.x), (1 - rowNumber * size.y));
+            // Offsets step across each row from the top, e.g. with 8 columns frame 10 is row 1,
+            // column 2, at offset (0.25, 0.75).
+            Vector2 offset = new Vector2((columnNumber * size.x), (1 - (rowNumber + 1) * size.y));
             this.renderer.sharedMaterial.SetTextureOffset("_MainTex", offset);
             yield return new WaitForSeconds((1.0f / framesPerSecond));
         }

@@ -22,8 +22,9 @@ public class LifeCounter : MonoBehaviour {
     private GoogleAnalyticsV3 googleAnalytics;
     public LifeCounter() {
         maxLeafsCount = -1;
-        // One life batch per minute of real time, adding 10 lives, when settling time spent away.
-        timeInMilisecondsToAddCounter = 1 * 60 * 1000;
+        // One life batch per two minutes of real time, adding 10 lives, when settling time spent
+        // away, as in play (timeNeedToEllipsed).
+        timeInMilisecondsToAddCounter = 2 * 60 * 1000;
         addlifesCount = 10;
         isTimeTick = true;
         focused = true;
@@ -57,10 +58,10 @@ public class LifeCounter : MonoBehaviour {
             // Wall-clock milliseconds from local Ticks, compared with the saved value; a clock
             // moved backwards gives a non-positive gap and only restarts the timer.
             long timeElapsedNow = (long) new System.TimeSpan(System.DateTime.Now.Ticks).TotalMilliseconds;
-            int timeNeedToWaitInMiliSeconds = (int) (timeElapsedNow - timeElapsedLastInMillis);
+            long timeNeedToWaitInMiliSeconds = timeElapsedNow - timeElapsedLastInMillis;
             if (timeNeedToWaitInMiliSeconds > 0) {
-                // The gap adds the seconds already counted before saving, e.g. 150 000 ms away
-                // plus 30 s saved gives 180 000 ms, which is 3 batches, or 30 lives.
+                // The gap adds the seconds already counted before saving, e.g. 330 000 ms away
+                // plus 30 s saved gives 360 000 ms, which is 3 batches, or 30 lives.
                 float timeNeedToWaitCommon = timeNeedToWaitInMiliSeconds + timeElapsedLast * 1000;
                 float timeWaitInMillisecondsForOneLeaf = timeInMilisecondsToAddCounter;
                 int needToAddLeafsCount = (int) (timeNeedToWaitCommon / timeWaitInMillisecondsForOneLeaf);
@@ -71,11 +72,11 @@ public class LifeCounter : MonoBehaviour {
                     }
                 } else {
                     manager.AddLife(needToAddLeafsCount * addlifesCount, false);
-                    // The leftover fraction of a minute becomes the in-game seconds counter,
-                    // scaled to 60; this scale differs from the 120-second in-game interval.
+                    // The leftover fraction of a batch becomes the in-game seconds counter,
+                    // scaled to the 120-second in-game interval.
                     float timeAfterElipsedOnLastLeaf = timeNeedToWaitCommon - needToAddLeafsCount * timeInMilisecondsToAddCounter;
                     timeAfterElipsedOnLastLeaf /= timeWaitInMillisecondsForOneLeaf;
-                    secondsCounter = (int) (timeAfterElipsedOnLastLeaf * 60);
+                    secondsCounter = (int) (timeAfterElipsedOnLastLeaf * LifeCounter.timeNeedToEllipsed);
                     innerTimeCounter = 0;
                     isElipsedTime = true;
                     if (listener != null) {

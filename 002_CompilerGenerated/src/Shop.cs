@@ -1024,13 +1024,14 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     public virtual void Update()
     {
         processBackButton();
+        processTouch();
     }
     /// <summary>
-    /// Touches are read by hand in the physics step, not through the UI event system. While a
+    /// Touches are read by hand once a frame, not through the UI event system. While a
     /// dialog, login or purchase dims the screen (isInterfaceBlocked), no touch is processed at
     /// all.
     /// </summary>
-    public virtual void FixedUpdate()
+    private void processTouch()
     {
         if (isInterfaceBlocked) return;
         Touch touch;

@@ -146,16 +146,17 @@ public class Splash : MonoBehaviour {
 
 	}
 	public virtual void Update (){
-		// The flag is cleared in the same frame, so the menu load runs once per flag set.
+		// The flag is cleared in the same frame, so the menu load runs once per flag set; before the
+		// sync has finished, finishScene loads it.
 		if(isVideoShow){
-			Application.LoadLevel("mainMenu" );
+			if(isSyncFinish)Application.LoadLevel("mainMenu" );
 			isVideoShow = false;
 			videoFinished = true;
 		}
 	}
 	public virtual void ProcessLoadedAchievements(IAchievement[] achievements){
 		if(((System.Array) achievements).Length == 0)Debug.Log("Error: no achievements found"); else Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Got ", ((System.Array) achievements).Length), " achievements"));
-		Social.ReportProgress("first_level_passed", 100f, new System.Action<System.Boolean>(delegate( bool result){
+		if(LevelMarker.isLevelMarkerPassed(0, 0))Social.ReportProgress("first_level_passed", 100f, new System.Action<System.Boolean>(delegate( bool result){
 			if(result)Debug.Log("Successfully reported achievement progress"); else Debug.Log("Failed to report achievement");
 		}));
 	}

@@ -1329,6 +1329,7 @@ public class TutorialInterface : AbsInterface
             Debug.Log("Hi im here");
             UndoButton.transform.localScale = 0.8f * Vector3.one;
             HOTween.To(((Image)(UndoButton.GetComponent(typeof(Image)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(num));
+            HOTween.To(((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(num));
             HOTween.To(UndoButton.transform, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInCubic).Delay(num));
             num += 0.5f;
             // The undo arrow is delayed by 1 s so it appears after the earlier reveals have had
@@ -1478,7 +1479,7 @@ public class TutorialInterface : AbsInterface
         state.afterRemovedCallback = afterRemovedCallBack;
         state.arrowChild = state.arrowObj.transform.Find("Arrow").gameObject;
         state.arrowChildImage = ((Image)(state.arrowChild.GetComponent(typeof(Image))));
-        HOTween.Kill(state.arrowChild);
+        HOTween.Kill(state.arrowChild.transform);
         HOTween.Kill(state.arrowChildImage);
         HOTween.To(state.arrowChildImage, 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 0f)).Ease(EaseType.EaseOutCubic));
         HOTween.To(state.arrowChild.transform, 0.5f, new TweenParms().Prop("localScale", Vector3.zero).Ease(EaseType.EaseOutCubic).OnComplete(new TweenDelegate.TweenCallback(new RemoveArrowCompleteHandler(state).Invoke)));
@@ -1792,6 +1793,8 @@ public class TutorialInterface : AbsInterface
         mainScript.destroyLevel();
         mainScript.createField(0, 0);
         _Self_.restoreInterfaceState();
+        // A fail or win-retry message of the level before may have left Prev off.
+        isPrevButtonActive = true;
         isTutorialDialogShow = true;
         mainScript.setStepNeedToAchievment(tutorialMainInfo[tutorialLevel].GetStepsNeedToAchievment());
         mainScript.setStepCountEdge(tutorialMainInfo[tutorialLevel].GetStepsEdge());
@@ -2018,7 +2021,7 @@ public class TutorialInterface : AbsInterface
         /// </summary>
         public void Invoke()
         {
-            HOTween.Kill(state.arrowChild);
+            HOTween.Kill(state.arrowChild.transform);
             HOTween.Kill(state.arrowChildImage);
             UnityEngine.Object.Destroy(state.arrowObj);
             if (!RuntimeServices.EqualityOperator(state.afterRemovedCallback, null))

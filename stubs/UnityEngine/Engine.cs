@@ -300,9 +300,6 @@ namespace UnityEngine {
 			}
 		}
 
-		/// Whether the next frame runs a fixed step (where some scripts read touches).
-		public static bool FixedStepDue { get { return fixedTime + Time.fixedDeltaTime <= Time.time + 1f / 60f + 1e-6f; } }
-
 		/// Runs the frames of the given simulated time.
 		public static void Run(float seconds) {
 			int frames = (int)Math.Round(seconds * 60f);
