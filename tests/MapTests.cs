@@ -141,6 +141,11 @@ public class MapTests : GameTest {
 		Assert.True(Marker(0).crystals.Cast<GameObject>().Take(2).All(c => c.activeSelf));
 		Assert.Equal(new[] { true, false }, Marker(1).crystals.Cast<GameObject>().Take(2).Select(c => c.activeSelf));
 		Assert.Equal(LevelMarker.MarkerState.NEED_TO_PASSED, Marker(2).GetMarkerState());
+		// Its background plays rows 1 to 6 of the 8 x 8 sheet, each offset at the row's lower edge.
+		Material sheet = GameObject.Find("Map3D/LevelMap3D/ButtonsContainer/2/ButtonElementsConatiner/BackGround").GetComponent<MeshRenderer>().sharedMaterial;
+		var rows = new System.Collections.Generic.SortedSet<float>();
+		for (int i = 0; i < 120; i++) { Engine.Frame(); rows.Add(sheet.textureOffsets["_MainTex"].y); }
+		Assert.Equal(new[] { 0.125f, 0.25f, 0.375f, 0.5f, 0.625f, 0.75f }, rows);
 		Assert.Equal(LevelMarker.MarkerState.LOCK, Marker(3).GetMarkerState());
 		Assert.True(MarkerLockShown(3));
 		Assert.Equal(Vector3.one, GameObject.Find("Canvas/TutorialButton").transform.localScale);

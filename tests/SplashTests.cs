@@ -1,5 +1,6 @@
 using Soomla.Store;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 public class SplashTests : GameTest {
@@ -12,5 +13,16 @@ public class SplashTests : GameTest {
 		Engine.Run(0.3f);
 		Assert.Equal("mainMenu", Application.loadedLevelName);
 		NoExceptions();
+	}
+
+	// A signed-in player's achievements loaded (the platform's callback): the first level's is
+	// reported once that level is passed, not before.
+	[Fact]
+	public void TheFirstLevelAchievementIsReportedOnlyOnceTheFirstLevelIsPassed() {
+		Live<Splash>().ProcessLoadedAchievements(new IAchievement[0]);
+		Assert.False(Logged("progress on first_level_passed"));
+		LevelMarker.markLevelMarkerPassed(0, 0, 1);
+		Live<Splash>().ProcessLoadedAchievements(new IAchievement[0]);
+		Assert.True(Logged("progress on first_level_passed"));
 	}
 }

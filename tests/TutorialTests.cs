@@ -217,6 +217,10 @@ public class TutorialTests : GameTest, IDisposable {
 		Roll("left", "up", "up", "up", "up", "up", "up", "up", "right");
 		Engine.Run(4f);
 		Assert.Equal("4/6", Counter());
+		// The reminder turned Prev off; the next level's pages turn both ways again.
+		Next();
+		Prev();
+		Assert.Equal("Every level has a move limit. The Energy Bar shows how many moves are left.", Page());
 		NoExceptions();
 	}
 
@@ -286,6 +290,7 @@ public class TutorialTests : GameTest, IDisposable {
 		Open();
 		NextStep(4);
 		Next(4);
+		Assert.Equal(1, GameObject.Find(UI + "/ButtonsContainer/Undo/Text").GetComponent<Text>().color.a);
 		Assert.Equal("Tap the HINT action to show level walkthough!", Page());
 		Assert.False(ButtonAt(Buttons + "/NextTutorial").interactable);
 		Host.Click(UI + "/ButtonsContainer/Hint");
