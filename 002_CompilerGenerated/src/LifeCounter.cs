@@ -22,9 +22,9 @@ public class LifeCounter : MonoBehaviour {
     private GoogleAnalyticsV3 googleAnalytics;
     public LifeCounter() {
         maxLeafsCount = -1;
-        // One life batch per two minutes of real time, adding 10 lives, when settling time spent
-        // away, as in play (timeNeedToEllipsed).
-        timeInMilisecondsToAddCounter = 2 * 60 * 1000;
+        // One life batch per in-game interval (timeNeedToEllipsed, 120 s) of real time, adding 10
+        // lives, when settling time spent away.
+        timeInMilisecondsToAddCounter = LifeCounter.timeNeedToEllipsed * 1000;
         addlifesCount = 10;
         isTimeTick = true;
         focused = true;
