@@ -86,13 +86,13 @@ public class CurrencyManager
 	{
 		// -100 marks a missing key; a currency balance stored as exactly -100 would also be
 		// treated as missing and reset to 20.
-		int num = PlayerPrefs.GetInt(key, -100);
-		if (num == -100)
+		int count = PlayerPrefs.GetInt(key, -100);
+		if (count == -100)
 		{
-			num = 20;
-			saveToPrefs(key, num);
+			count = 20;
+			saveToPrefs(key, count);
 		}
-		return num;
+		return count;
 	}
 
 	public virtual void Award(int count)
@@ -135,11 +135,11 @@ public class CurrencyManager
 	{
 		// Refuses without writing when the player has fewer lives than requested; spending exactly
 		// all of them is allowed and leaves 0.
-		int num = getLifes();
-		int result;
-		if (num < lifes)
+		int currentLifes = getLifes();
+		bool result;
+		if (currentLifes < lifes)
 		{
-			result = 0;
+			result = false;
 		}
 		else
 		{
@@ -148,8 +148,8 @@ public class CurrencyManager
 			{
 				lifesCountChangeCallback.Call(new object[0]);
 			}
-			result = 1;
+			result = true;
 		}
-		return result != 0;
+		return result;
 	}
 }
