@@ -217,7 +217,7 @@ public class TutorialInterface : AbsInterface
                 0,
                 5,
                 0
-            }, new CompilerGenerated.ActionCallable(tutorialLevel4AfterFaleProcess), new CompilerGenerated.ha(tutorialLevel4AfterStepProcess)),
+            }, new CompilerGenerated.ActionCallable(tutorialLevel4AfterFaleProcess), new CompilerGenerated.IntAction(tutorialLevel4AfterStepProcess)),
             new TutorialLevelInfoContainer(new Array(new object[13]
             {
                 "     bbb      ",
@@ -1736,7 +1736,7 @@ public class TutorialInterface : AbsInterface
             tutorialDialogCanvasGroup.alpha = 0;
             tutorialDialogTransform.localScale = dialogsScale * 0.8f;
             HOTween.To(tutorialDialogCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic).Delay(0.6f));
-            HOTween.To(tutorialDialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic).Delay(0.6f).OnComplete(CompilerGenerated.GaTweenCallbackAdapter.Adapt(new CompilerGenerated.BoolFunc(() => mainScript.InterfaceCanvasGroup.interactable = savedInterfaceState))));
+            HOTween.To(tutorialDialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic).Delay(0.6f).OnComplete(CompilerGenerated.BoolTweenCallbackAdapter.Adapt(new CompilerGenerated.BoolFunc(() => mainScript.InterfaceCanvasGroup.interactable = savedInterfaceState))));
             if (lastArrowObj != null)
                 _Self_.animateToShowArrow(lastArrowObj, 0.6f);
         }
@@ -1746,7 +1746,7 @@ public class TutorialInterface : AbsInterface
             tutorialCompleteDialogCanvasGroup.alpha = 0;
             tutorialCompliteDialogTransform.localScale = dialogsScale * 0.8f;
             HOTween.To(tutorialCompleteDialogCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic).Delay(0.6f));
-            HOTween.To(tutorialCompliteDialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic).Delay(0.6f).OnComplete(CompilerGenerated.GaTweenCallbackAdapter.Adapt(new CompilerGenerated.BoolFunc(() => mainScript.InterfaceCanvasGroup.interactable = savedInterfaceState))));
+            HOTween.To(tutorialCompliteDialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic).Delay(0.6f).OnComplete(CompilerGenerated.BoolTweenCallbackAdapter.Adapt(new CompilerGenerated.BoolFunc(() => mainScript.InterfaceCanvasGroup.interactable = savedInterfaceState))));
         }
         else
             base.closePauseDialog(isRestoreInterface);

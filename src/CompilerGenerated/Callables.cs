@@ -32,9 +32,9 @@ namespace CompilerGenerated {
 	}
 
 	[Serializable]
-	public sealed class ha : ICallable {
+	public sealed class IntAction : ICallable {
 		readonly Action<int> fn;
-		public ha(Action<int> fn) { this.fn = fn; }
+		public IntAction(Action<int> fn) { this.fn = fn; }
 		public void Invoke(int value) { fn(value); }
 		public object Call(object[] args) { fn(Convert.ToInt32(args[0])); return null; }
 	}

@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// Lets a FloatGetterDelegate supply the start value of a DOTween float tween.
 	/// </summary>
 	[Serializable]
-	internal sealed class FuFloatGetterAdapter {
+	internal sealed class FloatGetterAdapter {
 		protected FloatGetterDelegate source;
 
-		public FuFloatGetterAdapter(FloatGetterDelegate from) {
+		public FloatGetterAdapter(FloatGetterDelegate from) {
 			this.source = from;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public static DOGetter<float> Adapt(FloatGetterDelegate from) {
-			return new DOGetter<float>(new FuFloatGetterAdapter(from).Invoke);
+			return new DOGetter<float>(new FloatGetterAdapter(from).Invoke);
 		}
 	}
 
@@ -28,10 +28,10 @@ namespace CompilerGenerated {
 	/// update.
 	/// </summary>
 	[Serializable]
-	internal sealed class FvFloatSetterAdapter {
+	internal sealed class FloatSetterAdapter {
 		protected FloatSetterDelegate source;
 
-		public FvFloatSetterAdapter(FloatSetterDelegate from) {
+		public FloatSetterAdapter(FloatSetterDelegate from) {
 			this.source = from;
 		}
 
@@ -40,7 +40,7 @@ namespace CompilerGenerated {
 		}
 
 		public static DOSetter<float> Adapt(FloatSetterDelegate from) {
-			return new DOSetter<float>(new FvFloatSetterAdapter(from).Invoke);
+			return new DOSetter<float>(new FloatSetterAdapter(from).Invoke);
 		}
 	}
 }

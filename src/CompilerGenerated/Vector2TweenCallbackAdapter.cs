@@ -6,10 +6,10 @@ namespace CompilerGenerated {
 	/// Wraps a Vector2Func as a HOTween callback and drops the returned vector.
 	/// </summary>
 	[Serializable]
-	internal sealed class GfTweenCallbackAdapter {
+	internal sealed class Vector2TweenCallbackAdapter {
 		protected Vector2Func source;
 
-		public GfTweenCallbackAdapter(Vector2Func from) {
+		public Vector2TweenCallbackAdapter(Vector2Func from) {
 			this.source = from;
 		}
 
@@ -18,7 +18,7 @@ namespace CompilerGenerated {
 		}
 
 		public static Holoville.HOTween.Core.TweenDelegate.TweenCallback Adapt(Vector2Func from) {
-			return new Holoville.HOTween.Core.TweenDelegate.TweenCallback(new GfTweenCallbackAdapter(from).Invoke);
+			return new Holoville.HOTween.Core.TweenDelegate.TweenCallback(new Vector2TweenCallbackAdapter(from).Invoke);
 		}
 	}
 }

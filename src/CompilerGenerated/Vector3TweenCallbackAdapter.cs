@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// Wraps a Vector3Getter as a HOTween callback; the returned vector is discarded.
 	/// </summary>
 	[Serializable]
-	internal sealed class FwTweenCallbackAdapter {
+	internal sealed class Vector3TweenCallbackAdapter {
 		protected Vector3Getter source;
 
-		public FwTweenCallbackAdapter(Vector3Getter from) {
+		public Vector3TweenCallbackAdapter(Vector3Getter from) {
 			this.source = from;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public static TweenDelegate.TweenCallback Adapt(Vector3Getter from) {
-			return new TweenDelegate.TweenCallback(new FwTweenCallbackAdapter(from).Invoke);
+			return new TweenDelegate.TweenCallback(new Vector3TweenCallbackAdapter(from).Invoke);
 		}
 	}
 }

@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// Wraps a ColorFunc as a HOTween callback and ignores the returned color.
 	/// </summary>
 	[Serializable]
-	internal sealed class FyTweenCallbackAdapter {
+	internal sealed class ColorTweenCallbackAdapter {
 		protected ColorFunc source;
 
-		public FyTweenCallbackAdapter(ColorFunc from) {
+		public ColorTweenCallbackAdapter(ColorFunc from) {
 			this.source = from;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public static TweenDelegate.TweenCallback Adapt(ColorFunc from) {
-			return new TweenDelegate.TweenCallback(new FyTweenCallbackAdapter(from).Invoke);
+			return new TweenDelegate.TweenCallback(new ColorTweenCallbackAdapter(from).Invoke);
 		}
 	}
 }

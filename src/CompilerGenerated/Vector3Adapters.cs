@@ -6,10 +6,10 @@ namespace CompilerGenerated {
 	/// Forwards every Vector3 step of a DOTween tween to the wrapped setter, which applies it.
 	/// </summary>
 	[Serializable]
-	internal sealed class FxVectorSetterAdapter {
+	internal sealed class Vector3SetterAdapter {
 		protected Vector3Setter source;
 
-		public FxVectorSetterAdapter(Vector3Setter from) {
+		public Vector3SetterAdapter(Vector3Setter from) {
 			this.source = from;
 		}
 
@@ -18,7 +18,7 @@ namespace CompilerGenerated {
 		}
 
 		public static DG.Tweening.Core.DOSetter<Vector3> Adapt(Vector3Setter from) {
-			return new DG.Tweening.Core.DOSetter<Vector3>(new FxVectorSetterAdapter(from).Invoke);
+			return new DG.Tweening.Core.DOSetter<Vector3>(new Vector3SetterAdapter(from).Invoke);
 		}
 	}
 
@@ -26,10 +26,10 @@ namespace CompilerGenerated {
 	/// Lets a Vector3Getter provide the current value that DOTween reads when the tween starts.
 	/// </summary>
 	[Serializable]
-	internal sealed class FwVectorGetterAdapter {
+	internal sealed class Vector3GetterAdapter {
 		protected Vector3Getter source;
 
-		public FwVectorGetterAdapter(Vector3Getter from) {
+		public Vector3GetterAdapter(Vector3Getter from) {
 			this.source = from;
 		}
 
@@ -38,7 +38,7 @@ namespace CompilerGenerated {
 		}
 
 		public static DG.Tweening.Core.DOGetter<Vector3> Adapt(Vector3Getter from) {
-			return new DG.Tweening.Core.DOGetter<Vector3>(new FwVectorGetterAdapter(from).Invoke);
+			return new DG.Tweening.Core.DOGetter<Vector3>(new Vector3GetterAdapter(from).Invoke);
 		}
 	}
 }

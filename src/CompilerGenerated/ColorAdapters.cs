@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// Lets a ColorFunc be used where DOTween needs a getter for the tweened color.
 	/// </summary>
 	[Serializable]
-	internal sealed class FyColorGetterAdapter {
+	internal sealed class ColorGetterAdapter {
 		protected ColorFunc source;
 
-		public FyColorGetterAdapter(ColorFunc from) {
+		public ColorGetterAdapter(ColorFunc from) {
 			this.source = from;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public static DOGetter<Color> Adapt(ColorFunc from) {
-			return new DOGetter<Color>(new FyColorGetterAdapter(from).Invoke);
+			return new DOGetter<Color>(new ColorGetterAdapter(from).Invoke);
 		}
 	}
 
@@ -27,10 +27,10 @@ namespace CompilerGenerated {
 	/// Passes each interpolated color from DOTween straight to the wrapped setter.
 	/// </summary>
 	[Serializable]
-	internal sealed class FzColorSetterAdapter {
+	internal sealed class ColorSetterAdapter {
 		protected ColorSetterDelegate source;
 
-		public FzColorSetterAdapter(ColorSetterDelegate from) {
+		public ColorSetterAdapter(ColorSetterDelegate from) {
 			this.source = from;
 		}
 
@@ -39,7 +39,7 @@ namespace CompilerGenerated {
 		}
 
 		public static DOSetter<Color> Adapt(ColorSetterDelegate from) {
-			return new DOSetter<Color>(new FzColorSetterAdapter(from).Invoke);
+			return new DOSetter<Color>(new ColorSetterAdapter(from).Invoke);
 		}
 	}
 }

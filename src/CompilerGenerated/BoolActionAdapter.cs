@@ -6,10 +6,10 @@ namespace CompilerGenerated {
 	/// Bool-taking UnityAction, as toggles use; the bool value is ignored.
 	/// </summary>
 	[Serializable]
-	internal sealed class FtBoolActionAdapter {
+	internal sealed class BoolActionAdapter {
 		protected ActionCallable source;
 
-		public FtBoolActionAdapter(ActionCallable from) {
+		public BoolActionAdapter(ActionCallable from) {
 			this.source = from;
 		}
 
@@ -18,7 +18,7 @@ namespace CompilerGenerated {
 		}
 
 		public static UnityEngine.Events.UnityAction<bool> Adapt(ActionCallable from) {
-			return new UnityEngine.Events.UnityAction<bool>(new FtBoolActionAdapter(from).Invoke);
+			return new UnityEngine.Events.UnityAction<bool>(new BoolActionAdapter(from).Invoke);
 		}
 	}
 }

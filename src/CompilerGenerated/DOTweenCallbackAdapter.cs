@@ -6,10 +6,10 @@ namespace CompilerGenerated {
 	/// Wraps an ActionCallable as a DOTween callback, which takes no arguments.
 	/// </summary>
 	[Serializable]
-	internal sealed class FtDgCallbackAdapter {
+	internal sealed class DOTweenCallbackAdapter {
 		protected ActionCallable source;
 
-		public FtDgCallbackAdapter(ActionCallable from) {
+		public DOTweenCallbackAdapter(ActionCallable from) {
 			this.source = from;
 		}
 
@@ -18,7 +18,7 @@ namespace CompilerGenerated {
 		}
 
 		public static DG.Tweening.TweenCallback Adapt(ActionCallable from) {
-			return new DG.Tweening.TweenCallback(new FtDgCallbackAdapter(from).Invoke);
+			return new DG.Tweening.TweenCallback(new DOTweenCallbackAdapter(from).Invoke);
 		}
 	}
 }

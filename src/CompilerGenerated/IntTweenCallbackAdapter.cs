@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// Wraps a GameStatusSetterDelegate so HOTween can call it with no arguments.
 	/// </summary>
 	[Serializable]
-	internal sealed class GbTweenCallbackAdapter {
+	internal sealed class IntTweenCallbackAdapter {
 		protected GameStatusSetterDelegate source;
 
-		public GbTweenCallbackAdapter(GameStatusSetterDelegate from) {
+		public IntTweenCallbackAdapter(GameStatusSetterDelegate from) {
 			this.source = from;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public static TweenDelegate.TweenCallback Adapt(GameStatusSetterDelegate from) {
-			return new TweenDelegate.TweenCallback(new GbTweenCallbackAdapter(from).Invoke);
+			return new TweenDelegate.TweenCallback(new IntTweenCallbackAdapter(from).Invoke);
 		}
 	}
 }

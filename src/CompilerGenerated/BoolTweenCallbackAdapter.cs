@@ -6,10 +6,10 @@ namespace CompilerGenerated {
 	/// Wraps a BoolFunc as a HOTween callback; the boolean result is discarded.
 	/// </summary>
 	[Serializable]
-	internal sealed class GaTweenCallbackAdapter {
+	internal sealed class BoolTweenCallbackAdapter {
 		protected BoolFunc source;
 
-		public GaTweenCallbackAdapter(BoolFunc from) {
+		public BoolTweenCallbackAdapter(BoolFunc from) {
 			this.source = from;
 		}
 
@@ -18,7 +18,7 @@ namespace CompilerGenerated {
 		}
 
 		public static Holoville.HOTween.Core.TweenDelegate.TweenCallback Adapt(BoolFunc from) {
-			return new Holoville.HOTween.Core.TweenDelegate.TweenCallback(new GaTweenCallbackAdapter(from).Invoke);
+			return new Holoville.HOTween.Core.TweenDelegate.TweenCallback(new BoolTweenCallbackAdapter(from).Invoke);
 		}
 	}
 }

@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// Wraps a DelayedTweenDelegate so HOTween can call it on tween events.
 	/// </summary>
 	[Serializable]
-	internal sealed class GdTweenCallbackAdapter {
+	internal sealed class DelayedTweenCallbackAdapter {
 		protected DelayedTweenDelegate source;
 
-		public GdTweenCallbackAdapter(DelayedTweenDelegate from) {
+		public DelayedTweenCallbackAdapter(DelayedTweenDelegate from) {
 			this.source = from;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public static TweenDelegate.TweenCallback Adapt(DelayedTweenDelegate from) {
-			return new TweenDelegate.TweenCallback(new GdTweenCallbackAdapter(from).Invoke);
+			return new TweenDelegate.TweenCallback(new DelayedTweenCallbackAdapter(from).Invoke);
 		}
 	}
 }

@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// error alike.
 	/// </summary>
 	[Serializable]
-	internal sealed class FtFacebookCallbackAdapter {
+	internal sealed class FacebookCallbackAdapter {
 		protected ActionCallable source;
 
-		public FtFacebookCallbackAdapter(ActionCallable from) {
+		public FacebookCallbackAdapter(ActionCallable from) {
 			this.source = from;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public static Facebook.FacebookDelegate Adapt(ActionCallable from) {
-			return new Facebook.FacebookDelegate(new FtFacebookCallbackAdapter(from).Invoke);
+			return new Facebook.FacebookDelegate(new FacebookCallbackAdapter(from).Invoke);
 		}
 	}
 }
