@@ -324,13 +324,12 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override void OnAwake()
     {
-        TutorialInterface _Self_ = this;
         // The normal completion container is destroyed because showCompliteDialog always returns
         // false and the tutorial shows its own closing dialog.
         UnityEngine.Object.Destroy(((UnityEngine.Object)(mainScript.completeContainer)));
         GameObject gameObject = ((GameObject)(UnityEngine.Object.Instantiate(((GameObject)(Resources.Load("TutorialAssets/TutoralDialog", typeof(GameObject)))))));
         Transform transform = mainScript.levelEndView.transform.parent;
-        _Self_.processPauseButtons();
+        processPauseButtons();
         // The back button is moved to CanvasElementContainer. openFailedDialog moves it to
         // InterfaceElementContainer just before the failed dialog opens.
         mainScript.backButton.transform.SetParent(mainScript.backButton.transform.parent.parent.Find("CanvasElementContainer"));
@@ -350,9 +349,9 @@ public class TutorialInterface : AbsInterface
         withImageButtonsContainerPosition = buttonsContainerRectTransform.localPosition;
         backgroundSpriteWithImage = backgroundImage.sprite;
         backgroundSpriteWithoutImage = ((Sprite)(Resources.Load("Shop/dialogs/background", typeof(Sprite))));
-        _Self_.processPagination();
-        _Self_.startProcessButtonsContainer();
-        _Self_.addConfirmPopup();
+        processPagination();
+        startProcessButtonsContainer();
+        addConfirmPopup();
         powerBarCanvasGroup = ((CanvasGroup)(mainScript.StepCounter.GetComponent(typeof(CanvasGroup))));
         buttonContainerCanvasGroup = ((CanvasGroup)(mainScript.cheatButtonContainer.GetComponent(typeof(CanvasGroup))));
         HintButton = mainScript.cheatButtonContainer.transform.Find("Hint").gameObject;
@@ -364,11 +363,11 @@ public class TutorialInterface : AbsInterface
         // This is the full text width from the prefab. The image layout subtracts from it each
         // time, so it must be captured before the first page is drawn.
         tutorialSvaedTextSize = tutorialTextRectTransform.sizeDelta.x;
-        _Self_.processTutorialDialogsHeader();
+        processTutorialDialogsHeader();
         // This must run after every dialog reference above has been assigned. It reads the text,
         // image, buttons and counter.
-        _Self_.setupInitialDialogState();
-        _Self_.setInterfaceStateToTutuorial();
+        setupInitialDialogState();
+        setInterfaceStateToTutuorial();
     }
 
     private void processPagination()
@@ -482,10 +481,9 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void OnOkPressed()
     {
-        TutorialInterface _Self_ = this;
         if (lastArrowObj != null)
         {
-            _Self_.removeArrow(lastArrowObj, null);
+            removeArrow(lastArrowObj, null);
             lastArrowObj = null;
         }
 
@@ -517,7 +515,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void OnNextTutorialPressed()
     {
-        TutorialInterface _Self_ = this;
         // For example, with 6 levels, tutorialLevel 5 makes 5 + 1 == 6, so this is the last level.
         if (tutorialLevel + 1 == tutorialMainInfo.Length)
         {
@@ -529,11 +526,11 @@ public class TutorialInterface : AbsInterface
 
         if (lastArrowObj != null)
         {
-            _Self_.removeArrow(lastArrowObj, null);
+            removeArrow(lastArrowObj, null);
             lastArrowObj = null;
         }
 
-        _Self_.afterWinAction(0, 0, false, 0);
+        afterWinAction(0, 0, false, 0);
     }
 
     /// <summary>
@@ -543,14 +540,13 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void OnNextPressed()
     {
-        TutorialInterface _Self_ = this;
         TutorialDialogItem[] array = tutorialMainInfo[tutorialLevel].GetDialogItems();
         ICallable callable = null;
         // For example, with 5 pages and the index at 4, 4 + 1 >= 5, so the dialog is dismissed and
         // gameplay input is handed back.
         if (tutorialDialogTextItem + 1 >= array.Length)
         {
-            _Self_.OnOkPressed();
+            OnOkPressed();
             isTutorialDialogShow = false;
             return;
         }
@@ -564,8 +560,8 @@ public class TutorialInterface : AbsInterface
         if (!array[tutorialDialogTextItem].getIsChangeTextInCallback())
         {
             tutorialDialogTextItem++;
-            _Self_.processTutorialDialogText();
-            _Self_.processTutorialDialogButtons();
+            processTutorialDialogText();
+            processTutorialDialogButtons();
         }
         else
             tutorialDialogTextItem++;
@@ -578,7 +574,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void OnPrevPressed()
     {
-        TutorialInterface _Self_ = this;
         TutorialDialogItem[] array = tutorialMainInfo[tutorialLevel].GetDialogItems();
         ICallable callable = null;
         if (!isPrevButtonActive)
@@ -587,7 +582,7 @@ public class TutorialInterface : AbsInterface
             return;
         if (lastArrowObj != null)
         {
-            _Self_.removeArrow(lastArrowObj, null);
+            removeArrow(lastArrowObj, null);
             lastArrowObj = null;
         }
 
@@ -597,8 +592,8 @@ public class TutorialInterface : AbsInterface
         if (!RuntimeServices.EqualityOperator(callable, null))
             callable.Call(new object[0]);
         tutorialDialogTextItem--;
-        _Self_.processTutorialDialogText();
-        _Self_.processTutorialDialogButtons();
+        processTutorialDialogText();
+        processTutorialDialogButtons();
     }
 
     /// <summary>
@@ -626,7 +621,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private bool tutorialLevel4AfterWinProcess()
     {
-        TutorialInterface _Self_ = this;
         // For example, 14 moves with 3 added by power-ups gives 14 - 3 = 11. That count is
         // compared with GetStepsNeedToAchievment() for this level.
         if (mainScript.GetStepCount() - mainScript.GetPowerUpAddedCount() > tutorialMainInfo[tutorialLevel].GetStepsNeedToAchievment())
@@ -635,7 +629,7 @@ public class TutorialInterface : AbsInterface
             Transform localScale = tutorialDialogTransform;
             mainScript.restart(false);
             // The move-11 message left Next disabled and wired to its own steps; paging comes back.
-            _Self_.startProcessButtonsContainer();
+            startProcessButtonsContainer();
             isPrevButtonActive = false;
             localScale.localScale = dialogsScale * 0.8f;
             tutorialText.text = "You can do better!\nKeep mana level above the line when getting into portal.\nTry PowerUp action!";
@@ -649,7 +643,7 @@ public class TutorialInterface : AbsInterface
             mainScript.setIsGamePauseOpen(true);
             HOTween.To(canvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic));
             HOTween.To(localScale, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
-            _Self_.showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
+            showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
             return true;
         }
 
@@ -722,14 +716,13 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void tutorialLevel4AfterFaleProcess()
     {
-        TutorialInterface _Self_ = this;
         tutorialDialogCanvasGroup.alpha = 0;
         tutorialDialogTransform.localScale = dialogsScale * 0.8f;
         mainScript.InterfaceCanvasGroup.interactable = true;
-        _Self_.reloadTutorial(false);
+        reloadTutorial(false);
         if (lastArrowObj != null)
         {
-            _Self_.removeArrow(lastArrowObj, null);
+            removeArrow(lastArrowObj, null);
             lastArrowObj = null;
         }
 
@@ -744,7 +737,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void tutorialLevel4AfterStepProcess(int steps)
     {
-        TutorialInterface _Self_ = this;
         StepButtonsHolder buttons = new StepButtonsHolder();
         if (steps == 11)
         {
@@ -764,7 +756,7 @@ public class TutorialInterface : AbsInterface
             mainScript.setIsGamePauseOpen(true);
             HOTween.To(canvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic));
             HOTween.To(localScale, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
-            _Self_.showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
+            showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
             buttons.nextButton = ((Button)(tutorialNextButton.GetComponent(typeof(Button))));
             buttons.prevButton = ((Button)(tutorialPrevButton.GetComponent(typeof(Button))));
             // The next/prev buttons lose the paging listeners here. startProcessButtonsContainer
@@ -783,7 +775,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void tutorialLevel4AfterNext1Process()
     {
-        TutorialInterface _Self_ = this;
         HintButton.SetActive(false);
         UndoButton.SetActive(false);
         ((Button)(PowerUpButton.GetComponent(typeof(Button)))).interactable = false;
@@ -795,55 +786,48 @@ public class TutorialInterface : AbsInterface
             HOTween.To(mainScript.cheatButtonContainer.transform, 0.5f, new TweenParms().Prop("localScale", interfaceScale).Ease(EaseType.EaseInCubic));
         }
 
-        _Self_.showArrowToPowerUpButton();
+        showArrowToPowerUpButton();
     }
 
     private void tutorialLevel4AfterNext2Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
+        showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
     }
 
     private void tutorialLevel4AfterNext3Process()
     {
-        TutorialInterface _Self_ = this;
         if (lastArrowObj != null)
         {
-            _Self_.removeArrow(lastArrowObj, null);
+            removeArrow(lastArrowObj, null);
             lastArrowObj = null;
         }
     }
 
     private void tutorialLevel4AfterPrev3Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
+        showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
     }
 
     private void tutorialLevel4AfterPrev2Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowToPowerUpButton();
+        showArrowToPowerUpButton();
     }
 
     private void tutorialLevel4AfterPrev1Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowToPowerBar();
+        showArrowToPowerBar();
     }
 
     private void tutorialLevel5AfterNext1Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowToHintButton();
+        showArrowToHintButton();
     }
 
     private void tutorialLevel5AfterNext2Process()
     {
-        TutorialInterface _Self_ = this;
         if (lastArrowObj != null)
         {
-            _Self_.removeArrow(lastArrowObj, null);
+            removeArrow(lastArrowObj, null);
             lastArrowObj = null;
         }
     }
@@ -854,8 +838,7 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void tutorialLevel5AfterNext4Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowToHintButton();
+        showArrowToHintButton();
         Button button = ((Button)(tutorialNextButton.GetComponent(typeof(Button))));
         Image image = ((Image)(button.GetComponent(typeof(Image))));
         image.color = new Color(0.5f, 0.5f, 0.5f, 1f);
@@ -869,7 +852,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void tutorialLevel5AfterPrev3Process()
     {
-        TutorialInterface _Self_ = this;
         Button button = ((Button)(tutorialNextButton.GetComponent(typeof(Button))));
         Image image = ((Image)(button.GetComponent(typeof(Image))));
         image.color = new Color(1f, 1f, 1f, 1f);
@@ -877,21 +859,19 @@ public class TutorialInterface : AbsInterface
         mainScript.InterfaceCanvasGroup.interactable = false;
         if (lastArrowObj != null)
         {
-            _Self_.removeArrow(lastArrowObj, null);
+            removeArrow(lastArrowObj, null);
             lastArrowObj = null;
         }
     }
 
     private void tutorialLevel5AfterPrev2Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowToHintButton();
+        showArrowToHintButton();
     }
 
     private void tutorialLevel5AfterPrev1Process()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.showArrowToUndoButton(0);
+        showArrowToUndoButton(0);
     }
 
     /// <summary>
@@ -900,7 +880,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void tutorialLevel6AfterNext1Process()
     {
-        TutorialInterface _Self_ = this;
         Transform transform = mainScript.RuneContainer.transform;
         CanvasGroup canvasGroup = ((CanvasGroup)(mainScript.RuneContainer.GetComponent(typeof(CanvasGroup))));
         if (!(canvasGroup.alpha >= 0.3f))
@@ -911,7 +890,7 @@ public class TutorialInterface : AbsInterface
             HOTween.To(transform, 0.5f, new TweenParms().Prop("localScale", interfaceScale).Ease(EaseType.EaseInCubic));
         }
 
-        _Self_.showArrowToRuneConatiner(0.5f);
+        showArrowToRuneConatiner(0.5f);
     }
 
     /// <summary>
@@ -920,10 +899,9 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override bool OnAddStepsClick(int stepsCount, int powerUpAddedCount, bool isShowDialog, int addPowerCount, bool smallBoxesMode)
     {
-        TutorialInterface _Self_ = this;
         bool result = base.OnAddStepsClick(stepsCount, powerUpAddedCount, isShowDialog, addPowerCount, smallBoxesMode);
         if (result && isTutorialDialogShow)
-            _Self_.OnNextPressed();
+            OnNextPressed();
         return result;
     }
 
@@ -933,10 +911,9 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override bool OnHintClick(Array completeMap, bool isPlayHowTo, int hintCount)
     {
-        TutorialInterface _Self_ = this;
         bool result = base.OnHintClick(completeMap, isPlayHowTo, hintCount);
         if (result && isTutorialDialogShow)
-            _Self_.OnNextPressed();
+            OnNextPressed();
         return result;
     }
 
@@ -948,9 +925,8 @@ public class TutorialInterface : AbsInterface
 
     private void showArrowToHintButton()
     {
-        TutorialInterface _Self_ = this;
         string path = "TutorialAssets/ArrowToHintButton";
-        GameObject gameObject = _Self_.createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
+        GameObject gameObject = createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
         // lastArrowObj is switched to the new arrow before the old one is removed. The callback
         // animates whatever lastArrowObj is when the removal finishes, which is the newest arrow
         // even if another call has replaced it since.
@@ -958,10 +934,9 @@ public class TutorialInterface : AbsInterface
         {
             GameObject gameObject2 = lastArrowObj;
             lastArrowObj = gameObject;
-            _Self_.removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
+            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
             {
-                TutorialInterface @__self = this;
-                @__self.animateToShowArrow(lastArrowObj, 0);
+                animateToShowArrow(lastArrowObj, 0);
             }
             )
             );
@@ -969,23 +944,21 @@ public class TutorialInterface : AbsInterface
         else
         {
             lastArrowObj = gameObject;
-            _Self_.animateToShowArrow(lastArrowObj, 0);
+            animateToShowArrow(lastArrowObj, 0);
         }
     }
 
     private void showArrowToPowerUpButton()
     {
-        TutorialInterface _Self_ = this;
         string path = "TutorialAssets/ArrowToPowerUpButton";
-        GameObject gameObject = _Self_.createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
+        GameObject gameObject = createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
         if (lastArrowObj != null)
         {
             GameObject gameObject2 = lastArrowObj;
             lastArrowObj = gameObject;
-            _Self_.removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
+            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
             {
-                TutorialInterface @__self = this;
-                @__self.animateToShowArrow(lastArrowObj, 0);
+                animateToShowArrow(lastArrowObj, 0);
             }
             )
             );
@@ -993,7 +966,7 @@ public class TutorialInterface : AbsInterface
         else
         {
             lastArrowObj = gameObject;
-            _Self_.animateToShowArrow(lastArrowObj, 0);
+            animateToShowArrow(lastArrowObj, 0);
         }
     }
 
@@ -1002,10 +975,9 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void showArrow(string name)
     {
-        TutorialInterface _Self_ = this;
-        GameObject lastArrowObj = _Self_.createArrowToShow(name, Vector3.zero, true);
+        GameObject lastArrowObj = createArrowToShow(name, Vector3.zero, true);
         this.lastArrowObj = lastArrowObj;
-        _Self_.animateToShowArrow(this.lastArrowObj, 0);
+        animateToShowArrow(this.lastArrowObj, 0);
     }
 
     /// <summary>
@@ -1014,21 +986,19 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void showArrowWithRemoveLast(string name)
     {
-        TutorialInterface _Self_ = this;
         if (lastArrowObj != null)
         {
             GameObject gameObject = lastArrowObj;
-            lastArrowObj = _Self_.createArrowToShow(name, Vector3.zero, true);
-            _Self_.removeArrow(gameObject, new CompilerGenerated.ActionCallable(() =>
+            lastArrowObj = createArrowToShow(name, Vector3.zero, true);
+            removeArrow(gameObject, new CompilerGenerated.ActionCallable(() =>
             {
-                TutorialInterface @__self = this;
-                @__self.animateToShowArrow(lastArrowObj, 0);
+                animateToShowArrow(lastArrowObj, 0);
             }
             )
             );
         }
         else
-            _Self_.showArrow(name);
+            showArrow(name);
     }
 
     public override Array getCurrentLevelMarkerDescription()
@@ -1167,7 +1137,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override void afterWinAction(int stepNeedToAchivment, int stepsCount, bool isPlayHowTo, int powerUpAddedCount)
     {
-        TutorialInterface _Self_ = this;
         ICallable callable = tutorialMainInfo[tutorialLevel].GetAfterWinAction();
         if (!RuntimeServices.EqualityOperator(callable, null))
             if (RuntimeServices.UnboxBoolean(callable.Call(new object[0])))
@@ -1178,12 +1147,12 @@ public class TutorialInterface : AbsInterface
         if (tutorialLevel + 1 >= tutorialMainInfo.Length)
         {
             Utils.setAutoPlayTutorial(false);
-            _Self_.showTutorialCompleteView();
+            showTutorialCompleteView();
             return;
         }
 
         tutorialLevel++;
-        _Self_.processOpenLevel();
+        processOpenLevel();
     }
 
     /// <summary>
@@ -1301,7 +1270,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void afterFadeProcess()
     {
-        TutorialInterface _Self_ = this;
         mainScript.failedContainer.SetActive(false);
         TutorialInterfaceViewState interfceState = tutorialMainInfo[tutorialLevel].GetInterfceState();
         float num = 0;
@@ -1311,7 +1279,7 @@ public class TutorialInterface : AbsInterface
             HOTween.To(powerBarCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic).Delay(num));
             HOTween.To(mainScript.StepCounter.transform, 0.5f, new TweenParms().Prop("localScale", interfaceScale).Ease(EaseType.EaseInCubic).Delay(num));
             num += 0.5f;
-            _Self_.showArrowToPowerBar();
+            showArrowToPowerBar();
         }
 
         if (interfceState.getHintState().getIsNeedToShow())
@@ -1334,25 +1302,23 @@ public class TutorialInterface : AbsInterface
             num += 0.5f;
             // The undo arrow is delayed by 1 s so it appears after the earlier reveals have had
             // time to play.
-            _Self_.showArrowToUndoButton(1f);
+            showArrowToUndoButton(1f);
         }
     }
 
     private void showArrowToPowerBar()
     {
-        TutorialInterface _Self_ = this;
         string path = "TutorialAssets/ArrowToPowerBar";
         // This arrow keeps the prefab's local x and z and starts 0.25 s after the previous arrow
         // is gone.
-        GameObject gameObject = _Self_.createArrowToShow(path, new Vector3(0f, 0f, 1f), true);
+        GameObject gameObject = createArrowToShow(path, new Vector3(0f, 0f, 1f), true);
         if (lastArrowObj != null)
         {
             GameObject gameObject2 = lastArrowObj;
             lastArrowObj = gameObject;
-            _Self_.removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
+            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
             {
-                TutorialInterface @__self = this;
-                @__self.animateToShowArrow(lastArrowObj, 0.25f);
+                animateToShowArrow(lastArrowObj, 0.25f);
             }
             )
             );
@@ -1360,7 +1326,7 @@ public class TutorialInterface : AbsInterface
         else
         {
             lastArrowObj = gameObject;
-            _Self_.animateToShowArrow(lastArrowObj, 0.25f);
+            animateToShowArrow(lastArrowObj, 0.25f);
         }
     }
 
@@ -1370,41 +1336,39 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void showArrowToUndoButton(float delay)
     {
-        TutorialInterface _Self_ = this;
         UndoArrowDelayState state = new UndoArrowDelayState();
         state.delay = delay;
         string path = "TutorialAssets/ArrowToUndoButton";
-        GameObject gameObject = _Self_.createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
+        GameObject gameObject = createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
         if (lastArrowObj != null)
         {
             GameObject gameObject2 = lastArrowObj;
             lastArrowObj = gameObject;
-            _Self_.removeArrow(gameObject2, new CompilerGenerated.ActionCallable(new UndoArrowShowHandler(this, state).Invoke));
+            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(new UndoArrowShowHandler(this, state).Invoke));
         }
         else
         {
-            _Self_.animateToShowArrow(gameObject, state.delay);
+            animateToShowArrow(gameObject, state.delay);
             lastArrowObj = gameObject;
         }
     }
 
     private void showArrowToRuneConatiner(float delay)
     {
-        TutorialInterface _Self_ = this;
         RuneArrowDelayState state = new RuneArrowDelayState();
         state.delay = delay;
         string path = "TutorialAssets/ArrowToRuneCounter";
         // The world x is Screen.width, which places this arrow at the right screen edge.
-        GameObject gameObject = _Self_.createArrowToShow(path, new Vector3(Screen.width, 0f, 1f), false);
+        GameObject gameObject = createArrowToShow(path, new Vector3(Screen.width, 0f, 1f), false);
         if (lastArrowObj != null)
         {
             GameObject gameObject2 = lastArrowObj;
             lastArrowObj = gameObject;
-            _Self_.removeArrow(gameObject2, new CompilerGenerated.ActionCallable(new RuneArrowShowHandler(state, this).Invoke));
+            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(new RuneArrowShowHandler(state, this).Invoke));
         }
         else
         {
-            _Self_.animateToShowArrow(gameObject, state.delay);
+            animateToShowArrow(gameObject, state.delay);
             lastArrowObj = gameObject;
         }
     }
@@ -1415,14 +1379,13 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void animateToShowArrow(GameObject arrow, float delay)
     {
-        TutorialInterface _Self_ = this;
         if (arrow == null)
             return;
         if (arrow.transform.Find("Arrow") == null)
             return;
         GameObject gameObject = arrow.transform.Find("Arrow").gameObject;
         Image image = ((Image)(gameObject.GetComponent(typeof(Image))));
-        _Self_.setInitialStateToArrow(arrow);
+        setInitialStateToArrow(arrow);
         HOTween.To(image, 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(delay));
         HOTween.To(gameObject.transform, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInCubic).Delay(delay));
     }
@@ -1450,7 +1413,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private GameObject createArrowToShow(string name, Vector3 position, bool isLocalY)
     {
-        TutorialInterface _Self_ = this;
         GameObject gameObject = ((GameObject)(UnityEngine.Object.Instantiate(((GameObject)(Resources.Load(name, typeof(GameObject)))))));
         gameObject.transform.SetParent(mainScript.StepCounter.transform.parent);
         if (isLocalY)
@@ -1463,7 +1425,7 @@ public class TutorialInterface : AbsInterface
         else
             gameObject.transform.position = position;
         gameObject.transform.localScale = interfaceScale;
-        _Self_.setInitialStateToArrow(gameObject);
+        setInitialStateToArrow(gameObject);
         return gameObject;
     }
 
@@ -1528,7 +1490,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override void afterFaleAction()
     {
-        TutorialInterface _Self_ = this;
         if (showLevelFaildDialog())
         {
             base.afterFaleAction();
@@ -1539,7 +1500,7 @@ public class TutorialInterface : AbsInterface
         if (!RuntimeServices.EqualityOperator(callable, null))
             callable.Call(new object[0]);
         else
-            _Self_.reloadTutorial(false);
+            reloadTutorial(false);
     }
 
     /// <summary>
@@ -1547,7 +1508,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override void afterOutOfMovesAction()
     {
-        TutorialInterface _Self_ = this;
         if (showLevelFaildDialog())
         {
             base.afterOutOfMovesAction();
@@ -1558,7 +1518,7 @@ public class TutorialInterface : AbsInterface
         if (!RuntimeServices.EqualityOperator(callable, null))
             callable.Call(new object[0]);
         else
-            _Self_.reloadTutorial(false);
+            reloadTutorial(false);
     }
 
     /// <summary>
@@ -1585,7 +1545,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void setupInitialDialogState()
     {
-        TutorialInterface _Self_ = this;
         tutorialDialogTransform.localScale = dialogsScale;
         tutorialDialogCanvasGroup.alpha = 1f;
         tutorialDialogTextItem = 0;
@@ -1593,14 +1552,14 @@ public class TutorialInterface : AbsInterface
         // The button container setup runs both before and after drawing. The final call leaves
         // Prev disabled and greyed and Next enabled, and it reattaches the paging listeners that
         // the level-4 step message may have replaced.
-        _Self_.startProcessButtonsContainer();
-        _Self_.processTutorialDialogText();
-        _Self_.processTutorialDialogButtons();
+        startProcessButtonsContainer();
+        processTutorialDialogText();
+        processTutorialDialogButtons();
         // For example, tutorialLevel 2 of 6 levels shows "3/6".
         tutorialCounterText.text = string.Empty + (tutorialLevel + 1) + "/" + tutorialMainInfo.Length;
         mainScript.InterfaceCanvasGroup.interactable = false;
         mainScript.setIsGamePauseOpen(true);
-        _Self_.startProcessButtonsContainer();
+        startProcessButtonsContainer();
     }
 
     /// <summary>
@@ -1681,8 +1640,7 @@ public class TutorialInterface : AbsInterface
 
     public override void OnRestartClick()
     {
-        TutorialInterface _Self_ = this;
-        _Self_.reloadTutorial(true);
+        reloadTutorial(true);
     }
 
     public override void OnQuitClick()
@@ -1699,13 +1657,12 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override void OnPauseClick()
     {
-        TutorialInterface _Self_ = this;
         if (isPlayAnimation)
             return;
         if (isTutorialDialogShow)
         {
             if (lastArrowObj != null)
-                _Self_.animateToHideArrow(lastArrowObj, 0);
+                animateToHideArrow(lastArrowObj, 0);
             HOTween.To(tutorialDialogCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 0).Ease(EaseType.EaseOutCubic));
             HOTween.To(tutorialDialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale * 0.8f).Ease(EaseType.EaseOutCubic).OnComplete(new TweenDelegate.TweenCallback(OnPauseDialogHidden)));
             return;
@@ -1729,7 +1686,6 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     public override void closePauseDialog(bool isRestoreInterface)
     {
-        TutorialInterface _Self_ = this;
         if (isTutorialDialogShow)
         {
             base.closePauseDialog(false);
@@ -1738,7 +1694,7 @@ public class TutorialInterface : AbsInterface
             HOTween.To(tutorialDialogCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic).Delay(0.6f));
             HOTween.To(tutorialDialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic).Delay(0.6f).OnComplete(CompilerGenerated.BoolTweenCallbackAdapter.Adapt(new CompilerGenerated.BoolFunc(() => mainScript.InterfaceCanvasGroup.interactable = savedInterfaceState))));
             if (lastArrowObj != null)
-                _Self_.animateToShowArrow(lastArrowObj, 0.6f);
+                animateToShowArrow(lastArrowObj, 0.6f);
         }
         else if (isTutorialCompliteShow)
         {
@@ -1789,10 +1745,9 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     internal void LoadNextLevel()
     {
-        TutorialInterface _Self_ = this;
         mainScript.destroyLevel();
         mainScript.createField(0, 0);
-        _Self_.restoreInterfaceState();
+        restoreInterfaceState();
         // A fail or win-retry message of the level before may have left Prev off.
         isPrevButtonActive = true;
         isTutorialDialogShow = true;
@@ -1808,8 +1763,8 @@ public class TutorialInterface : AbsInterface
         }
 
         mainScript.restart(false);
-        _Self_.setupInitialDialogState();
-        _Self_.setInterfaceStateToTutuorial();
+        setupInitialDialogState();
+        setInterfaceStateToTutuorial();
         HOTween.To(mainScript.fadeImage, ConstantContainer.fadeDuration, new TweenParms().Prop("color", new Color(0f, 0f, 0f, 0f)).Ease(EaseType.EaseInCubic).OnComplete(new TweenDelegate.TweenCallback(OnFadeInFinished)));
     }
 
@@ -1819,9 +1774,8 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     internal void OnFadeInFinished()
     {
-        TutorialInterface _Self_ = this;
         mainScript.fadeImage.transform.localScale = Vector3.zero;
-        _Self_.afterFadeProcess();
+        afterFadeProcess();
     }
 
     /// <summary>
