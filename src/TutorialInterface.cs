@@ -611,7 +611,7 @@ public class TutorialInterface : AbsInterface
         state.cameraTargetTransform = mainScript.cameraTarget.transform;
         HOTween.To(state.dialogCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 0).Ease(EaseType.EaseOutCubic));
         HOTween.To(state.dialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale * 0.8f).Ease(EaseType.EaseOutCubic));
-        HOTween.To(state.cameraTargetTransform, 2f, new TweenParms().Prop("position", new Vector3(mainScript.getPortalX() * (float)mainScript.cellSize, 0f, mainScript.getPortalY() * (float)mainScript.cellSize)).Ease(EaseType.EaseInOutCubic).OnComplete(new TweenDelegate.TweenCallback(new ShowPortalCompleteHandler(state, this).Invoke)));
+        HOTween.To(state.cameraTargetTransform, 2f, new TweenParms().Prop("position", new Vector3(mainScript.getPortalX() * mainScript.cellSize, 0f, mainScript.getPortalY() * mainScript.cellSize)).Ease(EaseType.EaseInOutCubic).OnComplete(new TweenDelegate.TweenCallback(new ShowPortalCompleteHandler(state, this).Invoke)));
     }
 
     /// <summary>
@@ -657,8 +657,7 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private bool tutorialLevel5AfterWinProcess()
     {
-        bool isHowTo = mainScript.getIsHowTo();
-        if (isHowTo)
+        if (mainScript.getIsHowTo())
         {
             CanvasGroup canvasGroup = tutorialDialogCanvasGroup;
             Transform localScale = tutorialDialogTransform;
@@ -975,9 +974,8 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void showArrow(string name)
     {
-        GameObject lastArrowObj = createArrowToShow(name, Vector3.zero, true);
-        this.lastArrowObj = lastArrowObj;
-        animateToShowArrow(this.lastArrowObj, 0);
+        lastArrowObj = createArrowToShow(name, Vector3.zero, true);
+        animateToShowArrow(lastArrowObj, 0);
     }
 
     /// <summary>
