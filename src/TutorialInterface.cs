@@ -626,12 +626,12 @@ public class TutorialInterface : AbsInterface
         if (mainScript.GetStepCount() - mainScript.GetPowerUpAddedCount() > tutorialMainInfo[tutorialLevel].GetStepsNeedToAchievment())
         {
             CanvasGroup canvasGroup = tutorialDialogCanvasGroup;
-            Transform localScale = tutorialDialogTransform;
+            Transform dialogTransform = tutorialDialogTransform;
             mainScript.restart(false);
             // The move-11 message left Next disabled and wired to its own steps; paging comes back.
             startProcessButtonsContainer();
             isPrevButtonActive = false;
-            localScale.localScale = dialogsScale * 0.8f;
+            dialogTransform.localScale = dialogsScale * 0.8f;
             tutorialText.text = "You can do better!\nKeep mana level above the line when getting into portal.\nTry PowerUp action!";
             tutorialText.alignment = TextAnchor.MiddleCenter;
             tutorialText.fontSize = 60;
@@ -642,7 +642,7 @@ public class TutorialInterface : AbsInterface
             mainScript.InterfaceCanvasGroup.interactable = false;
             mainScript.setIsGamePauseOpen(true);
             HOTween.To(canvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic));
-            HOTween.To(localScale, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
+            HOTween.To(dialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
             showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
             return true;
         }
@@ -660,10 +660,10 @@ public class TutorialInterface : AbsInterface
         if (mainScript.getIsHowTo())
         {
             CanvasGroup canvasGroup = tutorialDialogCanvasGroup;
-            Transform localScale = tutorialDialogTransform;
+            Transform dialogTransform = tutorialDialogTransform;
             mainScript.restart(false);
             isPrevButtonActive = false;
-            localScale.localScale = dialogsScale * 0.8f;
+            dialogTransform.localScale = dialogsScale * 0.8f;
             tutorialText.text = "Try to repeat the path of the Sacred Rune! Use UNDO if you made a wrong move";
             tutorialText.alignment = TextAnchor.MiddleCenter;
             tutorialText.fontSize = 60;
@@ -677,7 +677,7 @@ public class TutorialInterface : AbsInterface
             mainScript.InterfaceCanvasGroup.interactable = false;
             mainScript.setIsGamePauseOpen(true);
             HOTween.To(canvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic));
-            HOTween.To(localScale, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
+            HOTween.To(dialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
             return true;
         }
 
@@ -691,10 +691,10 @@ public class TutorialInterface : AbsInterface
     private void tutorialLevel3AfterFaleProcess()
     {
         CanvasGroup canvasGroup = tutorialDialogCanvasGroup;
-        Transform localScale = tutorialDialogTransform;
+        Transform dialogTransform = tutorialDialogTransform;
         mainScript.restart(false);
         isPrevButtonActive = false;
-        localScale.localScale = dialogsScale * 0.8f;
+        dialogTransform.localScale = dialogsScale * 0.8f;
         tutorialText.text = "Keep Sacred Rune horizontal while moving on wooden tiles";
         tutorialText.alignment = TextAnchor.MiddleLeft;
         tutorialText.fontSize = 60;
@@ -705,7 +705,7 @@ public class TutorialInterface : AbsInterface
         mainScript.InterfaceCanvasGroup.interactable = false;
         mainScript.setIsGamePauseOpen(true);
         HOTween.To(canvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic));
-        HOTween.To(localScale, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
+        HOTween.To(dialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
     }
 
     /// <summary>
@@ -740,10 +740,10 @@ public class TutorialInterface : AbsInterface
         if (steps == 11)
         {
             CanvasGroup canvasGroup = tutorialDialogCanvasGroup;
-            Transform localScale = tutorialDialogTransform;
+            Transform dialogTransform = tutorialDialogTransform;
             ((Button)(PowerUpButton.GetComponent(typeof(Button)))).interactable = true;
             isPrevButtonActive = false;
-            localScale.localScale = dialogsScale * 0.8f;
+            dialogTransform.localScale = dialogsScale * 0.8f;
             tutorialText.text = "Mana is below the line.";
             tutorialText.alignment = TextAnchor.MiddleCenter;
             tutorialText.fontSize = 60;
@@ -754,7 +754,7 @@ public class TutorialInterface : AbsInterface
             mainScript.InterfaceCanvasGroup.interactable = false;
             mainScript.setIsGamePauseOpen(true);
             HOTween.To(canvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic));
-            HOTween.To(localScale, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
+            HOTween.To(dialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
             showArrowWithRemoveLast("TutorialAssets/ArrowToAchieve");
             buttons.nextButton = ((Button)(tutorialNextButton.GetComponent(typeof(Button))));
             buttons.prevButton = ((Button)(tutorialPrevButton.GetComponent(typeof(Button))));
