@@ -931,9 +931,9 @@ public class TutorialInterface : AbsInterface
         // even if another call has replaced it since.
         if (lastArrowObj != null)
         {
-            GameObject gameObject2 = lastArrowObj;
+            GameObject previousArrow = lastArrowObj;
             lastArrowObj = gameObject;
-            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
+            removeArrow(previousArrow, new CompilerGenerated.ActionCallable(() =>
             {
                 animateToShowArrow(lastArrowObj, 0);
             }
@@ -953,9 +953,9 @@ public class TutorialInterface : AbsInterface
         GameObject gameObject = createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
         if (lastArrowObj != null)
         {
-            GameObject gameObject2 = lastArrowObj;
+            GameObject previousArrow = lastArrowObj;
             lastArrowObj = gameObject;
-            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
+            removeArrow(previousArrow, new CompilerGenerated.ActionCallable(() =>
             {
                 animateToShowArrow(lastArrowObj, 0);
             }
@@ -986,9 +986,9 @@ public class TutorialInterface : AbsInterface
     {
         if (lastArrowObj != null)
         {
-            GameObject gameObject = lastArrowObj;
+            GameObject previousArrow = lastArrowObj;
             lastArrowObj = createArrowToShow(name, Vector3.zero, true);
-            removeArrow(gameObject, new CompilerGenerated.ActionCallable(() =>
+            removeArrow(previousArrow, new CompilerGenerated.ActionCallable(() =>
             {
                 animateToShowArrow(lastArrowObj, 0);
             }
@@ -1312,9 +1312,9 @@ public class TutorialInterface : AbsInterface
         GameObject gameObject = createArrowToShow(path, new Vector3(0f, 0f, 1f), true);
         if (lastArrowObj != null)
         {
-            GameObject gameObject2 = lastArrowObj;
+            GameObject previousArrow = lastArrowObj;
             lastArrowObj = gameObject;
-            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(() =>
+            removeArrow(previousArrow, new CompilerGenerated.ActionCallable(() =>
             {
                 animateToShowArrow(lastArrowObj, 0.25f);
             }
@@ -1340,9 +1340,9 @@ public class TutorialInterface : AbsInterface
         GameObject gameObject = createArrowToShow(path, new Vector3(0f, 0f, 1f), false);
         if (lastArrowObj != null)
         {
-            GameObject gameObject2 = lastArrowObj;
+            GameObject previousArrow = lastArrowObj;
             lastArrowObj = gameObject;
-            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(new UndoArrowShowHandler(this, state).Invoke));
+            removeArrow(previousArrow, new CompilerGenerated.ActionCallable(new UndoArrowShowHandler(this, state).Invoke));
         }
         else
         {
@@ -1360,9 +1360,9 @@ public class TutorialInterface : AbsInterface
         GameObject gameObject = createArrowToShow(path, new Vector3(Screen.width, 0f, 1f), false);
         if (lastArrowObj != null)
         {
-            GameObject gameObject2 = lastArrowObj;
+            GameObject previousArrow = lastArrowObj;
             lastArrowObj = gameObject;
-            removeArrow(gameObject2, new CompilerGenerated.ActionCallable(new RuneArrowShowHandler(state, this).Invoke));
+            removeArrow(previousArrow, new CompilerGenerated.ActionCallable(new RuneArrowShowHandler(state, this).Invoke));
         }
         else
         {
