@@ -293,7 +293,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 		// Takes the second AudioSource on the persistent Music object, which is used as the lock
 		// sound. If Music is absent, the inspector value stays.
 		if(go != null)
-			sounds = go.GetComponents<AudioSource>()[1] as AudioSource;
+			sounds = go.GetComponents<AudioSource>()[1];
 	}
 
 	public virtual void backToMainMenu()
@@ -849,7 +849,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 	{
 		// Past either end, drag deltas are divided by a factor from 1 to 10 that grows with the
 		// overshoot. This gives a rubber-band feel.
-		float currX = (float)levelsMapTransform.localPosition.x;
+		float currX = levelsMapTransform.localPosition.x;
 		// how slow we must drag a level map when it passed it's limit
 		int mull = 1;
 		if(currX > 0)
@@ -1088,9 +1088,8 @@ public class HorizontalLevelsMap : MonoBehaviour
 		// when the shop opened. It is then cleared.
 		if(prevSelectedStage >= 0)
 		{
-			int m = -1 * prevSelectedStage * pageSize;
 			Vector3 prevPosition = levelsMapTransform.localPosition;
-			prevPosition.x = m;
+			prevPosition.x = -1 * prevSelectedStage * pageSize;
 			levelsMapTransform.localPosition = prevPosition;
 			targetPos = -1 * prevSelectedStage * pageSize;
 			back = (Color)pages[prevSelectedStage]["background"];
@@ -1226,9 +1225,8 @@ public class HorizontalLevelsMap : MonoBehaviour
 			// Stops any snap tween so the finger controls the map directly. Collapsing the fade
 			// image keeps it from blocking the drag.
 			HOTween.Kill(levelsMapTransform);
-			int movem = 0;
 			Vector3 fadeScale = fadeImage.transform.localScale;
-			fadeScale.x = movem;
+			fadeScale.x = 0;
 			fadeImage.transform.localScale = fadeScale;
 			s = currentPos;
 			// Each drag frame treats the last snap target as the resting page. Deltas are measured
@@ -1266,7 +1264,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 			}
 			else
 			{
-				targetPos = (int)currentPos;
+				targetPos = currentPos;
 				et = EaseType.EaseInOutCubic;
 			}
 
