@@ -159,19 +159,19 @@ public class HorizontalLevelsMap : MonoBehaviour
 		float mull = (screenW / 1024f > 1) ? (170 * ((float)screenH / 768f)) : (0);
 		topLeafContainer.transform.position = new Vector3(topLeafContainer.transform.position.x + mull, topLeafContainer.transform.position.y, 0);
 		int k = 0;
-		foreach(Hashtable i in top_leafs)
+		foreach(Hashtable entry in top_leafs)
 		{
-			addLeafToContainer(k, topLeafContainer.transform, 1, i);
+			addLeafToContainer(k, topLeafContainer.transform, 1, entry);
 			k++;
 		}
-		foreach(Hashtable i in bottom_leafs)
+		foreach(Hashtable entry in bottom_leafs)
 		{
-			addLeafToContainer(k, bottomLeafContainer.transform, 1, i);
+			addLeafToContainer(k, bottomLeafContainer.transform, 1, entry);
 			k++;
 		}
 	}
 
-	private void addLeafToContainer(int k, Transform leafContainer, float mull, Hashtable i)
+	private void addLeafToContainer(int k, Transform leafContainer, float mull, Hashtable entry)
 	{
 		// Each leaf is a prefab instance whose child image gets the sprite named by the entry's
 		// "id", loaded from Resources under MainMenu.
@@ -179,22 +179,22 @@ public class HorizontalLevelsMap : MonoBehaviour
 		GameObject leafImage = leafObject.transform.Find("LeafImage").gameObject;
 		Image img = (Image)leafImage.GetComponent(typeof(Image));
 
-		img.sprite = (Sprite)Resources.Load("MainMenu/" + i["id"], typeof(Sprite));
+		img.sprite = (Sprite)Resources.Load("MainMenu/" + entry["id"], typeof(Sprite));
 		img.SetNativeSize();
-		Vector2 v = (leafImage.transform as RectTransform).sizeDelta;
+		Vector2 nativeSize = (leafImage.transform as RectTransform).sizeDelta;
 		(leafImage.transform as RectTransform).sizeDelta = (leafImage.transform as RectTransform).sizeDelta / 1.7f;
-		Vector2 p = (leafImage.transform as RectTransform).sizeDelta;
+		Vector2 scaledSize = (leafImage.transform as RectTransform).sizeDelta;
 		leafObject.transform.parent = leafContainer;
 		leafObject.transform.localScale = Vector3.one;
 
-		float y = Convert.ToSingle(i["y"]);
-		float x = Convert.ToSingle(i["x"]);
+		float y = Convert.ToSingle(entry["y"]);
+		float x = Convert.ToSingle(entry["x"]);
 		// Only x is multiplied; y is never scaled. Both callers pass 1, so positions stay as
 		// listed in the tables.
 		x = x * mull; 
-		float offset_y = Convert.ToSingle(i["offset_y"]);
-		float offset_x = Convert.ToSingle(i["offset_x"]);
-		float rotation = Convert.ToSingle(i["rotation"]);
+		float offset_y = Convert.ToSingle(entry["offset_y"]);
+		float offset_x = Convert.ToSingle(entry["offset_x"]);
+		float rotation = Convert.ToSingle(entry["rotation"]);
 		// The angles in the tables run the opposite way to Unity's z rotation, so they are
 		// negated. The negated value is also the rest angle that moveLeaf swings around.
 		rotation = -rotation;
@@ -203,9 +203,9 @@ public class HorizontalLevelsMap : MonoBehaviour
 		leafObject.transform.eulerAngles = angles;
 		// Table y grows downward, while UI local y grows upward, so y is negated.
 		leafObject.transform.localPosition = new Vector3(x, -y, 0);
-		// The pivot offset was written for the native sprite size. It is scaled by p/v. For
+		// The pivot offset was written for the native sprite size. It is scaled by scaledSize/nativeSize. For
 		// example, offset_x -46 on a 92-wide sprite shrunk to about 54 becomes about -27.
-		leafImage.transform.localPosition = new Vector3(offset_x / v.x * p.x, -offset_y / v.y * p.y, 1);
+		leafImage.transform.localPosition = new Vector3(offset_x / nativeSize.x * scaledSize.x, -offset_y / nativeSize.y * scaledSize.y, 1);
 		// Speed is random in [0.5, 1) and phase in [0, 1), so the leaves sway out of step. The
 		// stored x is the rest position that moveLeaf oscillates around.
 		myLeafs[k] = new Leaf(leafObject.transform, Random.value * 0.5f + 0.5f, Random.value, x, rotation);
