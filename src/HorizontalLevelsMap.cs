@@ -359,7 +359,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 	{
 		while(true)
 		{
-			int k = 0;
+			int distance = 0;
 			for(int i = 0; i < elementsArr.Length; i++)
 			{
 				GameObject go = elementsArr[i]["object"] as GameObject;
@@ -383,10 +383,10 @@ public class HorizontalLevelsMap : MonoBehaviour
 				dirX += a/1000;
 				dirY += b/1000;
 
-				k = (int)Mathf.Sqrt(a * a + b * b);
+				distance = (int)Mathf.Sqrt(a * a + b * b);
 				// Within 20 units of the goal, a new random destination is picked so the blink
 				// keeps drifting.
-				if(k < 20)
+				if(distance < 20)
 				{
 					destPointX = Random.value * screenW;
 					destPointY = Random.value * screenH;
@@ -935,10 +935,10 @@ public class HorizontalLevelsMap : MonoBehaviour
 		GameObject go = GameObject.Find("Music");
 		if (go != null)
 		{
-			var x = (AudioSource)go.GetComponent(typeof (AudioSource));
+			var music = (AudioSource)go.GetComponent(typeof (AudioSource));
 			// Restarts the first Music source only if it is silent and music is enabled, so a
 			// track already playing carries across scenes.
-			if(!x.isPlaying && Utils.isMusicActive())
+			if(!music.isPlaying && Utils.isMusicActive())
 					((AudioSource)go.GetComponent(typeof (AudioSource))).Play();
 		}
 	}
@@ -1152,7 +1152,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 		bool start = false;
 		bool mouseUp = false;
 
-		int k = 0;
+		int mapX = 0;
 
 		// Only the first touch is read. Touch and mouse both set the same flags, and the mouse
 		// block runs last.
@@ -1214,7 +1214,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 			alphaAnimStarted = false;
 		}
 
-		k = (int)levelsMapTransform.localPosition.x;
+		mapX = (int)levelsMapTransform.localPosition.x;
 		int s;
 		Vector2 p;
 		float dm;
@@ -1235,14 +1235,14 @@ public class HorizontalLevelsMap : MonoBehaviour
 			p = pointerPosition - startTouchPosition;
 			startTouchPosition = pointerPosition;
 			// dm is the page boundary being approached, rounded away from the resting page. For
-			// example, resting at -500 with k = -730, Floor gives dm = -1000 and delta = 1 -
+			// example, resting at -500 with mapX = -730, Floor gives dm = -1000 and delta = 1 -
 			// 230/500 = 0.54.
-			dm = pageSize * ((currentPos <= k) ? Mathf.Ceil((float)k / pageSize) : Mathf.Floor((float)k / pageSize));
+			dm = pageSize * ((currentPos <= mapX) ? Mathf.Ceil((float)mapX / pageSize) : Mathf.Floor((float)mapX / pageSize));
 			setScrollPosition(clampMapShift(p.x));
 
-			setColor(1 - Mathf.Abs(k - dm) / (float)pageSize, dm, (currentPos <= k) ? ((dm != currentPos) ? (-1) : (0)) : (1));
-			setTextPos(1 - Mathf.Abs(k - dm) / (float)pageSize, (currentPos <= k) ? ((dm != currentPos) ? (-1) : (0)) : (1));
-			setAlpha(1 - Mathf.Abs(k - dm) / (float)pageSize, !(dm == currentPos));
+			setColor(1 - Mathf.Abs(mapX - dm) / pageSize, dm, (currentPos <= mapX) ? ((dm != currentPos) ? (-1) : (0)) : (1));
+			setTextPos(1 - Mathf.Abs(mapX - dm) / pageSize, (currentPos <= mapX) ? ((dm != currentPos) ? (-1) : (0)) : (1));
+			setAlpha(1 - Mathf.Abs(mapX - dm) / pageSize, !(dm == currentPos));
 
 		}
 		else if(mouseUp)
@@ -1252,9 +1252,9 @@ public class HorizontalLevelsMap : MonoBehaviour
 			et = EaseType.EaseOutCubic;
 			// A release more than swipeTolerance (50) units from the resting page goes to the next
 			// page in the drag direction. Smaller moves spring back with a softer ease.
-			if(Mathf.Abs(currentPos - k) > swipeTolerance)
+			if(Mathf.Abs(currentPos - mapX) > swipeTolerance)
 			{
-				targetPos = (int)(pageSize * ((currentPos <= k) ? Mathf.Ceil((float)k / pageSize) : Mathf.Floor((float)k / pageSize)));
+				targetPos = (int)(pageSize * ((currentPos <= mapX) ? Mathf.Ceil((float)mapX / pageSize) : Mathf.Floor((float)mapX / pageSize)));
 				// Keeps the target within [-(pages.Length-1)*pageSize, 0], the first to the last
 				// card.
 				if(targetPos > 0)
@@ -1294,7 +1294,7 @@ public class HorizontalLevelsMap : MonoBehaviour
 					stageName.sprite = (Sprite)Resources.Load("Stage Select/New/Comming-Soon", typeof(Sprite));
 				HOTween.To(stageName, 0.3f, new TweenParms().Prop("color", new Color(1,1,1,1)).Ease(et).Delay(0.1f));
 
-				int dir = ((k <= targetPos) ? 1 : -1) * 250;
+				int dir = ((mapX <= targetPos) ? 1 : -1) * 250;
 
 				stageName.transform.localPosition = new Vector3(0, stageName.transform.localPosition.y, 0);
 				stageName.transform.localPosition = new Vector3(-dir, stageName.transform.localPosition.y, 0);
