@@ -861,30 +861,30 @@ public class HorizontalLevelsMap : MonoBehaviour
 	}
 
 	/// <summary>
-	/// delta runs from 0 when the map is half a page away to 1 when it sits on page m. dir is -1, 0
+	/// delta runs from 0 when the map is half a page away to 1 when it sits on the target page. dir is -1, 0
 	/// or 1 toward the page being left.
 	/// </summary>
 	public virtual void setColor(float delta, float targetPos, int dir)
 	{
-		float m = -targetPos / pageSize;
+		float page = -targetPos / pageSize;
 		// Only stages 0 to 2 have background colours and sprites handled here. Other positions
 		// leave the background unchanged.
-		if(m > 2 || m < 0)
+		if(page > 2 || page < 0)
 			return;
-		float b = m - dir;
-		float f = m + dir;
+		float prevPage = page - dir;
+		float nextPage = page + dir;
 
 		// The neighbour index is clamped into 0..2 so the colour lookup stays in range.
-		if(m - dir < 0)
-			b = 0;
-		if(m - dir > 2)
-			b = 2;
-		if(f < 0)
-			f = 1;
-		if(f > 2)
-			f = 1;
-		Color currTarget = (Color)pages[(int)m]["background"];
-		Color currPrevTarget = (Color)pages[(int)b]["background"];
+		if(page - dir < 0)
+			prevPage = 0;
+		if(page - dir > 2)
+			prevPage = 2;
+		if(nextPage < 0)
+			nextPage = 1;
+		if(nextPage > 2)
+			nextPage = 1;
+		Color currTarget = (Color)pages[(int)page]["background"];
+		Color currPrevTarget = (Color)pages[(int)prevPage]["background"];
 		backgroundImage.color = Color.Lerp(currPrevTarget, currTarget, delta);
 
 		if(dir != 0)
@@ -893,11 +893,11 @@ public class HorizontalLevelsMap : MonoBehaviour
 			// end the front image is swapped and restored, so the front alpha fade hides the
 			// switch.
 			if(delta <= 0.2f)
-				secondStageBackgroundImage.sprite = backgroundSprites[(int)pages[(int)m]["bg_image"]];
+				secondStageBackgroundImage.sprite = backgroundSprites[(int)pages[(int)page]["bg_image"]];
 			if(delta >= 0.8f)
 			{
 				stageBackgroundImage.color = new Color(1,1,1,1);
-				stageBackgroundImage.sprite = backgroundSprites[(int)pages[(int)m]["bg_image"]];
+				stageBackgroundImage.sprite = backgroundSprites[(int)pages[(int)page]["bg_image"]];
 			}
 			Color c1 = Color.Lerp(new Color(1, 1, 1, 1), new Color(1, 1, 1, 0), delta);
 			Color c2 = Color.Lerp(new Color(1, 1, 1, 0), new Color(1, 1, 1, 1), delta);
