@@ -81,8 +81,7 @@ public class HorizontalScrollView : MonoBehaviour
 		var sY = scrollViewTransform.localPosition.y;
 		float pageHeight = 0f;
 		if(currentPage >= 0 && currentPage < pageCount) {
-			GameObject p = pages[currentPage];
-			pageHeight = ((RectTransform)p.GetComponent(typeof(RectTransform))).rect.height;
+			pageHeight = ((RectTransform)pages[currentPage].GetComponent(typeof(RectTransform))).rect.height;
 		}
 		// maxY is how far the current page can scroll vertically; pages shorter than the screen
 		// give 0. Update reads it when snapping back after a release.
