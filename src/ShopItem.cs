@@ -14,6 +14,6 @@ public class ShopItem : MonoBehaviour {
 	public virtual void OnClick (){
 		// The click handler receives the GameObject name parsed as an integer plus the GameObject
 		// itself, so shop item objects must be named by their numeric id.
-		if(!RuntimeServices.EqualityOperator(pointerClickCallback, null))pointerClickCallback.Call((new Object[] {UnityBuiltins.parseInt(((UnityEngine.Object) ((UnityEngine.Component) ((UnityEngine.Component) this ).transform ).gameObject ).name ), ((UnityEngine.Component) ((UnityEngine.Component) this ).transform ).gameObject }));
+		if(!RuntimeServices.EqualityOperator(pointerClickCallback, null))pointerClickCallback.Call((new Object[] {UnityBuiltins.parseInt(transform.gameObject.name ), transform.gameObject }));
 	}
 }
