@@ -15,8 +15,7 @@ public class TabItem : MonoBehaviour {
 		// The listener must implement OnTabSelectedCallback; any other type makes the cast yield
 		// null and the call throw.
 		if(listener != null ){
-			var listener_ = listener as OnTabSelectedCallback;
-			listener_.onTabSelected(((UnityEngine.Object) ((Component) this ).gameObject ).name);
+			(listener as OnTabSelectedCallback).onTabSelected(gameObject.name);
 		}
 	}
 }
