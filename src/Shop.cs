@@ -249,7 +249,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// </summary>
     private void buildLifesShopItems()
     {
-        float mScrollDelta = ((System.Array)lifesShopItems).Length * 225;
+        float mScrollDelta = lifesShopItems.Length * 225;
         Vector2 contentSize = ((RectTransform)lifesShopContent.GetComponent(typeof(RectTransform))).sizeDelta;
         contentSize.x = mScrollDelta;
         ((RectTransform)lifesShopContent.GetComponent(typeof(RectTransform))).sizeDelta = contentSize;
@@ -259,7 +259,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             Hashtable shopItem = lifesShopItems[index];
             string type = RuntimeServices.Coerce(shopItem["type"], typeof(string)) as string;
             int image = System.Convert.ToInt32(shopItem["image"]);
-            GameObject item = ((GameObject)GameObject.Instantiate(itemTemplate));
+            GameObject item = GameObject.Instantiate(itemTemplate);
             item.name = RuntimeServices.op_Addition(string.Empty, index);
             float cost = System.Convert.ToSingle(shopItem["cost"]);
             ((Text)item.transform.Find("Money").Find("Text").GetComponent(typeof(Text))).text = RuntimeServices.op_Addition(string.Empty, cost);
@@ -281,7 +281,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// </summary>
     private void buildCoinsShopItems()
     {
-        float mScrollDelta = ((System.Array)cointShopItems).Length * 225;
+        float mScrollDelta = cointShopItems.Length * 225;
         Vector2 contentSize = ((RectTransform)coinsShopContent.GetComponent(typeof(RectTransform))).sizeDelta;
         contentSize.x = mScrollDelta;
         ((RectTransform)coinsShopContent.GetComponent(typeof(RectTransform))).sizeDelta = contentSize;
@@ -301,7 +301,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             {
                 continue;
             }
-            GameObject item = ((GameObject)GameObject.Instantiate(itemTemplate));
+            GameObject item = GameObject.Instantiate(itemTemplate);
             item.name = RuntimeServices.op_Addition(string.Empty, index);
             // Only real-money packs carry a cost. These show a "$ " price nudged 30 units right.
             // Free actions hide the price and show the start badge instead.
@@ -345,7 +345,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// </summary>
     private void buildGameShopItems()
     {
-        float mScrollDelta = ((System.Array)shopItems).Length * 225;
+        float mScrollDelta = shopItems.Length * 225;
         Vector2 contentSize = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta;
         contentSize.x = mScrollDelta;
         ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta = contentSize;
@@ -357,7 +357,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             int count = shopItem.ContainsKey("count") ? (int)RuntimeServices.Coerce(shopItem["count"], typeof(int)) : 0;
             int image = System.Convert.ToInt32(shopItem["image"]);
             int cost = System.Convert.ToInt32(shopItem["cost"]);
-            GameObject item = ((GameObject)GameObject.Instantiate(itemTemplate));
+            GameObject item = GameObject.Instantiate(itemTemplate);
             string countString = count <= 0 ? type : RuntimeServices.op_Addition(RuntimeServices.op_Addition(count, " "), type);
             item.name = RuntimeServices.op_Addition(string.Empty, index);
             ((Image)item.transform.Find("Image").GetComponent(typeof(Image))).sprite = actionsCardsSprites[image];
@@ -712,7 +712,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
 		public virtual void ClickAnimationPlay(GameObject item)
     {
         Animator anim = ((Animator)item.GetComponent(typeof(Animator)));
-        anim.runtimeAnimatorController = (RuntimeAnimatorController)null;
+        anim.runtimeAnimatorController = null;
         anim.runtimeAnimatorController = (RuntimeAnimatorController)Resources.Load("levels-map/Animations/ClickAnimationContoller", typeof(RuntimeAnimatorController));
     }
 
@@ -865,7 +865,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             {
                 HOTween.To(((CanvasGroup)socialItem.GetComponent(typeof(CanvasGroup))), 1.0F, new TweenParms().Prop("alpha", 0F).OnComplete(() =>
                 {
-                    ((GameObject)(socialItem)).SetActive(false);
+                    socialItem.SetActive(false);
                 }
 				));
                 int itemPosX = 0;
@@ -900,7 +900,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             {
                 HOTween.To(((CanvasGroup)socialItem.GetComponent(typeof(CanvasGroup))), 1.0F, new TweenParms().Prop("alpha", 0F).OnComplete(() =>
                 {
-                    ((GameObject)(socialItem)).SetActive(false);
+                    socialItem.SetActive(false);
                 }
 				));
                 int itemPosX = 0;
@@ -979,7 +979,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
         Utils.selectedShopTab = 1;
         // Analytics is optional. Without a "GAv3" object googleAnalytics stays null, and every
         // logging site checks for that.
-        GameObject ga = ((GameObject)(GameObject.Find("GAv3")));
+        GameObject ga = GameObject.Find("GAv3");
         if (ga != null)
         {
             googleAnalytics = (GoogleAnalyticsV3)ga.GetComponent(typeof(GoogleAnalyticsV3));
@@ -1037,7 +1037,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
         Touch touch;
         if (Input.touchCount > 0)
         {
-            touch = ((Touch)(Input.touches[0]));
+            touch = Input.touches[0];
             // Only the first finger is tracked. The start position is reset to zero on end and
             // cancel, so a stale start never pairs with a later release.
             if (touch.phase == TouchPhase.Began) startTouchPosition = touch.position;
@@ -1068,7 +1068,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
         pointerDataCurrentPosition.position = position2;
         System.Collections.Generic.List<RaycastResult> results = new System.Collections.Generic.List<RaycastResult>();
         EventSystem.current.RaycastAll(pointerDataCurrentPosition, results);
-        foreach (RaycastResult result in ((IEnumerable)(results)))
+        foreach (RaycastResult result in results)
         {
             if (result.gameObject.tag == "ShopItem")
             {
