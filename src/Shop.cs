@@ -466,7 +466,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// pos indexes lifesShopItems. The crystal cost is read as int and compared with the coin
     /// balance before anything is added or spent.
     /// </summary>
-    private void onLifesItemClick(int pos, GameObject @object)
+    private void onLifesItemClick(int pos, GameObject card)
     {
         Hashtable item = lifesShopItems[pos];
         string type = RuntimeServices.Coerce(item["type"], typeof(string)) as string;
@@ -484,7 +484,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                     animateCoins(-cost);
 									animateLifes(count);
 									setLifesCount(CurrencyManager.getInstance().getLifes());
-									((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+									((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
                     break;
                 case "A BULK OF ETHERIAN CRYSTALS":
                     CurrencyManager.getInstance().AddLife(count);
@@ -492,7 +492,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                     animateCoins(-cost);
 									animateLifes(count);
 									setLifesCount(CurrencyManager.getInstance().getLifes());
-									((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+									((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
                     break;
                 case "A HUGE AMOUNT OF ETHERIAN CRYSTALS":
                     CurrencyManager.getInstance().AddLife(count);
@@ -500,7 +500,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                     animateCoins(-cost);
 									animateLifes(count);
 									setLifesCount(CurrencyManager.getInstance().getLifes());
-									((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+									((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
                     break;
             }
             setCoinsCount(CurrencyManager.getInstance().getCurrentCurrency());
@@ -543,13 +543,13 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// pos indexes cointShopItems through the card name. Social and video items are free; the
     /// others go through the store, and the screen stays dimmed until a store callback fires.
     /// </summary>
-    private void onCoinsShopItemClick(int pos, GameObject @object)
+    private void onCoinsShopItemClick(int pos, GameObject card)
     {
         Hashtable item = cointShopItems[pos];
         string type = RuntimeServices.Coerce(item["type"], typeof(string)) as string;
         string facebookLink = string.Empty;
         facebookLink = "https://play.google.com/store/apps/details?id=com.example.runeguardian";
-        ((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+        ((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
         if (type == "FACEBOOK")
         {
             if (Soomla.Profile.SoomlaProfile.IsLoggedIn(Soomla.Profile.Provider.FACEBOOK) == false)
@@ -632,7 +632,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                         isInterfaceBlocked = true;
                         ((Text)noContentDialog.transform.Find("Text").GetComponent(typeof(Text))).text = Convert.ToString("Stage 2 unlocked!");
                         ((BuyDialog)(noContentDialog.GetComponent(typeof(BuyDialog)))).OnDialogSubmitted = new BoolFunc(() => isInterfaceBlocked = false);
-                        ((Animator)@object.gameObject.transform.Find("lock_container").Find("open_lock").GetComponent(typeof(Animator))).Play("open");
+                        ((Animator)card.gameObject.transform.Find("lock_container").Find("open_lock").GetComponent(typeof(Animator))).Play("open");
                         // The unlock dialog and the layout shrink wait 1.75 seconds so the lock
                         // opening animation can play first.
                         CallDellayed(this, new ActionCallable(() =>
@@ -663,7 +663,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                             ((Text)noContentDialog.transform.Find("Text").GetComponent(typeof(Text))).text = Convert.ToString("Stage 3 unlocked!");
                             noContentDialog.SetActive(true);
                             ((BuyDialog)(noContentDialog.GetComponent(typeof(BuyDialog)))).OnDialogSubmitted = new BoolFunc(() => isInterfaceBlocked = false);
-                            ((Animator)@object.gameObject.transform.Find("lock_container").Find("open_lock").GetComponent(typeof(Animator))).Play("open");
+                            ((Animator)card.gameObject.transform.Find("lock_container").Find("open_lock").GetComponent(typeof(Animator))).Play("open");
                             CallDellayed(this, new ActionCallable(() =>
                             {
                                 coinsShopContent.transform.Find("4").gameObject.SetActive(false);
@@ -720,7 +720,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// pos is the index in shopItems that was taken from the card name. The price is checked before
     /// any count is saved, so a short balance changes nothing.
     /// </summary>
-    private void onPointerClick(int pos, GameObject @object)
+    private void onPointerClick(int pos, GameObject card)
     {
         Hashtable item = shopItems[pos];
         string type = RuntimeServices.Coerce(item["type"], typeof(string)) as string;
@@ -738,7 +738,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                     CurrencyManager.getInstance().Spend(cost);
                     animateCoins(-cost);
                     setCoinsCount(CurrencyManager.getInstance().getCurrentCurrency());
-                    ((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+                    ((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
                     break;
                 case "HINT":
                     Utils.saveHintCount(Utils.getHintCount() + count);
@@ -746,7 +746,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                     CurrencyManager.getInstance().Spend(cost);
                     animateCoins(-cost);
                     setCoinsCount(CurrencyManager.getInstance().getCurrentCurrency());
-                    ((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+                    ((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
                     break;
                 case "POWER UP":
                     Utils.savePowerUpCount(Utils.getPowerUpCount() + count);
@@ -754,7 +754,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                     CurrencyManager.getInstance().Spend(cost);
                     animateCoins(-cost);
                     setCoinsCount(CurrencyManager.getInstance().getCurrentCurrency());
-                    ((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+                    ((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
                     break;
                 case "SKIP LEVEL":
                     Utils.saveSkipLevelCount(Utils.getSkipLevelCount() + count);
@@ -762,7 +762,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                     CurrencyManager.getInstance().Spend(cost);
                     animateCoins(-cost);
                     setCoinsCount(CurrencyManager.getInstance().getCurrentCurrency());
-                    ((Animator)@object.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
+                    ((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
                     break;
             }
             if (Utils.isSoundActive()) buySound.Play();
@@ -1062,10 +1062,10 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// Every UI hit under the point is visited, so overlapping ShopItem and TabItem targets can all
     /// fire from one tap. The tab component sits two levels above the tagged graphic.
     /// </summary>
-    private void RayCastToObjectWithExecute(UnityEngine.Vector2 position2)
+    private void RayCastToObjectWithExecute(UnityEngine.Vector2 position)
     {
         PointerEventData pointerDataCurrentPosition = new PointerEventData(EventSystem.current);
-        pointerDataCurrentPosition.position = position2;
+        pointerDataCurrentPosition.position = position;
         System.Collections.Generic.List<RaycastResult> results = new System.Collections.Generic.List<RaycastResult>();
         EventSystem.current.RaycastAll(pointerDataCurrentPosition, results);
         foreach (RaycastResult result in results)
