@@ -249,9 +249,9 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// </summary>
     private void buildLifesShopItems()
     {
-        float mScrollDelta = lifesShopItems.Length * 225;
+        float contentWidth = lifesShopItems.Length * 225;
         Vector2 contentSize = ((RectTransform)lifesShopContent.GetComponent(typeof(RectTransform))).sizeDelta;
-        contentSize.x = mScrollDelta;
+        contentSize.x = contentWidth;
         ((RectTransform)lifesShopContent.GetComponent(typeof(RectTransform))).sizeDelta = contentSize;
         int i = 0;
         for (int index = 0; index < lifesShopItems.Length; index++)
@@ -281,9 +281,9 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// </summary>
     private void buildCoinsShopItems()
     {
-        float mScrollDelta = cointShopItems.Length * 225;
+        float contentWidth = cointShopItems.Length * 225;
         Vector2 contentSize = ((RectTransform)coinsShopContent.GetComponent(typeof(RectTransform))).sizeDelta;
-        contentSize.x = mScrollDelta;
+        contentSize.x = contentWidth;
         ((RectTransform)coinsShopContent.GetComponent(typeof(RectTransform))).sizeDelta = contentSize;
         int i = 0;
         for (int index = 0; index < cointShopItems.Length; index++)
@@ -309,10 +309,10 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             {
                 float cost = System.Convert.ToSingle(shopItem["cost"]);
                 ((Text)item.transform.Find("Money").Find("Text").GetComponent(typeof(Text))).text = RuntimeServices.op_Addition("$ ", cost);
-                float x = item.transform.Find("Money").Find("Text").transform.localPosition.x + 30;
-                Vector3 v = item.transform.Find("Money").Find("Text").transform.localPosition;
-                v.x = x;
-                item.transform.Find("Money").Find("Text").transform.localPosition = v;
+                float priceX = item.transform.Find("Money").Find("Text").transform.localPosition.x + 30;
+                Vector3 pricePosition = item.transform.Find("Money").Find("Text").transform.localPosition;
+                pricePosition.x = priceX;
+                item.transform.Find("Money").Find("Text").transform.localPosition = pricePosition;
             }
             else
             {
@@ -345,9 +345,9 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     /// </summary>
     private void buildGameShopItems()
     {
-        float mScrollDelta = shopItems.Length * 225;
+        float contentWidth = shopItems.Length * 225;
         Vector2 contentSize = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta;
-        contentSize.x = mScrollDelta;
+        contentSize.x = contentWidth;
         ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta = contentSize;
         int i = 0;
         for (int index = 0; index < shopItems.Length; index++)
@@ -412,19 +412,19 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             // so the two directions read apart.
             if (delta > 0)
             {
-                float x = (newText.transform.localPosition.y) - 160;
-                Vector3 v = newText.transform.localPosition;
-                v.y = x;
-                newText.transform.localPosition = v;
+                float startY = (newText.transform.localPosition.y) - 160;
+                Vector3 startPosition = newText.transform.localPosition;
+                startPosition.y = startY;
+                newText.transform.localPosition = startPosition;
                 destination = newText.transform.localPosition;
                 destination.y += 150F;
             }
             else if (delta < 0)
             {
-                float x = (newText.transform.localPosition.y) - 10;
-                Vector3 v = newText.transform.localPosition;
-                v.y = x;
-                newText.transform.localPosition = v;
+                float startY = (newText.transform.localPosition.y) - 10;
+                Vector3 startPosition = newText.transform.localPosition;
+                startPosition.y = startY;
+                newText.transform.localPosition = startPosition;
                 destination = newText.transform.localPosition;
                 destination.y -= 150F;
             }
@@ -640,15 +640,15 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
                             coinsShopContent.transform.Find("3").gameObject.SetActive(false);
                             for (int i = 4; i < 8; i++)
                             {
-                                RectTransform t = (RectTransform)GameObject.Find(RuntimeServices.op_Addition(string.Empty, i)).gameObject.GetComponent(typeof (RectTransform));
-                                float tX = t.sizeDelta.x - 225;
-                                float tY = t.sizeDelta.y;
-                                HOTween.To(t, 1.0F, new TweenParms().Prop("sizeDelta", new Vector2(tX, tY)));
+                                RectTransform cardRect = (RectTransform)GameObject.Find(RuntimeServices.op_Addition(string.Empty, i)).gameObject.GetComponent(typeof (RectTransform));
+                                float cardWidth = cardRect.sizeDelta.x - 225;
+                                float cardHeight = cardRect.sizeDelta.y;
+                                HOTween.To(cardRect, 1.0F, new TweenParms().Prop("sizeDelta", new Vector2(cardWidth, cardHeight)));
                             }
                             noContentDialog.SetActive(true);
-                            float shopItemWidth = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta.x - 225;
+                            float shopContentWidth = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta.x - 225;
                             Vector2 shopSize = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta;
-                            shopSize.x = shopItemWidth;
+                            shopSize.x = shopContentWidth;
                             ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta = shopSize;
                         }
 			), 1.75F);
@@ -670,17 +670,17 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
 
                                 for (int i = 5; i < 8; i++)
                                 {
-                                    RectTransform t = (RectTransform)GameObject.Find(RuntimeServices.op_Addition(string.Empty, i)).gameObject.GetComponent(typeof (RectTransform));
-                                    float tX = t.sizeDelta.x - 225;
-                                    float tY = t.sizeDelta.y;
-                                    HOTween.To(t, 1.0F, new TweenParms().Prop("sizeDelta", new Vector2(tX, tY)));
+                                    RectTransform cardRect = (RectTransform)GameObject.Find(RuntimeServices.op_Addition(string.Empty, i)).gameObject.GetComponent(typeof (RectTransform));
+                                    float cardWidth = cardRect.sizeDelta.x - 225;
+                                    float cardHeight = cardRect.sizeDelta.y;
+                                    HOTween.To(cardRect, 1.0F, new TweenParms().Prop("sizeDelta", new Vector2(cardWidth, cardHeight)));
                                 }
 
 
                                 noContentDialog.SetActive(true);
-                                float shopItemWidth = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta.x - 225;
+                                float shopContentWidth = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta.x - 225;
                                 Vector2 shopSize = ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta;
-                                shopSize.x = shopItemWidth;
+                                shopSize.x = shopContentWidth;
                                 ((RectTransform)shopContent.GetComponent(typeof(RectTransform))).sizeDelta = shopSize;
                             }
 				), 1.75F);
