@@ -266,11 +266,9 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             ((ShopItem)(item.GetComponent(typeof(ShopItem)))).pointerClickCallback = new PointerClickHandler(onLifesItemClick);
             ((Text)item.transform.Find("Text").GetComponent(typeof(Text))).text = type;
             item.transform.parent = lifesShopContent.transform;
-            Transform itemTransform = item.transform;
-            int position = i++;
             // Crystal cards are shifted one full slot left of the other tabs. Card 0 is at -225,
             // card 1 at 0 and card 2 at 225.
-            itemTransform.localPosition = new Vector3(position * 225 - 225, 0, 0);
+            item.transform.localPosition = new Vector3(i++ * 225 - 225, 0, 0);
             item.transform.localScale = UnityEngine.Vector3.one;
             ((Image)item.transform.Find("Image").GetComponent(typeof(Image))).sprite = etherianCrystalsCardsSprites[image];
         }
@@ -322,11 +320,9 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
             ((ShopItem)(item.GetComponent(typeof(ShopItem)))).pointerClickCallback = new PointerClickHandler(onCoinsShopItemClick);
             ((Text)item.transform.Find("Text").GetComponent(typeof(Text))).text = type;
             item.transform.parent = coinsShopContent.transform;
-            Transform itemTransform = item.transform;
-            int position = i++;
             // Slot centre: index i sits at i*225 + 112.5, half a slot in. For example, the third
             // visible card is at 562.5.
-            itemTransform.localPosition = new Vector3(position * 225 + 112.5F, 0, 0);
+            item.transform.localPosition = new Vector3(i++ * 225 + 112.5F, 0, 0);
             item.transform.localScale = UnityEngine.Vector3.one;
             ((Image)item.transform.Find("Image").GetComponent(typeof(Image))).sprite = coinsCardsSprites[image];
             item.transform.Find("Money").Find("Image").gameObject.SetActive(false);
@@ -547,8 +543,7 @@ public class Shop : MonoBehaviour, OnTabSelectedCallback
     {
         Hashtable item = cointShopItems[pos];
         string type = RuntimeServices.Coerce(item["type"], typeof(string)) as string;
-        string facebookLink = string.Empty;
-        facebookLink = "https://play.google.com/store/apps/details?id=com.example.runeguardian";
+        string facebookLink = "https://play.google.com/store/apps/details?id=com.example.runeguardian";
         ((Animator)card.transform.Find("Image").GetComponent(typeof(Animator))).Play("Anim");
         if (type == "FACEBOOK")
         {
