@@ -28,11 +28,11 @@ public class RestorePurchaseScript : MonoBehaviour {
 			}));
 			transactionsRestoredDialog.SetActive(false);
 		});
-		var vector = fadeImage.localScale;
+		var shownScale = fadeImage.localScale;
 		// A nonzero X scale makes the overlay visible before it fades in; the fade-out sets it
 		// back to 0.
-		vector.x = 1.2f;
-		fadeImage.localScale = vector;
+		shownScale.x = 1.2f;
+		fadeImage.localScale = shownScale;
 		HOTween.To(fadeImage.gameObject.GetComponent<Image>(), ConstantContainer.fadeDuration / 2, new TweenParms().Prop("color", new Color(0f, 0f, 0f, 0.5f)).Ease(EaseType.EaseInCubic));
 		if (transactionsRestored) {
 			transactionsRestoredDialog.transform.Find("Text").GetComponent<Text>().text = "You have allready restored your purchases";
