@@ -48,7 +48,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		DestroyImmediate(old.gameObject);
 		backGround3D.transform.GetComponent<MeshFilter>().mesh = new Mesh ();
 		backGround3D.transform.GetComponent<MeshFilter>().mesh.CombineMeshes(new CombineInstance[]{combInstanceOld});
-		((Transform)backGround3D.transform).localScale = Vector3.one;
+		backGround3D.transform.localScale = Vector3.one;
 
 	}
 
@@ -75,14 +75,14 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		// Zeroes the position while baking so localToWorldMatrix holds rotation and scale but no
 		// translation; the scaled position is restored at the end.
 		backGround3D.transform.localPosition = Vector3.zero;
-		if (((Transform)backGround3D.transform).childCount > 0) {
+		if (backGround3D.transform.childCount > 0) {
 			IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(backGround3D.transform);
 			while (enumerator.MoveNext()) {
 				object i = enumerator.Current;
 				Transform iter = (Transform)i;
 				// Children are handled before this object, while its scale is still intact, so
 				// their lossyScale includes it.
-				recalculateObjectWithChilds (((Transform)iter).gameObject, backGround3D);
+				recalculateObjectWithChilds (iter.gameObject, backGround3D);
 				UnityScript.Lang.UnityRuntimeServices.Update (enumerator, i);
 			}
 		}
@@ -105,7 +105,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 				oldTextMesh.characterSize *= backGround3D.transform.lossyScale.x;
 			}
 		}
-		((Transform)backGround3D.transform).localScale = Vector3.one;
+		backGround3D.transform.localScale = Vector3.one;
 		backGround3D.transform.localPosition = pos;
 	}
 
@@ -133,7 +133,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		foreach(object tmp in levelPointsArray)
 		{
 			pointDictionary = MyConverter.Tohashtable(tmp);
-			GameObject tmpLine = (UnityEngine.GameObject)Instantiate(lineRoundTemplate);
+			GameObject tmpLine = Instantiate(lineRoundTemplate);
 			tmpLine.transform.SetParent(lines3DContainer, false);
 			// The "x" and "y" keys are read swapped here, unlike the marker loop below, so path
 			// dots and markers use opposite axis conventions for the same data.
@@ -185,13 +185,13 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 			if((marker.GetMarkerState() == LevelMarker.MarkerState.PASSED) ||
 				(marker.GetMarkerState() == LevelMarker.MarkerState.NEED_TO_PASSED))
 			{
-				GameObject tempLight = (GameObject)Instantiate(lightTemplate);
+				GameObject tempLight = Instantiate(lightTemplate);
 				tempLight.transform.SetParent(lights3DContainer, false);
 				// The phase offset mLen*PI/6.5 spreads lights so they do not pulse in step.
-				lights[lightIndex] = new LevelsMap.LightContainer(tempLight.transform, 1.8f, (float)mLen * Mathf.PI / 6.5f, .35f, marker.GetMarkerPosition());
+				lights[lightIndex] = new LevelsMap.LightContainer(tempLight.transform, 1.8f, mLen * Mathf.PI / 6.5f, .35f, marker.GetMarkerPosition());
 				lightIndex++;
 
-				backTemplate = (GameObject)Instantiate(lightBackgroungTemplate);
+				backTemplate = Instantiate(lightBackgroungTemplate);
 				// Converts the marker position from world units into the mask container's space,
 				// which uses a fixed 2.8 scale.
 				Vector3 markerContainerPosition = marker.GetMarkerPosition() * (1/actualCameraWidth) * 2.8f;
@@ -325,7 +325,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 
 	public virtual GameObject createLineRoundTemplate(float actualWidth)
 	{
-		GameObject tempTemplate = (GameObject)Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/LineRoundTemplate", typeof(GameObject)));
+		GameObject tempTemplate = Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/LineRoundTemplate", typeof(GameObject)));
 		tempTemplate.transform.localScale = new Vector3 (
 			actualWidth/2.048f,
 			actualWidth/2.048f,
@@ -338,7 +338,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 	public virtual GameObject createMarkerTemplate (float mull, float actualWidth)
 	{
 
-		GameObject tempTemplate = (GameObject)Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/Marker3DTemplate", typeof(GameObject)));
+		GameObject tempTemplate = Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/Marker3DTemplate", typeof(GameObject)));
 		tempTemplate.transform.localScale = new Vector3 (
 			mull * actualWidth/2.048f,
 			mull * actualWidth/2.048f,
@@ -350,7 +350,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 	public virtual GameObject createTutorialTemplate (float mull, float actualWidth)
 	{
 
-		GameObject tempTemplate = (GameObject)Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/TutorialTemplate", typeof(GameObject)));
+		GameObject tempTemplate = Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/TutorialTemplate", typeof(GameObject)));
 		tempTemplate.transform.localScale = new Vector3 (
 			mull * actualWidth/2.048f,
 			mull * actualWidth/2.048f,
@@ -361,7 +361,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 	}
 	public virtual GameObject createLightOnMapTemplate (float mull, float actualWidth)
 	{
-		GameObject tempTemplate = (GameObject)Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/LightTemplate", typeof(GameObject)));
+		GameObject tempTemplate = Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/LightTemplate", typeof(GameObject)));
 		tempTemplate.transform.localScale = new Vector3 (
 			mull * actualWidth/2.048f,
 			mull * actualWidth/2.048f,
@@ -372,7 +372,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 	}
 	public virtual GameObject createLightBackgroundTemplate ()
 	{
-		GameObject tempTemplate = (GameObject)Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/BackLight", typeof(GameObject)));
+		GameObject tempTemplate = Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/BackLight", typeof(GameObject)));
 		recalculateObject (tempTemplate);
 		tempTemplate.transform.localScale = new Vector3 (1f, 1f, 1f);
 		return tempTemplate;
@@ -381,7 +381,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 	{
 		// The background is stretched to the screen width and twice that height, then baked to
 		// scale 1.
-		backGround3D = (GameObject)Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/Level" + (level + 1), typeof(GameObject)));
+		backGround3D = Instantiate((GameObject)Resources.Load ("levels-map/Level1Background/NewBackground/Level" + (level + 1), typeof(GameObject)));
 		backGround3D.transform.localScale = new Vector3 (actualWidth,
 			actualWidth * 2,
 			1);

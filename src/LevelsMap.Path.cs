@@ -455,8 +455,8 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		// A new Hash is created for every point, so no two path entries share an instance.
 		// Changing one point never affects another.
 		Hash point = new Hash();
-		((System.Collections.Hashtable)point).Add("x", System.Convert.ToSingle(x));
-		((System.Collections.Hashtable)point).Add("y", System.Convert.ToSingle(y));
+		point.Add("x", System.Convert.ToSingle(x));
+		point.Add("y", System.Convert.ToSingle(y));
 		// Hashtable.Add throws on a duplicate key, but "x" and "y" are each added only once here.
 		return point;
 	}

@@ -138,7 +138,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 	}
 	public virtual void addImageTo3DParalax(float x, float y, string img, Vector2 sizeView, float actualWidth, float zOffset)
 	{
-		GameObject tempGObject = (GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load(img, typeof(GameObject)));
+		GameObject tempGObject = UnityEngine.Object.Instantiate((GameObject)Resources.Load(img, typeof(GameObject)));
 		var tScale = tempGObject.transform.localScale;
 		// The prefab is scaled in proportion to actualWidth / 2.048 (4.096 doubles it) only while
 		// recalculateObject runs. The scale is then reset to one before parenting.
@@ -262,7 +262,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 			float angle = (startAngle + i*angleStep)*Mathf.PI/180;
 			Vector3 additionalFogPosition = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0)*(minSuperSmallCirclRadius + UnityEngine.Random.value*(maxSuperSmallCirclRadius-minSuperSmallCirclRadius));
 			additionalFogPosition = startFogPosition+additionalFogPosition;
-			animatedFogs[i] = new AnimatedFogObject((GameObject)UnityEngine.Object.Instantiate(fogTemplate));
+			animatedFogs[i] = new AnimatedFogObject(UnityEngine.Object.Instantiate(fogTemplate));
 			animatedFogs[i].fogGameObjectTransform.SetParent(fog3DContainer);
 			// Each fog gets its own depth: -0.7, -0.701, -0.702 and so on.
 			animatedFogs[i].fogGameObjectTransform.localPosition = new Vector3(additionalFogPosition.x, additionalFogPosition.y, -0.7f - 0.001f*i);
@@ -628,10 +628,10 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 			return;
 		isToNewLevelAnimationPlay = true;
 		
-		LevelMarker currentLevelMarker = (LevelMarker)levels3DMarkers[myCompletedMarkerNumber];
+		LevelMarker currentLevelMarker = levels3DMarkers[myCompletedMarkerNumber];
 		// This needs a marker after the current one. pointIndexes holds the first path dot of each
 		// marker.
-		LevelMarker nextLevelMarker = (LevelMarker)levels3DMarkers[myCompletedMarkerNumber+1];
+		LevelMarker nextLevelMarker = levels3DMarkers[myCompletedMarkerNumber+1];
 		
 		currentLevelMarker.CrystalDropAnim();
 		
@@ -644,7 +644,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 
 		// Dots between the two markers fade in stepwise. Points 10 to 14 give 4 dots with red tint
 		// 0.25, 0.5, 0.75 and 1.
-		float newAlpha = 1.0f / (float)(pointIndex - curPoint);
+		float newAlpha = 1.0f / (pointIndex - curPoint);
 
 		Vector3 newPointScale = Vector3.one * 3;
 
@@ -670,7 +670,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 				{
 					// After the path finishes, the next level is chosen to auto-play with a chance
 					// of chanceToAutoplay out of 100. The level scene is then loaded either way.
-					if((double)Utils.randomRange00To100() <= ConstantContainer.chanceToAutoplay)
+					if(Utils.randomRange00To100() <= ConstantContainer.chanceToAutoplay)
 					{
 						autoPlayNewLevel = true;
 					}
@@ -689,7 +689,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		DOTween.To(GetScrollLowerBound, x => {
 				for(int i = 0; i < tempObj.Length; i++)
 				{
-					tempMats[i].SetColor("_TintColor", new Color(((float)(i + 1)) * newAlpha, 0.2235294f, 0.01960784f, 0.5f));
+					tempMats[i].SetColor("_TintColor", new Color((i + 1) * newAlpha, 0.2235294f, 0.01960784f, 0.5f));
 					tempObj[i].transform.localScale = Vector3.Lerp(pointScaleValue, newPointScale, 1.0f - x);
 				}
 			}, 2.0f, 3).SetEase(Ease.OutCubic).OnComplete(tc);
