@@ -11,8 +11,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 {
 	public static int getLevelMarkersCount(int level)
 	{
-		UnityScript.Lang.Array levelMarkersArray = MyConverter.ToArray(pointIndexes[level]);
-		return levelMarkersArray.Count;
+		return MyConverter.ToArray(pointIndexes[level]).Count;
 	}
 
 	public static string getLevelBgImage(int level)
@@ -199,8 +198,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 				backTemplate.transform.localPosition = markerContainerPosition;
 				// Each back light sits slightly nearer the camera than the previous one, so
 				// overlapping sprites do not z-fight.
-				float tz = lightIndex * -0.01f;
-				backTemplate.transform.localPosition = new Vector3(backTemplate.transform.localPosition.x, backTemplate.transform.localPosition.y, tz);
+				backTemplate.transform.localPosition = new Vector3(backTemplate.transform.localPosition.x, backTemplate.transform.localPosition.y, lightIndex * -0.01f);
 			}
 
 			// Set once on the last completed marker when the following one is not yet passed; it
@@ -286,9 +284,8 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		if(level == 2)
 		{
 			addImageTo3DParalax(0.5f, 1.223f, "levels-map/Level1Background/NewBackground/ParallaxLevel3/Parallax1", new Vector2(actualCameraWidth, newMapHeigth), actualCameraWidth, 0.001f);
-			float tz = 6f;
 			// Stage three pushes its single parallax layer back to z=6, behind the map.
-			paralax3DContainer.localPosition = new Vector3(paralax3DContainer.localPosition.x, paralax3DContainer.localPosition.y, tz);
+			paralax3DContainer.localPosition = new Vector3(paralax3DContainer.localPosition.x, paralax3DContainer.localPosition.y, 6f);
 		}
 		if(level == 0)
 		{
@@ -446,7 +443,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		// Ratio of the scroll to the minimum map Y, used to move the parallax in proportion to the
 		// scroll.
 		float delta = pos.y / getMapYMin();
-		var obj = paralax3DContainer.localPosition = new Vector3(paralax3DContainer.localPosition.x, -5 - delta * paralaxHeightDelta, paralax3DContainer.localPosition.z) ;
+		paralax3DContainer.localPosition = new Vector3(paralax3DContainer.localPosition.x, -5 - delta * paralaxHeightDelta, paralax3DContainer.localPosition.z) ;
 	}
 
 	public virtual void Awake()

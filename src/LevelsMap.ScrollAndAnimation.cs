@@ -109,21 +109,18 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		((RawImage)tempGObject.GetComponent(typeof(RawImage))).texture = (Texture) Resources.Load(img, typeof(Texture));
 		
 		RectTransform tempRectTransform = (RectTransform)tempGObject.transform;
-		RectTransform paralaxTransformRectTransform = (RectTransform)paralaxTransform;
 		tempRectTransform.sizeDelta = sizeView;
 		
-		RectTransform tempGameObjectRectTransform = (RectTransform)tempGObject.transform;
-		
 		if(center == ImageCenter.TOP)
-			tempGameObjectRectTransform.pivot = new Vector2(0.5f, 1);
+			tempRectTransform.pivot = new Vector2(0.5f, 1);
 		else if (center == ImageCenter.BOTTOM)
-			tempGameObjectRectTransform.pivot = new Vector2(0.5f, 0);
+			tempRectTransform.pivot = new Vector2(0.5f, 0);
 		else if (center == ImageCenter.LEFT)
-			tempGameObjectRectTransform.pivot = new Vector2(0, 0.5f);
+			tempRectTransform.pivot = new Vector2(0, 0.5f);
 		else if (center == ImageCenter.RIGHT)
-			tempGameObjectRectTransform.pivot = new Vector2(1, 0.5f);
+			tempRectTransform.pivot = new Vector2(1, 0.5f);
 		else if (center == ImageCenter.CENTER)
-			tempGameObjectRectTransform.pivot =  new Vector2(0.5f, 0.5f);
+			tempRectTransform.pivot =  new Vector2(0.5f, 0.5f);
 		
 		
 		Vector3 localPosition = tempGObject.transform.localPosition;
@@ -371,8 +368,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 					
 					// The samples are scaled by deltaTime. The inertia step below divides by
 					// deltaTime again.
-					Vector2 tempVelocities = ((position - startTouchPosition)*Time.deltaTime);
-					velocities.Add(tempVelocities);
+					velocities.Add((position - startTouchPosition)*Time.deltaTime);
 					
 					// Only the last maxVelocities samples are averaged for the fling.
 					while(velocities.Count > maxVelocities)
@@ -451,8 +447,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 						inertia = new Vector2(0, 0);
 						for(int i=0; i<velocities.Count; i++)
 						{
-							Vector2 temp = (Vector2)velocities[i];
-							inertia += temp;
+							inertia += (Vector2)velocities[i];
 						}
 						inertia /= velocities.Count;
 					}
