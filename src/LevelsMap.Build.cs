@@ -77,12 +77,12 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		if (backGround3D.transform.childCount > 0) {
 			IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(backGround3D.transform);
 			while (enumerator.MoveNext()) {
-				object i = enumerator.Current;
-				Transform iter = (Transform)i;
+				object current = enumerator.Current;
+				Transform child = (Transform)current;
 				// Children are handled before this object, while its scale is still intact, so
 				// their lossyScale includes it.
-				recalculateObjectWithChilds (iter.gameObject, backGround3D);
-				UnityScript.Lang.UnityRuntimeServices.Update (enumerator, i);
+				recalculateObjectWithChilds (child.gameObject, backGround3D);
+				UnityScript.Lang.UnityRuntimeServices.Update (enumerator, current);
 			}
 		}
 		MeshFilter old = (MeshFilter)backGround3D.GetComponent(typeof(MeshFilter));
@@ -127,31 +127,31 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		UnityScript.Lang.Array levelPointsArray = MyConverter.ToArray(pointsPositions[level]);
 
 		points3DContainer = new MeshRenderer[levelPointsArray.Count];
-		int pii = 0;
+		int dotIndex = 0;
 		Hashtable pointDictionary;
-		foreach(object tmp in levelPointsArray)
+		foreach(object point in levelPointsArray)
 		{
-			pointDictionary = MyConverter.Tohashtable(tmp);
+			pointDictionary = MyConverter.Tohashtable(point);
 			GameObject tmpLine = Instantiate(lineRoundTemplate);
 			tmpLine.transform.SetParent(lines3DContainer, false);
-			// The "x" and "y" keys are read swapped here, unlike the marker loop below, so path
-			// dots and markers use opposite axis conventions for the same data.
-			float x = (float)pointDictionary["y"];
-			float y = (float)pointDictionary["x"];
+			// The "y" key is read before "x" here, but the two are placed the same way as in the
+			// marker loop below.
+			float pointY = (float)pointDictionary["y"];
+			float pointX = (float)pointDictionary["x"];
 
 			// Source coordinates are in a 2048-unit-wide map space with y growing downward from
-			// 5000; the point is flipped and scaled to world units. Example: y=1000 with
+			// 5000; the point is flipped and scaled to world units. Example: x=1000 with
 			// actualCameraWidth 10 gives 1000*0.81/2048*10 ≈ 3.96.
 			tmpLine.transform.localPosition = new Vector3(
-				y * mull / 2048f * actualCameraWidth,
-				(5000 - x) * mull / 2048f * actualCameraWidth,
+				pointX * mull / 2048f * actualCameraWidth,
+				(5000 - pointY) * mull / 2048f * actualCameraWidth,
 				0);
-			points3DContainer[pii] = (MeshRenderer)tmpLine.GetComponent(typeof(MeshRenderer));
+			points3DContainer[dotIndex] = (MeshRenderer)tmpLine.GetComponent(typeof(MeshRenderer));
 			tmpLine.SetActive(false);
-			pii++;
+			dotIndex++;
 		}
 
-		int mLen = 0;
+		int markerIndex = 0;
 		UnityScript.Lang.Array markerIndexesArray = MyConverter.ToArray(pointIndexes[level]);
 
 		levels3DMarkers = new LevelMarker[markerIndexesArray.Count];
@@ -162,14 +162,14 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 
 		GameObject lightBackgroungTemplate = createLightBackgroundTemplate();
 		int lightIndex = 0;
-		bool debug = false;
+		bool nextMarkerJustOpened = false;
 		GameObject backTemplate = null;
 
 		foreach(int index in markerIndexesArray)
 		{
-			// mLen is the marker's ordinal on this stage, while index is its position in the path
+			// markerIndex is the marker's ordinal on this stage, while index is its position in the path
 			// point list.
-			LevelMarker marker = new LevelMarker (markerTemplate, buttons3DContainer.gameObject, mLen, level, LevelMarker.GetLevelAchieveCount (level, mLen), actualCameraWidth);
+			LevelMarker marker = new LevelMarker (markerTemplate, buttons3DContainer.gameObject, markerIndex, level, LevelMarker.GetLevelAchieveCount (level, markerIndex), actualCameraWidth);
 			float markerX = (float)( ((Hashtable)levelPointsArray[index]) ["x"] );
 			float markerY = (float)( ((Hashtable)levelPointsArray[index]) ["y"] );
 
@@ -179,15 +179,15 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 					(5000 - markerY) * mull / 2048f * actualCameraWidth,
 					0));
 
-			marker.SetCrystalRate(LevelMarker.getLevelMarkerRate(level, mLen));
+			marker.SetCrystalRate(LevelMarker.getLevelMarkerRate(level, markerIndex));
 
 			if((marker.GetMarkerState() == LevelMarker.MarkerState.PASSED) ||
 				(marker.GetMarkerState() == LevelMarker.MarkerState.NEED_TO_PASSED))
 			{
 				GameObject tempLight = Instantiate(lightTemplate);
 				tempLight.transform.SetParent(lights3DContainer, false);
-				// The phase offset mLen*PI/6.5 spreads lights so they do not pulse in step.
-				lights[lightIndex] = new LevelsMap.LightContainer(tempLight.transform, 1.8f, mLen * Mathf.PI / 6.5f, .35f, marker.GetMarkerPosition());
+				// The phase offset markerIndex*PI/6.5 spreads lights so they do not pulse in step.
+				lights[lightIndex] = new LevelsMap.LightContainer(tempLight.transform, 1.8f, markerIndex * Mathf.PI / 6.5f, .35f, marker.GetMarkerPosition());
 				lightIndex++;
 
 				backTemplate = Instantiate(lightBackgroungTemplate);
@@ -203,34 +203,34 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 
 			// Set once on the last completed marker when the following one is not yet passed; it
 			// stays true for the rest of the loop.
-			if(mLen != markerIndexesArray.length - 1 && mLen == complitedMarkerNumber && !LevelMarker.isLevelMarkerPassed(level, mLen +1))
+			if(markerIndex != markerIndexesArray.length - 1 && markerIndex == complitedMarkerNumber && !LevelMarker.isLevelMarkerPassed(level, markerIndex +1))
 			{
-				debug = true;
+				nextMarkerJustOpened = true;
 			}
 
 			if(marker.GetMarkerState() == LevelMarker.MarkerState.NEED_TO_PASSED)
 			{
-				myCompletedMarkerNumber = mLen;
+				myCompletedMarkerNumber = markerIndex;
 
-				if(debug)
+				if(nextMarkerJustOpened)
 				{
 					// Starts the new back light at zero scale so it can be grown in later with an
 					// animation.
 					backTemplate.transform.localScale = Vector3.zero;
 					newBackroundAnimatedTransform = backTemplate.transform;
-					// lights is indexed by mLen here but was filled by lightIndex, so the two must
+					// lights is indexed by markerIndex here but was filled by lightIndex, so the two must
 					// match for this entry to be the marker's light.
-					animatedLight = lights[mLen];
+					animatedLight = lights[markerIndex];
 				}
 			}
 
-			if(LevelMarker.canPlayLevelMarker(level, mLen))
+			if(LevelMarker.canPlayLevelMarker(level, markerIndex))
 			{
-				if(markerIndexesArray.Count > mLen + 1)
+				if(markerIndexesArray.Count > markerIndex + 1)
 				{
-					if(LevelMarker.canPlayLevelMarker(level, mLen + 1))
+					if(LevelMarker.canPlayLevelMarker(level, markerIndex + 1))
 					{
-						int markerEnd = (int)markerIndexesArray[mLen + 1];
+						int markerEnd = (int)markerIndexesArray[markerIndex + 1];
 						// Shows path dots from this marker's point through the next marker's point
 						// inclusive, only when both markers are playable.
 						for(int i = index; i < markerEnd + 1; i++)
@@ -244,12 +244,12 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 				}
 			}
 
-			levels3DMarkers[mLen] = marker;
+			levels3DMarkers[markerIndex] = marker;
 
 
-			// mLen is advanced before the fog update, so the fog code sees the marker number, not
+			// markerIndex is advanced before the fog update, so the fog code sees the marker number, not
 			// the loop counter.
-			mLen++;
+			markerIndex++;
 
 			if(marker.GetMarkerState() == LevelMarker.MarkerState.PASSED ||
 				(marker.GetMarkerState() == LevelMarker.MarkerState.NEED_TO_PASSED))
@@ -289,11 +289,11 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener
 		}
 		if(level == 0)
 		{
-			GameObject tmpLine = createTutorialTemplate(mull, actualCameraWidth);
+			GameObject tutorialMarker = createTutorialTemplate(mull, actualCameraWidth);
 			// The tutorial marker is named "-100".
-			tmpLine.name = "" + -100;
-			tmpLine.transform.SetParent(buttons3DContainer, false);
-			tmpLine.transform.localPosition = new Vector3 (
+			tutorialMarker.name = "" + -100;
+			tutorialMarker.transform.SetParent(buttons3DContainer, false);
+			tutorialMarker.transform.localPosition = new Vector3 (
 				2000f * mull / 2048f * actualCameraWidth,
 				400f * mull / 2048f * actualCameraWidth,
 				-6.5f);
