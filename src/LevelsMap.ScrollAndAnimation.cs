@@ -151,7 +151,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		UnityScript.Lang.Array rangePoints = MyConverter.ToArray(pointIndexes[currentLevel]);
 		
 		
-		DOSetter<Vector3> f = x => setScrollPosition(new Vector2(x.x, x.y));
+		DOSetter<Vector3> scrollSetter = x => setScrollPosition(new Vector2(x.x, x.y));
 		
 		float screenWidth = Screen.width;
 		float screenHeight = Screen.height;
@@ -175,24 +175,24 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 			
 			myCompletedMarker.ChangeMarkerState(LevelMarker.MarkerState.LOCK);
 			
-			f(new Vector3( 0, (Mathf.Clamp(-complitedMarker.GetMarkerPosition().y + mainCameraSize, getMapYMin(), getMapYMax())), 0)); 
+			scrollSetter(new Vector3( 0, (Mathf.Clamp(-complitedMarker.GetMarkerPosition().y + mainCameraSize, getMapYMin(), getMapYMax())), 0)); 
 			
 			processUsersShowDialog();
 			curentMarkerComplited();
 		} else if (complitedMarkerNumber != -1) {
 			LevelMarker complitedMarker = levels3DMarkers[complitedMarkerNumber];
 			
-			f(new Vector3( 0, (Mathf.Clamp(-complitedMarker.GetMarkerPosition().y + mainCameraSize, getMapYMin(), getMapYMax())), 0));
+			scrollSetter(new Vector3( 0, (Mathf.Clamp(-complitedMarker.GetMarkerPosition().y + mainCameraSize, getMapYMin(), getMapYMax())), 0));
 			
 			complitedMarker.CrystalDropAnim();
 		} else if (myCompletedMarkerNumber >= 0 && myCompletedMarkerNumber < rangePoints.Count) {
 			LevelMarker myCompletedMarker = levels3DMarkers[myCompletedMarkerNumber];
 			
-			DOTween.To(()=> { return levelMap3dTransform.localPosition;}, f, 
+			DOTween.To(()=> { return levelMap3dTransform.localPosition;}, scrollSetter, 
 			           new Vector3( 0, (Mathf.Clamp(-myCompletedMarker.GetMarkerPosition().y + mainCameraSize, getMapYMin(), getMapYMax())), 0), 3).SetEase(Ease.OutCubic);
 			
 		} else {
-			DOTween.To(()=> { return levelMap3dTransform.localPosition;}, f, new Vector3(0, getMapYMin(), 0), 3).SetEase(Ease.OutCubic);
+			DOTween.To(()=> { return levelMap3dTransform.localPosition;}, scrollSetter, new Vector3(0, getMapYMin(), 0), 3).SetEase(Ease.OutCubic);
 		}
 		
 		// Cleared so the next call does not replay the completion animation for the same marker.
@@ -487,9 +487,9 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		return c/2*(t*t*t + 2) + b;
 	}
 	
-	private int RayCastToObjectWithExecute(Vector2 position2)
+	private int RayCastToObjectWithExecute(Vector2 screenPosition)
 	{
-		Ray ray = sceneCamera.ScreenPointToRay (position2);
+		Ray ray = sceneCamera.ScreenPointToRay (screenPosition);
 		RaycastHit[] hits;
 		hits = Physics.RaycastAll(ray);
 		// Only the first hit is used. Tutorial buttons carry a number in their own name; markers
@@ -634,30 +634,30 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 		markerNeedToPath = nextLevelMarker.GetMarkerButton();
 		
 		UnityScript.Lang.Array points = MyConverter.ToArray(pointIndexes[currentLevel]);
-		int pointIndex = (int) points[myCompletedMarkerNumber+1];
+		int nextPoint = (int) points[myCompletedMarkerNumber+1];
 		int curPoint = (int) points[myCompletedMarkerNumber];
 
 		// Dots between the two markers fade in stepwise. Points 10 to 14 give 4 dots with red tint
 		// 0.25, 0.5, 0.75 and 1.
-		float newAlpha = 1.0f / (pointIndex - curPoint);
+		float newAlpha = 1.0f / (nextPoint - curPoint);
 
 		Vector3 newPointScale = Vector3.one * 3;
 
-		Transform[] tempObj = new Transform[pointIndex - curPoint];
-		Material[] tempMats = new Material[pointIndex - curPoint];
-		int tempi = 0;
-		for(int i = curPoint; i < pointIndex; i++)
+		Transform[] tempObj = new Transform[nextPoint - curPoint];
+		Material[] tempMats = new Material[nextPoint - curPoint];
+		int dotIndex = 0;
+		for(int i = curPoint; i < nextPoint; i++)
 		{
-			tempObj[tempi] = points3DContainer[i].transform;
-			tempMats[tempi] = points3DContainer[i].material;
-			tempi++;
+			tempObj[dotIndex] = points3DContainer[i].transform;
+			tempMats[dotIndex] = points3DContainer[i].material;
+			dotIndex++;
 		}
 
 		// This is captured before autoPlayNewLevel is reset at the end of this method, so the
 		// callback sees the value from when the animation started.
 		bool startsLevelAfter = autoPlayNewLevel;
 		LevelCompleteCallback levelComplete = new LevelCompleteCallback(new MarkerAnimationState { Marker = nextLevelMarker, StartsLevelAfter = startsLevelAfter }, this);
-		TweenCallback tc = () => { 
+		TweenCallback onPathAnimated = () => { 
 			levelComplete.Invoke();
 			if(startsLevelAfter == false) { 
 				isToNewLevelAnimationPlay = false;
@@ -687,7 +687,7 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 					tempMats[i].SetColor("_TintColor", new Color((i + 1) * newAlpha, 0.2235294f, 0.01960784f, 0.5f));
 					tempObj[i].transform.localScale = Vector3.Lerp(pointScaleValue, newPointScale, 1.0f - x);
 				}
-			}, 2.0f, 3).SetEase(Ease.OutCubic).OnComplete(tc);
+			}, 2.0f, 3).SetEase(Ease.OutCubic).OnComplete(onPathAnimated);
 
 		updateFogPosition(nextLevelMarker.GetMarkerNumber()+1, true);
 		
@@ -735,15 +735,15 @@ public partial class LevelsMap : MonoBehaviour, OnLifesCountListener {
 	
 	private void animateLightAdd(LightContainer light)
 	{
-		Transform transform = light.getTransform();
+		Transform lightTransform = light.getTransform();
 		Vector3 fromVector = Vector3.zero;
 		Vector3 toVector = Vector3.one;
 		float fromRadius = light.getRadius();
 		// The light's orbit radius shrinks by 10% while its scale grows from zero to one.
 		float toRadius = fromRadius - 0.1f*fromRadius;
-		transform.localScale = fromVector;
+		lightTransform.localScale = fromVector;
 		light.setRadius(toRadius);
-		DOTween.To(GetScrollUpperBound, x => {transform.localScale = Vector3.Lerp(fromVector, toVector, x); 
+		DOTween.To(GetScrollUpperBound, x => {lightTransform.localScale = Vector3.Lerp(fromVector, toVector, x); 
 			light.setRadius(fromRadius + (toRadius-fromRadius)*x);}, 1.0f, 3).SetEase(Ease.OutCubic);
 	}
 	
