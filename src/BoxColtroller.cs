@@ -691,12 +691,12 @@ public partial class BoxColtroller : MonoBehaviour
 
 		UndoField(currentSceneState.prevFieldArr);
 		powerUpAddedCount = System.Convert.ToInt32(currentSceneState.powerUpAddedCount);
-		stepsCount = System.Convert.ToInt32(currentSceneState.prevStepsCount);
-		stepCountEdge = System.Convert.ToInt32(currentSceneState.prevStepCountEdge);
+		stepsCount = currentSceneState.prevStepsCount;
+		stepCountEdge = currentSceneState.prevStepCountEdge;
 		setStepsCount(stepsCount);
 
-		this.UndoBtn.interactable = (bool)currentSceneState.stepBackEnabled;
-		this.UndoBtn.GetComponent<UnityEngine.UI.Image>().sprite = (bool)this.UndoBtn.interactable ? this.UndoNormalSprite : this.UndoLockSprite;
+		this.UndoBtn.interactable = currentSceneState.stepBackEnabled;
+		this.UndoBtn.GetComponent<UnityEngine.UI.Image>().sprite = this.UndoBtn.interactable ? this.UndoNormalSprite : this.UndoLockSprite;
 		prevSceneState = currentSceneState.prevSceneState;
 		prevSceneState.prevActiveBox = GameObject.Find (prevSceneState.prevActiveBoxName);
 
@@ -1391,7 +1391,7 @@ public partial class BoxColtroller : MonoBehaviour
 						{
 							(fieldArr_x1)[(int)y1] = bridgeValue + 2;
 							
-							pressedButtons.push(new System.Collections.Hashtable { {"switcher", bridgeObject}, {"position", new Vector3((float)x1 * cellSize, cellYposition, (float)y1 * cellSize)}, {"active", true} });
+							pressedButtons.push(new System.Collections.Hashtable { {"switcher", bridgeObject}, {"position", new Vector3(x1 * cellSize, cellYposition, y1 * cellSize)}, {"active", true} });
 							addEffect(buttonObj, (fieldValue != PART_BUTTON)? "Button Press Square": currentSkin.getBoxRoundButtonEffect(), 0.25f );
 						}
 						else
@@ -1411,7 +1411,7 @@ public partial class BoxColtroller : MonoBehaviour
 						{
 							(fieldArr_x1)[(int)y1] = bridgeValue - 2;
 							
-							pressedButtons.push(new System.Collections.Hashtable { {"switcher", bridgeObject}, {"position", new Vector3((float)x1 * cellSize, cellYposition - cellSize, (float)y1 * cellSize)}, {"active", true} });
+							pressedButtons.push(new System.Collections.Hashtable { {"switcher", bridgeObject}, {"position", new Vector3(x1 * cellSize, cellYposition - cellSize, y1 * cellSize)}, {"active", true} });
 							addEffect(buttonObj, (fieldValue != PART_BUTTON)? "Button Press Square": currentSkin.getBoxRoundButtonEffect(), 0.25f );
 							
 						}
@@ -1715,7 +1715,7 @@ public partial class BoxColtroller : MonoBehaviour
 		UnityScript.Lang.Array row = null;
 
 		row = (UnityScript.Lang.Array)fieldArr[px];
-		row[py] = (object)blockType;
+		row[py] = blockType;
 		runeObject = GameObject.Find("rune_" + px + "_" + py);
 
 		var effect = (GameObject)Instantiate(Resources.Load("Rune/effects/rune"));
@@ -3173,7 +3173,7 @@ public partial class BoxColtroller : MonoBehaviour
 
 		playsSound(new int [] {24});
 		// The solution is copied before reversing so the stored completeMap keeps its order.
-		howToStepContainer = new UnityScript.Lang.Array ((System.Collections.IEnumerable)completeMap);
+		howToStepContainer = new UnityScript.Lang.Array (completeMap);
 		howToStepContainer.Reverse ();
 		isMapDragging = false;
 
