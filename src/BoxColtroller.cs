@@ -439,14 +439,14 @@ public partial class BoxColtroller : MonoBehaviour
 
 	public virtual void setAchievePosition()
 	{
-		float x = (float)this.colbMaxHeight;
-		float y = (float)this.stepCountEdge;
+		float barHeight = this.colbMaxHeight;
+		float stepLimit = this.stepCountEdge;
 
-		float k = (x / y);
+		float pixelsPerStep = (barHeight / stepLimit);
 
 		// The goal marker sits at bottom + (limit - goal) * (bar height / limit). Example: a 300
 		// px bar, limit 150 and goal 50 place it 200 px above the bottom.
-		HOTween.To (stepAchieveIndicator, 0.5f, new TweenParms().Prop("localPosition", new Vector3(this.stepAchieveIndicator.localPosition.x, achieveDelayBottomBorder + (this.stepCountEdge - this.stepNeedToAchivment) * k, this.stepAchieveIndicator.localPosition.z)).Ease(EaseType.EaseOutCubic));
+		HOTween.To (stepAchieveIndicator, 0.5f, new TweenParms().Prop("localPosition", new Vector3(this.stepAchieveIndicator.localPosition.x, achieveDelayBottomBorder + (this.stepCountEdge - this.stepNeedToAchivment) * pixelsPerStep, this.stepAchieveIndicator.localPosition.z)).Ease(EaseType.EaseOutCubic));
 	}
 	
 	public virtual void setStepNeedToAchievment (int stepNeedToAchivment)
