@@ -602,8 +602,7 @@ public partial class BoxColtroller : MonoBehaviour
 		if(userInterfaceHelper.isShowRune())
 		{
 			var holeContPos = holeTrans.transform.localPosition;
-			var targetX = holeContPos.x - 70;
-			holeContPos.x = targetX;
+			holeContPos.x = holeContPos.x - 70;
 			holeTrans.transform.localPosition = holeContPos;
 			holeTrans.transform.Find("Hole3").gameObject.SetActive(true);
 		}
@@ -1466,11 +1465,10 @@ public partial class BoxColtroller : MonoBehaviour
 		var effectObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(Resources.Load(effectName));
 		effectObject.transform.parent = btn.transform;
 		effectObject.transform.localPosition = Vector3.zero;
-		var yRotation = y;
-		// Despite its name, y sets the effect's world height, not a rotation.
-		var effectObjectEuler = effectObject.transform.position;
-		effectObjectEuler.y = yRotation;
-		effectObject.transform.position = effectObjectEuler;
+		// y sets the effect's world height.
+		var effectPosition = effectObject.transform.position;
+		effectPosition.y = y;
+		effectObject.transform.position = effectPosition;
 	}
 
 	public virtual void connectBoxes()
@@ -1721,10 +1719,10 @@ public partial class BoxColtroller : MonoBehaviour
 		var effect = (GameObject)Instantiate(Resources.Load("Rune/effects/rune"));
 		effect.transform.parent = runeObject.transform.parent;
 		effect.transform.localPosition = runeObject.transform.localPosition;
-		var yRotation = effect.transform.localPosition.y - 0.75f;
-		var tempVect = effect.transform.localPosition;
-		tempVect.y = yRotation;
-		effect.transform.localPosition = tempVect;
+		var effectY = effect.transform.localPosition.y - 0.75f;
+		var effectPosition = effect.transform.localPosition;
+		effectPosition.y = effectY;
+		effect.transform.localPosition = effectPosition;
 		runeObject.transform.Find("runeWithGlowWrapper").gameObject.SetActive (false);
 		runeObject.transform.Find("New Sprite").gameObject.SetActive (false);
 
