@@ -2984,7 +2984,7 @@ public partial class BoxColtroller : MonoBehaviour
 	{
 		this.processBackButton();
 
-		float xx = 0, yy = 0, angle = 0, distance = 0;
+		float swipeX = 0, swipeY = 0, angle = 0, distance = 0;
 		string swipeOrientation = string.Empty;
 
 		if (isAnimation > 0) {
@@ -3012,10 +3012,10 @@ public partial class BoxColtroller : MonoBehaviour
 			// The pivot sits half a block (0.5) behind the target for a short side, or a full
 			// block (1) for the long side; startBoxAnimation snaps the delta to ±0.5 when the
 			// block ends upright.
-			var newVec = new Vector3(boxTranslationTo.x - this.deltaToXMove, 0, boxTranslationTo.z - this.deltaToYMove);
-			var dx = newVec + (boxPosition - newVec).normalized * (boxTranslationTo - newVec).magnitude;
+			var pivot = new Vector3(boxTranslationTo.x - this.deltaToXMove, 0, boxTranslationTo.z - this.deltaToYMove);
+			var swungPosition = pivot + (boxPosition - pivot).normalized * (boxTranslationTo - pivot).magnitude;
 			if(!isfaleAnimation)
-				boxPositionGizmo.transform.position = dx;
+				boxPositionGizmo.transform.position = swungPosition;
 			
 			box.transform.rotation = boxRotate;
 			
@@ -3126,19 +3126,19 @@ public partial class BoxColtroller : MonoBehaviour
 			{
 				if(!isMapDragging)
 				{
-					xx = touch.position.x - startTouchPosition.x;
-					yy = touch.position.y - startTouchPosition.y;
-					distance = Mathf.Sqrt(xx * xx + yy * yy);
+					swipeX = touch.position.x - startTouchPosition.x;
+					swipeY = touch.position.y - startTouchPosition.y;
+					distance = Mathf.Sqrt(swipeX * swipeX + swipeY * swipeY);
 					if(distance > 30)
 					{
 						// Atan2(x, y) + 180 maps a swipe to 0..360 degrees. Example: a swipe
 						// straight up (0, 50) gives 0 + 180 = 180, index 2, "up"; straight down
 						// gives exactly 360, which wraps to index 0, "down".
-						angle = Mathf.Atan2(xx, yy) / Mathf.PI * 180 + 180;
+						angle = Mathf.Atan2(swipeX, swipeY) / Mathf.PI * 180 + 180;
 						directionSwitcher = (int)Mathf.Floor(angle / 90) % 4;
 						
 						swipeOrientation = (string) directionsSwipes[directionSwitcher];
-						Debug.Log(xx + " " + yy + " " + distance + " " + angle);
+						Debug.Log(swipeX + " " + swipeY + " " + distance + " " + angle);
 					}
 				}
 				
