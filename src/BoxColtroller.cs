@@ -1323,7 +1323,7 @@ public partial class BoxColtroller : MonoBehaviour
 	{
 		UnityScript.Lang.Array pressedButtons = new UnityScript.Lang.Array();
 		var newCenterOfActuation = Vector3.zero;
-		int y = 0;
+		int bridgeIndex = 0;
 
 		Debug.Log ("Buttons length" + buttons.length);
 		for(int i = 0; i < buttons.length; i++)
@@ -1365,11 +1365,11 @@ public partial class BoxColtroller : MonoBehaviour
 			}
 			else
 			{
-				for(y = 0; y < pairOfBoxes.length; y++)
+				for(bridgeIndex = 0; bridgeIndex < pairOfBoxes.length; bridgeIndex++)
 				{
-					y1 = System.Convert.ToSingle(((UnityScript.Lang.Array)pairOfBoxes[y])[0]);
-					x1 = System.Convert.ToSingle(((UnityScript.Lang.Array)pairOfBoxes[y])[1]);
-					var state = (string)((UnityScript.Lang.Array)pairOfBoxes[y])[2];
+					y1 = System.Convert.ToSingle(((UnityScript.Lang.Array)pairOfBoxes[bridgeIndex])[0]);
+					x1 = System.Convert.ToSingle(((UnityScript.Lang.Array)pairOfBoxes[bridgeIndex])[1]);
+					var state = (string)((UnityScript.Lang.Array)pairOfBoxes[bridgeIndex])[2];
 					playsSound(new int[] {8});
 					var bridgeValue = System.Convert.ToInt32(((UnityScript.Lang.Array)fieldArr[(int)x1])[(int)y1]);
 					var bridgeObject = GameObject.Find("bridge" + x1 + "_" + y1);
@@ -1439,9 +1439,9 @@ public partial class BoxColtroller : MonoBehaviour
 		{
 			this.buttonPressed.clear();
 			this.gameStatus = BoxColtroller.ANIMATION;
-			// The camera moves to the average position of the affected bridges. The delay uses y,
+			// The camera moves to the average position of the affected bridges. The delay uses bridgeIndex,
 			// which still holds the bridge count of the last button processed.
-			HOTween.To(this.cameraTarget.transform, 1, new TweenParms().Prop("position", new Vector3(newCenterOfActuation.x / pressedButtons.length, 0, newCenterOfActuation.z / pressedButtons.length)).Delay(0.1f*y).OnComplete(new TweenDelegate.TweenCallback(delegate () {
+			HOTween.To(this.cameraTarget.transform, 1, new TweenParms().Prop("position", new Vector3(newCenterOfActuation.x / pressedButtons.length, 0, newCenterOfActuation.z / pressedButtons.length)).Delay(0.1f*bridgeIndex).OnComplete(new TweenDelegate.TweenCallback(delegate () {
 				for(int k = 0; k < pressedButtons.length; k++)
 				{
 					var currentObject = (System.Collections.Hashtable)pressedButtons[k];
