@@ -2767,8 +2767,8 @@ public partial class BoxColtroller : MonoBehaviour
 		stepsFromStart++;
 
 		Debug.Log ("callBoxActoinForMove : " + command);
-		var ClearPositionX = 1.5f;
-		var ClearPositionY = 1.5f;
+		var rollDistanceX = 1.5f;
+		var rollDistanceY = 1.5f;
 
 		this.deltaToXMove = 1f;
 		this.deltaToYMove = 1f;
@@ -2776,8 +2776,8 @@ public partial class BoxColtroller : MonoBehaviour
 		// Small blocks are 1x1x1, so every roll moves exactly one cell and pivots half a cell
 		// away.
 		if (this.smallBoxesMode) {
-			ClearPositionX = 1;
-			ClearPositionY = 1;
+			rollDistanceX = 1;
+			rollDistanceY = 1;
 			this.deltaToXMove = 0.5f;
 			this.deltaToYMove = 0.5f;
 		}
@@ -2786,11 +2786,11 @@ public partial class BoxColtroller : MonoBehaviour
 		// A half-unit coordinate means the block lies along that axis. A roll across it moves only
 		// 1 cell, while a roll along it moves 1.5 (from lying centre to upright, or back).
 		if (boxPoistion.x - Mathf.Floor (boxPoistion.x) > 0) {
-			ClearPositionY = 1;
+			rollDistanceY = 1;
 			this.deltaToYMove = 0.5f;
 		}
 		if (boxPoistion.y - Mathf.Floor (boxPoistion.y) > 0) {
-			ClearPositionX = 1;
+			rollDistanceX = 1;
 			this.deltaToXMove = 0.5f;
 		}
 
@@ -2822,18 +2822,18 @@ public partial class BoxColtroller : MonoBehaviour
 		(UndoBtn.GetComponent(typeof(UnityEngine.UI.Image)) as UnityEngine.UI.Image).sprite = UndoNormalSprite;
 
 		if (command == "up") {
-			boxPoistion.y = boxPoistion.y + ClearPositionY;
+			boxPoistion.y = boxPoistion.y + rollDistanceY;
 			deltaToXMove = 0;
 		} else if (command == "down") {
-			boxPoistion.y = boxPoistion.y - ClearPositionY;
+			boxPoistion.y = boxPoistion.y - rollDistanceY;
 			deltaToXMove = 0;
 			deltaToYMove = -deltaToYMove;
 		} else if (command == "left") {
-			boxPoistion.x = boxPoistion.x - ClearPositionX;
+			boxPoistion.x = boxPoistion.x - rollDistanceX;
 			deltaToXMove = -deltaToXMove;
 			deltaToYMove = 0f;
 		} else if (command == "right") {
-			boxPoistion.x = boxPoistion.x + ClearPositionX;
+			boxPoistion.x = boxPoistion.x + rollDistanceX;
 			deltaToYMove = 0f;
 		}
 
