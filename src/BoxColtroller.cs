@@ -874,11 +874,11 @@ public partial class BoxColtroller : MonoBehaviour
 		}
 		gameObject.isStatic = true;
 
-		rockIndex = UnityEngine.Random.Range(0, columns.length);
+		int columnIndex = UnityEngine.Random.Range(0, columns.length);
 		
 		gameObject.transform.position = new Vector3(x * cellSize, cellYposition, y * cellSize);
 		
-		var column = columns[rockIndex];
+		var column = columns[columnIndex];
 		
 		if(column != null)
 		{
@@ -889,9 +889,9 @@ public partial class BoxColtroller : MonoBehaviour
 			// Columns get a random quarter turn and up to 20% extra scale, depending on the skin.
 			if(currentSkin.getRotateColumns())
 			{
-				var turnTimeOnX = (int)Mathf.Floor(UnityEngine.Random.value * 4);
-				columnObject.transform.Rotate(Vector3.up * 90 * turnTimeOnX);
-				Debug.Log("ROTATE " + 90 * turnTimeOnX);
+				var quarterTurns = (int)Mathf.Floor(UnityEngine.Random.value * 4);
+				columnObject.transform.Rotate(Vector3.up * 90 * quarterTurns);
+				Debug.Log("ROTATE " + 90 * quarterTurns);
 			}
 
 			if(currentSkin.getScaleColumns())
