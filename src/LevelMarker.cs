@@ -19,8 +19,8 @@ public class LevelMarker {
 	private MeshRenderer background;
 	private GameObject lockContainer;
 	private Color hidedColor;
-	private MeshRenderer flashMaterial;
-	private MeshRenderer brightnessMaterial;
+	private MeshRenderer flashRenderer;
+	private MeshRenderer brightnessRenderer;
 	public GameObject clickHelper;
 	public GameObject mainContainer;
 	public LevelMarker self;
@@ -94,8 +94,8 @@ public class LevelMarker {
 		((self as LevelMarker)).crystals = new Array();
 		((self as LevelMarker)).background = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("BackGround")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
 		((MeshRenderer)((self as LevelMarker)).background as MeshRenderer).sharedMaterial = ((Material)(Resources.Load(__materialPath, typeof(Material)) as Material));
-		brightnessMaterial = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("BritnessHelper")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
-		flashMaterial = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("Flash")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
+		brightnessRenderer = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("BritnessHelper")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
+		flashRenderer = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("Flash")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
 		if (System.Object.Equals(((self as LevelMarker)).state, MarkerState.@NEED_TO_PASSED))
 		{
 			LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)((Component)((self as LevelMarker)).background).gameObject.AddComponent(typeof(LevelsMapMarkerAnimator));
@@ -330,14 +330,14 @@ public class LevelMarker {
 	public virtual void AnimateStateChangeToNeedToPassed()
 	{
 		object duration = 1f;
-		Material __flashMaterial = (flashMaterial as MeshRenderer).material;
-		Material __brightnessMaterial = (brightnessMaterial as MeshRenderer).material;
+		Material __flashMaterial = (flashRenderer as MeshRenderer).material;
+		Material __brightnessMaterial = (brightnessRenderer as MeshRenderer).material;
 		var __materioalStagesUrvposWidth = (1 / 16f);
 		var __materioalStagesLength = 4;
 		var __materioalStagesuvposHeight = 0.25f;
 		var __brigtennesMatrialShowed = false;
-		((flashMaterial as MeshRenderer).transform as Transform).gameObject.SetActive(true);
-		((brightnessMaterial as MeshRenderer).transform as Transform).gameObject.SetActive(true);
+		((flashRenderer as MeshRenderer).transform as Transform).gameObject.SetActive(true);
+		((brightnessRenderer as MeshRenderer).transform as Transform).gameObject.SetActive(true);
 		// The flash texture is a 4x4 sprite sheet: x picks one of 16 frames of width 1/16, the
 		// column is stage % 4 and the row is stage / 4. For example x = 0.4 gives frame 6, column
 		// 2, row 1, offset (0.5, 0.75).
@@ -485,7 +485,7 @@ public class LevelMarker {
 	
 	internal void HideFlashEffects()
 	{
-		((Component)((flashMaterial as MeshRenderer).transform as Transform)).gameObject.SetActive(false);
-		((Component)((brightnessMaterial as MeshRenderer).transform as Transform)).gameObject.SetActive(false);
+		((Component)((flashRenderer as MeshRenderer).transform as Transform)).gameObject.SetActive(false);
+		((Component)((brightnessRenderer as MeshRenderer).transform as Transform)).gameObject.SetActive(false);
 	}
 }
