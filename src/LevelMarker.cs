@@ -50,60 +50,60 @@ public class LevelMarker {
 		// The dim grey color for hidden elements.
 		hidedColor = new Color(0.32941177f, 0.32941177f, 0.32941177f, 1f);
 		self = this;
-		((self as LevelMarker)).state = MarkerState.@LOCK;
-		((self as LevelMarker)).markerIndex = markerIndex;
-		((self as LevelMarker)).level = level;
-		((self as LevelMarker)).isMarkerEnable = LevelMarker.canPlayLevelMarker(level, markerIndex);
+		self.state = MarkerState.@LOCK;
+		self.markerIndex = markerIndex;
+		self.level = level;
+		self.isMarkerEnable = LevelMarker.canPlayLevelMarker(level, markerIndex);
 		string __materialPath = "levels-map/Level1Background/NewBackground/Material/ButtonLockMaterial";
-		if (System.Boolean.Parse(((self as LevelMarker)).isMarkerEnable.ToString()))
+		if (System.Boolean.Parse(self.isMarkerEnable.ToString()))
 		{
 			__materialPath = "levels-map/Level1Background/NewBackground/Material/ButtonBackMaterial";
 			// A marker counts as passed only when the next marker is playable too; otherwise it is
 			// the current stage to play and gets the animated background.
 			if (LevelMarker.canPlayLevelMarker(level, markerIndex + 1))
 			{
-				((self as LevelMarker)).state = MarkerState.@PASSED;
+				self.state = MarkerState.@PASSED;
 			}
 			else
 			{
-				((self as LevelMarker)).state = MarkerState.@NEED_TO_PASSED;
+				self.state = MarkerState.@NEED_TO_PASSED;
 				__materialPath = "levels-map/Level1Background/NewBackground/Material/AnimationBackground";
 			}
 		}
-		((self as LevelMarker)).marker = ((GameObject)(UnityEngine.Object.Instantiate(template) as GameObject));
-		((self as LevelMarker)).clickHelper = ((self as LevelMarker)).marker.transform.Find("ClickHelper").gameObject;
-		((self as LevelMarker)).marker.transform.parent = markerContainer.transform;
-		((self as LevelMarker)).marker.name = RuntimeServices.op_Addition("", (object)markerIndex);
-		((self as LevelMarker)).mainContainer = ((self as LevelMarker)).marker;
-		((self as LevelMarker)).marker = ((self as LevelMarker)).marker.transform.Find("ButtonElementsConatiner").gameObject;
-		((self as LevelMarker)).lockContainer = ((self as LevelMarker)).marker.transform.Find("LockContainer").gameObject;
-		GameObject __markerNumberObject = ((self as LevelMarker)).marker.transform.Find("MarkerNumber").gameObject;
-		((self as LevelMarker)).markerNumberText = ((TextMesh)((TextMesh)__markerNumberObject.GetComponent(typeof(TextMesh)) as TextMesh));
+		self.marker = (UnityEngine.Object.Instantiate(template) as GameObject);
+		self.clickHelper = self.marker.transform.Find("ClickHelper").gameObject;
+		self.marker.transform.parent = markerContainer.transform;
+		self.marker.name = RuntimeServices.op_Addition("", (object)markerIndex);
+		self.mainContainer = self.marker;
+		self.marker = self.marker.transform.Find("ButtonElementsConatiner").gameObject;
+		self.lockContainer = self.marker.transform.Find("LockContainer").gameObject;
+		GameObject __markerNumberObject = self.marker.transform.Find("MarkerNumber").gameObject;
+		self.markerNumberText = (TextMesh)__markerNumberObject.GetComponent(typeof(TextMesh));
 		markerNumberText.text = RuntimeServices.op_Addition("", (object)(markerIndex + 1));
-		if (!System.Boolean.Parse(((self as LevelMarker)).isMarkerEnable.ToString()))
+		if (!System.Boolean.Parse(self.isMarkerEnable.ToString()))
 		{
-			((GameObject)((Component)((self as LevelMarker)).markerNumberText.transform).gameObject as GameObject).SetActive(false);
-			((self as LevelMarker)).lockContainer.SetActive(true);
+			self.markerNumberText.transform.gameObject.SetActive(false);
+			self.lockContainer.SetActive(true);
 		}
 		// Passed markers never show the lock again, so it is destroyed. ChangeMarkerState to LOCK
 		// uses lockContainer afterwards, so it must not be called on a marker built as passed.
-		if (System.Object.Equals(((self as LevelMarker)).state, MarkerState.@PASSED))
+		if (System.Object.Equals(self.state, MarkerState.@PASSED))
 		{
-			UnityEngine.Object.Destroy(((self as LevelMarker)).lockContainer);
+			UnityEngine.Object.Destroy(self.lockContainer);
 		}
-		((self as LevelMarker)).crystals = new Array();
-		((self as LevelMarker)).background = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("BackGround")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
-		((MeshRenderer)((self as LevelMarker)).background as MeshRenderer).sharedMaterial = ((Material)(Resources.Load(__materialPath, typeof(Material)) as Material));
-		brightnessRenderer = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("BritnessHelper")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
-		flashRenderer = ((MeshRenderer)((Component)((self as LevelMarker)).marker.transform.Find("Flash")).GetComponent(typeof(MeshRenderer)) as MeshRenderer);
-		if (System.Object.Equals(((self as LevelMarker)).state, MarkerState.@NEED_TO_PASSED))
+		self.crystals = new Array();
+		self.background = (MeshRenderer)self.marker.transform.Find("BackGround").GetComponent(typeof(MeshRenderer));
+		self.background.sharedMaterial = (Resources.Load(__materialPath, typeof(Material)) as Material);
+		brightnessRenderer = (MeshRenderer)self.marker.transform.Find("BritnessHelper").GetComponent(typeof(MeshRenderer));
+		flashRenderer = (MeshRenderer)self.marker.transform.Find("Flash").GetComponent(typeof(MeshRenderer));
+		if (System.Object.Equals(self.state, MarkerState.@NEED_TO_PASSED))
 		{
-			LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)((Component)((self as LevelMarker)).background).gameObject.AddComponent(typeof(LevelsMapMarkerAnimator));
+			LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)self.background.gameObject.AddComponent(typeof(LevelsMapMarkerAnimator));
 		__animator.maxItems = 56;
 		}
-		((self as LevelMarker)).glass = ((self as LevelMarker)).marker.transform.Find("Glass").gameObject;
-		crystalContainer = ((self as LevelMarker)).marker.transform.Find("CrystalContainer").gameObject;
-		if (((System.Object)((self as LevelMarker)).state).Equals(MarkerState.@PASSED))
+		self.glass = self.marker.transform.Find("Glass").gameObject;
+		crystalContainer = self.marker.transform.Find("CrystalContainer").gameObject;
+		if (((System.Object)self.state).Equals(MarkerState.@PASSED))
 		{
 			glass.SetActive(true);
 			// The container is kept active while holes are found and placed; for markers that are
@@ -119,14 +119,14 @@ public class LevelMarker {
 		GameObject __firstCrystallHole = crystalContainer.transform.Find("Hole").gameObject;
 		__crystalHoles.Push(__firstCrystallHole);
 		GameObject __firstCrystall = __firstCrystallHole.transform.Find("Crystal").gameObject;
-		((self as LevelMarker)).crystals.Push(__firstCrystall);
+		self.crystals.Push(__firstCrystall);
 		// The template already holds one hole, so only crystalsCount - 1 copies are made. With
 		// crystalsCount of 0 the single template hole is still kept.
 		for (int __i = 0; __i < (crystalsCount - 1); __i++)
 		{
-			GameObject __crystallHole = (GameObject)(UnityEngine.GameObject.Instantiate(__firstCrystallHole) as GameObject);
+			GameObject __crystallHole = (UnityEngine.GameObject.Instantiate(__firstCrystallHole) as GameObject);
 			__crystalHoles.Push(__crystallHole);
-			((self as LevelMarker)).crystals.Push(__crystallHole.transform.Find("Crystal").gameObject);
+			self.crystals.Push(__crystallHole.transform.Find("Crystal").gameObject);
 		}
 		int __k = 0;
 		float crystalWidth = (0.020019531f * scale);
@@ -150,13 +150,13 @@ public class LevelMarker {
 		}
 		// Only passed markers show crystal slots on build; the others get them through
 		// ChangeMarkerState or the unlock animation.
-		if (!((System.Object)((self as LevelMarker)).state).Equals(MarkerState.@PASSED))
+		if (!((System.Object)self.state).Equals(MarkerState.@PASSED))
 		{
 			crystalContainer.SetActive(false);
 		}
-		((self as LevelMarker)).crystalCount = 0;
-		((self as LevelMarker)).mainContainer.transform.localScale = Vector3.one;
-		((self as LevelMarker)).marker.transform.localScale = Vector3.one;
+		self.crystalCount = 0;
+		self.mainContainer.transform.localScale = Vector3.one;
+		self.marker.transform.localScale = Vector3.one;
 	}
 	
 	public virtual void AddOnClickCallback(CompilerGenerated.ActionCallable callback)
@@ -165,61 +165,61 @@ public class LevelMarker {
 	
 	public virtual void ClickAnimationPlay()
 	{
-		Animator __animator = (Animator)((Animator)((self as LevelMarker)).clickHelper.GetComponent(typeof(Animator)) as Animator);
-		((Animator)__animator as Animator).Play("ClickAnimation");
+		Animator __animator = (Animator)self.clickHelper.GetComponent(typeof(Animator));
+		__animator.Play("ClickAnimation");
 	}
 	
 	public virtual GameObject GetMarkerButton()
 	{
-		return (self as LevelMarker).marker;
+		return self.marker;
 	}
 	
 	public virtual GameObject GetMainMarkerButton()
 	{
-		return (self as LevelMarker).mainContainer;
+		return self.mainContainer;
 	}
 	
 	public virtual MarkerState GetMarkerState()
 	{
-		return ((self as LevelMarker)).state;
+		return self.state;
 	}
 	
 	public virtual void SetMarkerPosition(Vector3 position)
 	{
-		((self as LevelMarker)).mainContainer.transform.localPosition = position;
+		self.mainContainer.transform.localPosition = position;
 	}
 	
 	public virtual Vector3 GetMarkerPosition()
 	{
-		return ((self as LevelMarker)).mainContainer.transform.localPosition;
+		return self.mainContainer.transform.localPosition;
 	}
 	
 	public virtual int GetLevel()
 	{
-		return ((self as LevelMarker)).level;
+		return self.level;
 	}
 	
 	public virtual int GetMarkerNumber()
 	{
-		return ((self as LevelMarker)).markerIndex;
+		return self.markerIndex;
 	}
 	
 	public virtual void SetCrystalRate(int rate)
 	{
-		((self as LevelMarker)).crystalCount = rate;
-		int __count = ((self as LevelMarker)).crystals.Count;
+		self.crystalCount = rate;
+		int __count = self.crystals.Count;
 		for (int __i = 0; __i < __count; __i++)
 		{
-			GameObject __crystall = (((self as LevelMarker)).crystals[__i] as GameObject);
+			GameObject __crystall = (self.crystals[__i] as GameObject);
 			// Bit i of the rate decides whether crystal i is shown, matching the mask stored by
 			// markLevelMarkerPassed. Bits past the crystal count are ignored.
 			if ((rate >> __i & 1) == 1)
 			{
-				((GameObject)__crystall as GameObject).SetActive(true);
+				__crystall.SetActive(true);
 			}
 			else
 			{
-				((GameObject)__crystall as GameObject).SetActive(false);
+				__crystall.SetActive(false);
 			}
 		}
 	}
@@ -228,49 +228,49 @@ public class LevelMarker {
 	{
 		// The looping background animator is only used for the current stage, so any state change
 		// first removes it. NEED_TO_PASSED sets the material but does not add the animator back.
-		LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)((Component)((self as LevelMarker)).background).gameObject.GetComponent(typeof(LevelsMapMarkerAnimator));
+		LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)self.background.gameObject.GetComponent(typeof(LevelsMapMarkerAnimator));
 		if (__animator != null)
 		{
 			UnityEngine.Object.Destroy(__animator);
 		}
 		if (System.Object.Equals(newState, MarkerState.@PASSED))
 		{
-			((self as LevelMarker)).glass.SetActive(true);
-			((MeshRenderer)((self as LevelMarker)).background as MeshRenderer).sharedMaterial = ((Material)(Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonBackMaterial", typeof(Material)) as Material));
-			((self as LevelMarker)).crystalContainer.SetActive(true);
+			self.glass.SetActive(true);
+			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonBackMaterial", typeof(Material)) as Material);
+			self.crystalContainer.SetActive(true);
 			object __alpha = 1f;
-			Color __color = ((self as LevelMarker)).markerNumberText.color;
+			Color __color = self.markerNumberText.color;
 			object __alpha_3 = __alpha;
 			__color.a = (float)__alpha_3;
 			Color __nextColor = __color;
-			((self as LevelMarker)).markerNumberText.color = __nextColor;
+			self.markerNumberText.color = __nextColor;
 		}
 		else if (((object)(newState)).Equals(MarkerState.@NEED_TO_PASSED))
 		{
-			((MeshRenderer)((self as LevelMarker)).background as MeshRenderer).sharedMaterial = ((Material)(Resources.Load("levels-map/Level1Background/NewBackground/Material/AnimationBackground", typeof(Material)) as Material));
-			((self as LevelMarker)).glass.SetActive(false);
-			((self as LevelMarker)).crystalContainer.SetActive(false);
+			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/AnimationBackground", typeof(Material)) as Material);
+			self.glass.SetActive(false);
+			self.crystalContainer.SetActive(false);
 			object __alpha = 1f;
-			Color __color = ((self as LevelMarker)).markerNumberText.color;
+			Color __color = self.markerNumberText.color;
 			object __alpha_83 = __alpha;
 			__color.a = (float)__alpha_83;
 			Color __nextColor = __color;
-			((self as LevelMarker)).markerNumberText.color = __nextColor;
+			self.markerNumberText.color = __nextColor;
 		}
 		else if (((object)(newState)).Equals(MarkerState.@LOCK))
 		{
-			((self as LevelMarker)).glass.SetActive(false);
+			self.glass.SetActive(false);
 			object __alpha = 0f;
-			Color __color = ((self as LevelMarker)).markerNumberText.color;
+			Color __color = self.markerNumberText.color;
 			object __alpha_151 = __alpha;
 			__color.a = ((float)__alpha_151);
 			Color __nextColor = __color;
-			((self as LevelMarker)).markerNumberText.color = __nextColor;
-			((MeshRenderer)((self as LevelMarker)).background as MeshRenderer).sharedMaterial = ((Material)(Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonLockMaterial", typeof(Material)) as Material));
-			((self as LevelMarker)).crystalContainer.SetActive(false);
-			((self as LevelMarker)).lockContainer.SetActive(true);
+			self.markerNumberText.color = __nextColor;
+			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonLockMaterial", typeof(Material)) as Material);
+			self.crystalContainer.SetActive(false);
+			self.lockContainer.SetActive(true);
 		}
-		((self as LevelMarker)).state = newState;
+		self.state = newState;
 	}
 	
 	public virtual void makeLockStateDarker()
@@ -281,17 +281,17 @@ public class LevelMarker {
 	{
 		int i;
 		GameObject __crystall;
-		int __crystallCount = ((self as LevelMarker)).crystals.Count;
+		int __crystallCount = self.crystals.Count;
 		Vector3 __crystallScaleTo = Vector3.one * 2f;
 		Material[] __crystallMaterials = new Material[__crystallCount];
 		Transform[] __crystallTransforms = new Transform[__crystallCount];
 		for (i = 0; i < __crystallCount; i++)
 		{
-			__crystall = (((self as LevelMarker)).crystals[i] as GameObject);
+			__crystall = (self.crystals[i] as GameObject);
 			// Reading .material gives each crystal its own material instance, so changing alpha
 			// does not touch other markers that share it.
-			__crystallMaterials[i] = (((MeshRenderer)(__crystall.GetComponent(typeof(MeshRenderer)) as MeshRenderer) as MeshRenderer).material as Material);
-			__crystallTransforms[i] = (__crystall.transform as Transform);
+			__crystallMaterials[i] = (__crystall.GetComponent(typeof(MeshRenderer)) as MeshRenderer).material;
+			__crystallTransforms[i] = __crystall.transform;
 		}
 		// Start and end values are both 1, so the tween jumps right to full alpha and normal
 		// scale; the crystals do not grow from twice their size.
@@ -301,43 +301,43 @@ public class LevelMarker {
 		__i < __crystallCount;
 		__i++)
 		{
-			(__crystallMaterials[__i] as Material).SetFloat("_Alpha", x);
-			(__crystallTransforms[__i] as Transform).localScale = (Vector3.Lerp(__crystallScaleTo, Vector3.one, x));
+			__crystallMaterials[__i].SetFloat("_Alpha", x);
+			__crystallTransforms[__i].localScale = (Vector3.Lerp(__crystallScaleTo, Vector3.one, x));
 		}
 		}, 1f, 1f).SetEase(Ease.OutCubic);
 	}
 	
 	public virtual void AnimateStateChangeToPassed()
 	{
-		int __crystallCount = ((self as LevelMarker)).crystals.Count;
+		int __crystallCount = self.crystals.Count;
 		for (int __i = 0; __i < __crystallCount; __i++)
 		{
-			GameObject __crystall = (((self as LevelMarker)).crystals[__i] as GameObject);
-			((GameObject)__crystall as GameObject).SetActive(true);
-			Image __image = (Image)((Image)__crystall.GetComponent(typeof(Image)) as Image);
+			GameObject __crystall = (self.crystals[__i] as GameObject);
+			__crystall.SetActive(true);
+			Image __image = (Image)__crystall.GetComponent(typeof(Image));
 			// Crystal alpha is set to 0 so a later fade can show them; the Image component must be
 			// present on each crystal.
 			object __alpha = 0f;
-			Color ___color = ((UnityEngine.UI.Graphic)__image as UnityEngine.UI.Image).color;
+			Color ___color = __image.color;
 			object __alpha_38 = __alpha;
 			___color.a = (float)__alpha_38;
 			Color __nextColor = ___color;
-			((UnityEngine.UI.Graphic)__image as UnityEngine.UI.Image).color = __nextColor;
+			__image.color = __nextColor;
 		}
-		((self as LevelMarker)).state = MarkerState.@PASSED;
+		self.state = MarkerState.@PASSED;
 	}
 	
 	public virtual void AnimateStateChangeToNeedToPassed()
 	{
 		object duration = 1f;
-		Material __flashMaterial = (flashRenderer as MeshRenderer).material;
-		Material __brightnessMaterial = (brightnessRenderer as MeshRenderer).material;
+		Material __flashMaterial = flashRenderer.material;
+		Material __brightnessMaterial = brightnessRenderer.material;
 		var __materioalStagesUrvposWidth = (1 / 16f);
 		var __materioalStagesLength = 4;
 		var __materioalStagesuvposHeight = 0.25f;
 		var __brigtennesMatrialShowed = false;
-		((flashRenderer as MeshRenderer).transform as Transform).gameObject.SetActive(true);
-		((brightnessRenderer as MeshRenderer).transform as Transform).gameObject.SetActive(true);
+		flashRenderer.transform.gameObject.SetActive(true);
+		brightnessRenderer.transform.gameObject.SetActive(true);
 		// The flash texture is a 4x4 sprite sheet: x picks one of 16 frames of width 1/16, the
 		// column is stage % 4 and the row is stage / 4. For example x = 0.4 gives frame 6, column
 		// 2, row 1, offset (0.5, 0.75).
@@ -359,8 +359,8 @@ public class LevelMarker {
 		// so the background swap is not seen as a jump.
 		if (!__brigtennesMatrialShowed)
 		{
-		((MeshRenderer)self.background as MeshRenderer).sharedMaterial = ((Material)(Resources.Load("levels-map/Level1Background/NewBackground/Material/AnimationBackground", typeof(Material)) as Material));
-		LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)((Component)self.background).gameObject.AddComponent(typeof(LevelsMapMarkerAnimator));
+		self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/AnimationBackground", typeof(Material)) as Material);
+		LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)self.background.gameObject.AddComponent(typeof(LevelsMapMarkerAnimator));
 		__animator.maxItems = 56;
 		self.lockContainer.SetActive(false);
 		object __alpha = 1f;
@@ -369,18 +369,18 @@ public class LevelMarker {
 		___color.a = (float)__alpha_202;
 		Color __nextColor = ___color;
 		self.markerNumberText.color = __nextColor;
-		((Component)self.markerNumberText.transform).gameObject.SetActive(true);
+		self.markerNumberText.transform.gameObject.SetActive(true);
 		__brigtennesMatrialShowed = true;
 		}
 		__brightnessMaterial.SetFloat("_Alpha", (float)(Mathf.Lerp(0.5f, 0 * 10, x)));
 		__flashMaterial.SetFloat("_Alpha", (float)(Mathf.Lerp(1f, 0 * 10, x)));
 		}}, 1f, (float)duration).SetEase(Ease.OutCubic).OnComplete(HideFlashEffects);
-		((self as LevelMarker)).state = MarkerState.@NEED_TO_PASSED;
+		self.state = MarkerState.@NEED_TO_PASSED;
 	}
 	
 	public virtual void clearLock()
 	{
-		((self as LevelMarker)).lockContainer.SetActive(false);
+		self.lockContainer.SetActive(false);
 	}
 	
 	public static string getLevelMarkerPrefsPassName(int level, int marker)
@@ -419,7 +419,7 @@ public class LevelMarker {
 			}
 		}
 		// Saved rates only gain bits, so a worse replay never clears a crystal earned earlier.
-		rate |= (__lastRate as int?) ?? 0;
+		rate |= __lastRate;
 		PlayerPrefs.SetInt(LevelMarker.getLevelMarkerPrefsPassName(level, marker), 1);
 		PlayerPrefs.SetInt(LevelMarker.getLevelMarkerPrefsRateName(level, marker), rate);
 		// Saves to disk right away so completion survives the app being killed before a normal
@@ -465,7 +465,7 @@ public class LevelMarker {
 		// A marker is playable when it is passed or when the one before it is passed. For marker 0
 		// the previous index is -1, which isLevelMarkerPassed always treats as passed, so the
 		// first marker of each level always opens.
-		bool result = (System.Boolean.Parse(LevelMarker.isLevelMarkerPassed(level, marker).ToString())) ;
+		bool result = LevelMarker.isLevelMarkerPassed(level, marker);
 		if (!result)
 		{
 			result = LevelMarker.isLevelMarkerPassed(level, marker - 1);
@@ -485,7 +485,7 @@ public class LevelMarker {
 	
 	internal void HideFlashEffects()
 	{
-		((Component)((flashRenderer as MeshRenderer).transform as Transform)).gameObject.SetActive(false);
-		((Component)((brightnessRenderer as MeshRenderer).transform as Transform)).gameObject.SetActive(false);
+		flashRenderer.transform.gameObject.SetActive(false);
+		brightnessRenderer.transform.gameObject.SetActive(false);
 	}
 }
