@@ -76,9 +76,8 @@ public class Splash : MonoBehaviour {
 	/// Sync success and failure both end in finishScene, so startup continues even when sync fails.
 	/// </summary>
 	public virtual void onStateSyncFinished (System.Collections.Generic.IList<string> changedComponents, System.Collections.Generic.IList<string> failedComponents){
-		var self_ = this ;
 		Debug.Log("GROW State Sync has finished.");
-		self_.finishScene();
+		finishScene();
 	}
 	public virtual void onModelSyncStarted (){
 		Debug.Log("GROW onModelSyncStarted");
@@ -90,9 +89,8 @@ public class Splash : MonoBehaviour {
 		Debug.Log("GROW onStateSyncStarted");
 	}
 	public virtual void onStateSyncFailed (Grow.Highway.StateSyncErrorCode errorCode, string failReason){
-		var self_ = this ;
 		Debug.Log(RuntimeServices.op_Addition("GROW onStateSyncFailed.", failReason));
-		self_.finishScene();
+		finishScene();
 	}
 	/// <summary>
 	/// Stage unlocks are restored from store balances here; any store exception is logged and the
@@ -218,8 +216,7 @@ public class Splash : MonoBehaviour {
 		if(!RuntimeServices.EqualityOperator(onItemCancelListener, null))onItemCancelListener.Call(((Object[]) (new object[0])));
 	}
 	public virtual void CallDellayed(Boo.Lang.ICallable func, float delay){
-		var self_ = this ;
-		if(!RuntimeServices.EqualityOperator(func, null))StartCoroutine(self_.MakeDellayAndCall(func, delay));
+		if(!RuntimeServices.EqualityOperator(func, null))StartCoroutine(MakeDellayAndCall(func, delay));
 	}
 	private IEnumerator MakeDellayAndCall(Boo.Lang.ICallable func, float delay){
 		var currentTime = Time.time ;
