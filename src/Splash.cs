@@ -153,7 +153,7 @@ public class Splash : MonoBehaviour {
 		}
 	}
 	public virtual void ProcessLoadedAchievements(IAchievement[] achievements){
-		if(((System.Array) achievements).Length == 0)Debug.Log("Error: no achievements found"); else Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Got ", ((System.Array) achievements).Length), " achievements"));
+		if(achievements.Length == 0)Debug.Log("Error: no achievements found"); else Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Got ", achievements.Length), " achievements"));
 		if(LevelMarker.isLevelMarkerPassed(0, 0))Social.ReportProgress("first_level_passed", 100f, new System.Action<System.Boolean>(delegate( bool result){
 			if(result)Debug.Log("Successfully reported achievement progress"); else Debug.Log("Failed to report achievement");
 		}));
@@ -175,8 +175,8 @@ public class Splash : MonoBehaviour {
 	/// notify the listener.
 	/// </summary>
 	public virtual void OnItemPurchased(PurchasableVirtualItem pvi, string payload){
-		Debug.Log(RuntimeServices.op_Addition("onMarketPurchase ", ((VirtualItem)pvi).ItemId));
-		var itemId = ((VirtualItem)pvi).ItemId;
+		Debug.Log(RuntimeServices.op_Addition("onMarketPurchase ", pvi.ItemId));
+		var itemId = pvi.ItemId;
 		if(itemId == "100_coins"){
 			CurrencyManager.getInstance().Award(100);
 			trackCoinsBy(100);
@@ -193,7 +193,7 @@ public class Splash : MonoBehaviour {
 			Utils.unlockStage3();
 		}
 		// The listener is told about every purchase, including item ids with no grant above.
-		if(!RuntimeServices.EqualityOperator(onItemBoughtListener, null))onItemBoughtListener.Call((new Object[] {((VirtualItem)pvi).ItemId}));
+		if(!RuntimeServices.EqualityOperator(onItemBoughtListener, null))onItemBoughtListener.Call((new Object[] {pvi.ItemId}));
 	}
 	public virtual void trackCoinsBy(int coinsCount){
 		if(googleAnalytics != null ){
@@ -207,13 +207,13 @@ public class Splash : MonoBehaviour {
 	/// callback.
 	/// </summary>
 	public virtual void onMarketPurchaseCancelled(PurchasableVirtualItem pvi){
-		if(!RuntimeServices.EqualityOperator(onItemCancelListener, null))onItemCancelListener.Call(((Object[]) (new object[0])));
+		if(!RuntimeServices.EqualityOperator(onItemCancelListener, null))onItemCancelListener.Call((new object[0]));
 	}
 	public virtual void onBillingNotSupported(){
-		if(!RuntimeServices.EqualityOperator(onItemCancelListener, null))onItemCancelListener.Call(((Object[]) (new object[0])));
+		if(!RuntimeServices.EqualityOperator(onItemCancelListener, null))onItemCancelListener.Call((new object[0]));
 	}
 	public virtual void onUnexpectedErrorInStore(int message){
-		if(!RuntimeServices.EqualityOperator(onItemCancelListener, null))onItemCancelListener.Call(((Object[]) (new object[0])));
+		if(!RuntimeServices.EqualityOperator(onItemCancelListener, null))onItemCancelListener.Call((new object[0]));
 	}
 	public virtual void CallDellayed(Boo.Lang.ICallable func, float delay){
 		if(!RuntimeServices.EqualityOperator(func, null))StartCoroutine(MakeDellayAndCall(func, delay));
