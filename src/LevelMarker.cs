@@ -238,10 +238,8 @@ public class LevelMarker {
 			self.glass.SetActive(true);
 			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonBackMaterial", typeof(Material)) as Material);
 			self.crystalContainer.SetActive(true);
-			object __alpha = 1f;
 			Color __color = self.markerNumberText.color;
-			object __alpha_3 = __alpha;
-			__color.a = (float)__alpha_3;
+			__color.a = 1f;
 			Color __nextColor = __color;
 			self.markerNumberText.color = __nextColor;
 		}
@@ -250,20 +248,16 @@ public class LevelMarker {
 			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/AnimationBackground", typeof(Material)) as Material);
 			self.glass.SetActive(false);
 			self.crystalContainer.SetActive(false);
-			object __alpha = 1f;
 			Color __color = self.markerNumberText.color;
-			object __alpha_83 = __alpha;
-			__color.a = (float)__alpha_83;
+			__color.a = 1f;
 			Color __nextColor = __color;
 			self.markerNumberText.color = __nextColor;
 		}
 		else if (((object)(newState)).Equals(MarkerState.@LOCK))
 		{
 			self.glass.SetActive(false);
-			object __alpha = 0f;
 			Color __color = self.markerNumberText.color;
-			object __alpha_151 = __alpha;
-			__color.a = ((float)__alpha_151);
+			__color.a = 0f;
 			Color __nextColor = __color;
 			self.markerNumberText.color = __nextColor;
 			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonLockMaterial", typeof(Material)) as Material);
@@ -317,10 +311,8 @@ public class LevelMarker {
 			Image __image = (Image)__crystall.GetComponent(typeof(Image));
 			// Crystal alpha is set to 0 so a later fade can show them; the Image component must be
 			// present on each crystal.
-			object __alpha = 0f;
 			Color ___color = __image.color;
-			object __alpha_38 = __alpha;
-			___color.a = (float)__alpha_38;
+			___color.a = 0f;
 			Color __nextColor = ___color;
 			__image.color = __nextColor;
 		}
@@ -363,10 +355,8 @@ public class LevelMarker {
 		LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)self.background.gameObject.AddComponent(typeof(LevelsMapMarkerAnimator));
 		__animator.maxItems = 56;
 		self.lockContainer.SetActive(false);
-		object __alpha = 1f;
 		Color ___color = self.markerNumberText.color;
-		object __alpha_202 = __alpha;
-		___color.a = (float)__alpha_202;
+		___color.a = 1f;
 		Color __nextColor = ___color;
 		self.markerNumberText.color = __nextColor;
 		self.markerNumberText.transform.gameObject.SetActive(true);
