@@ -619,7 +619,7 @@ public static class Levels
 	{
 		if (!isLevelExists(stage, marker))
 			return null;
-		return new Array((System.Collections.IEnumerable)levels[stage][marker].walkthrough);
+		return new Array(levels[stage][marker].walkthrough);
 	}
 
 	/// <summary>
