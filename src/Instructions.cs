@@ -35,11 +35,11 @@ public class Instructions : MonoBehaviour, OnTabSelectedCallback
 			page = pages[2];
 			break;
 		}
-		tab = ((Transform)tabsContainer.transform.Find( tabName)).gameObject;
+		tab = tabsContainer.transform.Find( tabName).gameObject;
 		if( currentPage != null) currentPage.SetActive( false);
-		if( currentTab != null) ((Transform)currentTab.transform.Find( "Image")).gameObject.SetActive( false);
+		if( currentTab != null) currentTab.transform.Find( "Image").gameObject.SetActive( false);
 		page.SetActive( true);
-		((Transform)tab.transform.Find( "Image")).gameObject.SetActive( true);
+		tab.transform.Find( "Image").gameObject.SetActive( true);
 		this.currentPage = page;
 		this.currentTab = tab;
 	}
