@@ -63,10 +63,10 @@ public class InterfaceLifesCounter : MonoBehaviour, OnLifesCountListener
 	private int lastLifeCount;
 	public virtual void lifesCountChange (  ){
 		// Holds the previous count so the label can show the difference.
-		var newLifeCount = lastLifeCount;
+		var previousLifeCount = lastLifeCount;
 		lastLifeCount = CurrencyManager.getInstance().getLifes();
 		lifesCountText.text = string.Empty + lastLifeCount + "/1500";
-		int diff = lastLifeCount - newLifeCount;
+		int diff = lastLifeCount - previousLifeCount;
 		GameObject go = null;
 		Text text = null;
 		Debug.Log( "LifesCountChange " + diff );
