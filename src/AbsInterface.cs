@@ -154,7 +154,7 @@ public class AbsInterface
 	        									
 			// Interaction is enabled one second later, so taps during the opening animation are
 			// ignored.
-			mainScript.CallDellayed(mainScript, (ICallable)new CompilerGenerated.BoolFunc(() => mainScript.levelEndViewCanvasGroup.interactable = true), 1.0f);
+			mainScript.CallDellayed(mainScript, new CompilerGenerated.BoolFunc(() => mainScript.levelEndViewCanvasGroup.interactable = true), 1.0f);
 			mainScript.playAnimation(mainScript.levelEndView, "CompliteContainer");	
 			
 			isOpenCompliteDialog = true;
@@ -179,7 +179,7 @@ public class AbsInterface
 			mainScript.levelEndViewCanvasGroup.alpha = 1;
 			mainScript.levelEndView.transform.localScale = dialogsScale;
 	        									
-			mainScript.CallDellayed(mainScript, (ICallable)new CompilerGenerated.BoolFunc(() => mainScript.levelEndViewCanvasGroup.interactable = true), 1.0f);
+			mainScript.CallDellayed(mainScript, new CompilerGenerated.BoolFunc(() => mainScript.levelEndViewCanvasGroup.interactable = true), 1.0f);
 			
 			isOpenCompliteDialog = true;
 		}
@@ -333,7 +333,7 @@ public class AbsInterface
 		
 		mainScript.levelEndViewCanvasGroup.alpha = 1;
 		mainScript.levelEndView.transform.localScale = dialogsScale;
-		mainScript.CallDellayed(mainScript, (ICallable)new CompilerGenerated.BoolFunc(() => mainScript.levelEndViewCanvasGroup.interactable = true), 1.0f);
+		mainScript.CallDellayed(mainScript, new CompilerGenerated.BoolFunc(() => mainScript.levelEndViewCanvasGroup.interactable = true), 1.0f);
 		mainScript.playAnimation(mainScript.levelEndView, "FailContainer");
 		
 		
@@ -377,7 +377,7 @@ public class AbsInterface
 		// active after one second.
 		mainScript.setIsGamePauseOpen(true);
 		
-		mainScript.CallDellayed(mainScript, (ICallable)new CompilerGenerated.ActionCallable(() 
+		mainScript.CallDellayed(mainScript, new CompilerGenerated.ActionCallable(() 
 				  => { 
 					  mainScript.levelEndViewCanvasGroup.interactable = true;
 					  mainScript.PauseOutsideClick.SetActive(true);  
@@ -543,7 +543,7 @@ public class AbsInterface
 		} else if(addPowerCount <= 0){
 			
 			if(self.isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
-				hideFailedDialog((ICallable)new CompilerGenerated.ActionCallable(() 
+				hideFailedDialog(new CompilerGenerated.ActionCallable(() 
 				                 => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
 			else if(self.isSaveCheatChangeToDB())
 				mainScript.openShop("You have no Actions left.\nDo you want to get more?");
@@ -562,7 +562,7 @@ public class AbsInterface
 				
 				// The status returns to in-game after 0.2 s, letting the dialog hide and the box
 				// start animation begin first.
-				mainScript.CallDellayed(mainScript, (ICallable)new CompilerGenerated.GameStatusSetterDelegate(()
+				mainScript.CallDellayed(mainScript, new CompilerGenerated.GameStatusSetterDelegate(()
 					=> self.mainScript.gameStatus = BoxColtroller.IN_GAME), 0.2f);
 				
 				mainScript.gameBoxAnimator.Play("Start");
@@ -635,7 +635,7 @@ public class AbsInterface
 			int index;
 			for(index = 0; index < 6; index ++)
 			{
-				mainScript.CallDellayed(mainScript, (ICallable)new CompilerGenerated.ActionCallable(()
+				mainScript.CallDellayed(mainScript, new CompilerGenerated.ActionCallable(()
 				=> {
 					GameObject flashToDown = (GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load("LevelInterface/FlashToDown", typeof(GameObject)));
 					// Read when the delayed call runs, so each flash starts at the gauge height at
@@ -682,7 +682,7 @@ public class AbsInterface
 			// After a fail, the shop opens only once the fail dialog has hidden. Otherwise it
 			// opens directly. When changes are not saved, nothing opens.
 			if(self.isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
-				hideFailedDialog((ICallable)new CompilerGenerated.ActionCallable(() => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
+				hideFailedDialog(new CompilerGenerated.ActionCallable(() => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
 			else if(self.isSaveCheatChangeToDB())
 				mainScript.openShop("You have no Actions left.\nDo you want to get more?");
 		}
@@ -694,7 +694,7 @@ public class AbsInterface
 		// A next-level request requires 100 lives here but spends none. Below that, the crystal
 		// tab of the shop opens after the fail dialog hides.
 		if(CurrencyManager.getInstance().getLifes() < 100)
-			hideFailedDialog((ICallable)new CompilerGenerated.ActionCallable(() => {
+			hideFailedDialog(new CompilerGenerated.ActionCallable(() => {
 				Utils.selectedShopTab = 2;
 				mainScript.openShop("You don’t have enough crystals for this action.\nDo you want to get more?");
 				}));
@@ -711,7 +711,7 @@ public class AbsInterface
 			{
 				AbsInterface self = this;
 				if(self.isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
-					hideFailedDialog((ICallable)new CompilerGenerated.ActionCallable(() => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
+					hideFailedDialog(new CompilerGenerated.ActionCallable(() => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
 				else if(self.isSaveCheatChangeToDB())
 					mainScript.openShop("You have no Actions left.\nDo you want to get more?");
 					
@@ -814,7 +814,7 @@ public class AbsInterface
 		if(CurrencyManager.getInstance().SpendLife(100))
 			mainScript.restart(true);
 		else
-			hideFailedDialog((ICallable)new CompilerGenerated.ActionCallable(() => {
+			hideFailedDialog(new CompilerGenerated.ActionCallable(() => {
 			Utils.selectedShopTab = 2;
 			mainScript.openShop("You don’t have enough crystals for this action.\nDo you want to get more?");
 		}));
