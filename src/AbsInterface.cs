@@ -277,7 +277,7 @@ public class AbsInterface
 			mainScript.dialogFailImage.SetActive(false);
 			mainScript.dialogOutOfMovesImage.SetActive(true);
 			
-			mainScript.playsSound((Array)new int[]{ 12 });
+			mainScript.playsSound(new int[]{ 12 });
 			
 			openFailedDialog();
 			
@@ -297,7 +297,7 @@ public class AbsInterface
 			mainScript.dialogPowerUpButton.SetActive(false);
 			mainScript.dialogFailImage.SetActive(true);
 			mainScript.dialogOutOfMovesImage.SetActive(false);
-			mainScript.playsSound((Array)new int[]{ 12 });
+			mainScript.playsSound(new int[]{ 12 });
 			
 			openFailedDialog();
 			
@@ -573,7 +573,7 @@ public class AbsInterface
 				}
 			}
 			
-			mainScript.playsSound((Array)new int[]{ 14 });
+			mainScript.playsSound(new int[]{ 14 });
 			mainScript.addMorePower(isSaveCheatChangeToDB());
 			
 			createFlashFunction();
@@ -592,7 +592,7 @@ public class AbsInterface
 		{
 			RectTransform flashContainer = (mainScript.StepCounter.transform.Find("FlashEffectContainer") as RectTransform);
 			
-			GameObject flashToUp = (GameObject)UnityEngine.Object.Instantiate((GameObject)UnityEngine.Resources.Load("LevelInterface/FlashToUp", typeof(GameObject)));
+			GameObject flashToUp = UnityEngine.Object.Instantiate((GameObject)UnityEngine.Resources.Load("LevelInterface/FlashToUp", typeof(GameObject)));
 			flashToUp.transform.parent = flashContainer;
 			flashToUp.transform.localScale = Vector3.one;
 			flashToUp.transform.localPosition = new Vector3(0, -30, 0);
@@ -606,7 +606,7 @@ public class AbsInterface
 				UnityEngine.Object.Destroy(flashToUp);
 			}));
 			
-			GameObject flashGlowEffect = (GameObject)UnityEngine.Object.Instantiate((GameObject)UnityEngine.Resources.Load("LevelInterface/FlashGlowEffect", typeof(GameObject)));
+			GameObject flashGlowEffect = UnityEngine.Object.Instantiate((GameObject)UnityEngine.Resources.Load("LevelInterface/FlashGlowEffect", typeof(GameObject)));
 			flashGlowEffect.transform.parent = mainScript.StepCounter.transform;
 			flashGlowEffect.transform.localScale = Vector3.one;
 			flashGlowEffect.transform.localPosition = new Vector3(44.5f, 6.2f, 0);
@@ -637,7 +637,7 @@ public class AbsInterface
 			{
 				mainScript.CallDellayed(mainScript, new CompilerGenerated.ActionCallable(()
 				=> {
-					GameObject flashToDown = (GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load("LevelInterface/FlashToDown", typeof(GameObject)));
+					GameObject flashToDown = UnityEngine.Object.Instantiate((GameObject)Resources.Load("LevelInterface/FlashToDown", typeof(GameObject)));
 					// Read when the delayed call runs, so each flash starts at the gauge height at
 					// that moment.
 					float targetY = flashContainer.sizeDelta.y - mainScript.stepIndicatorTransform.sizeDelta.y;
@@ -750,9 +750,9 @@ public class AbsInterface
 			Transform dialogTransform = null;
 			
 			if(mainScript.faleFromBlockType == BoxColtroller.EMPTY_AREA)
-				dialogPrefab = (GameObject)UnityEngine.Object.Instantiate(
+				dialogPrefab = UnityEngine.Object.Instantiate(
 					(GameObject)Resources.Load("Stage1/EdgesDialog", typeof(GameObject)));
-			else dialogPrefab = (GameObject)UnityEngine.Object.Instantiate(
+			else dialogPrefab = UnityEngine.Object.Instantiate(
 				(GameObject)Resources.Load("Stage1/WoodDialog", typeof(GameObject)));
 			
 			dialogTransform = dialogPrefab.transform;
