@@ -533,8 +533,6 @@ public class AbsInterface
 	
 	public virtual bool OnAddStepsClick(int stepsCount, int powerUpAddedCount, bool isShowDialog, int addPowerCount, bool smallBoxesMode)
 	{
-		AbsInterface self = this;
-		
 		bool isAddActionSuccess;
 		
 		// The how-to replay never grants extra moves.
@@ -542,10 +540,10 @@ public class AbsInterface
 			isAddActionSuccess = false;
 		} else if(addPowerCount <= 0){
 			
-			if(self.isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
+			if(isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
 				hideFailedDialog(new CompilerGenerated.ActionCallable(() 
-				                 => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
-			else if(self.isSaveCheatChangeToDB())
+				                 => mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
+			else if(isSaveCheatChangeToDB())
 				mainScript.openShop("You have no Actions left.\nDo you want to get more?");
 			
 			isAddActionSuccess = false;
@@ -556,19 +554,19 @@ public class AbsInterface
 			
 			if(isShowDialog)
 			{
-				self.mainScript.hideFailedDialog(null);
-				self.mainScript.restoreInterface();
+				mainScript.hideFailedDialog(null);
+				mainScript.restoreInterface();
 				
 				
 				// The status returns to in-game after 0.2 s, letting the dialog hide and the box
 				// start animation begin first.
 				mainScript.CallDellayed(mainScript, new CompilerGenerated.GameStatusSetterDelegate(()
-					=> self.mainScript.gameStatus = BoxColtroller.IN_GAME), 0.2f);
+					=> mainScript.gameStatus = BoxColtroller.IN_GAME), 0.2f);
 				
 				mainScript.gameBoxAnimator.Play("Start");
 				if(smallBoxesMode)
 				{
-					Animator smallBoxAnimator = (Animator)self.mainScript.activeBox.GetComponent(typeof(Animator));
+					Animator smallBoxAnimator = (Animator)mainScript.activeBox.GetComponent(typeof(Animator));
 					smallBoxAnimator.Play("Start");
 				}
 			}
@@ -677,13 +675,11 @@ public class AbsInterface
 		
 		if(undoCount<=0)
 		{			
-			AbsInterface self = this;
-			
 			// After a fail, the shop opens only once the fail dialog has hidden. Otherwise it
 			// opens directly. When changes are not saved, nothing opens.
-			if(self.isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
-				hideFailedDialog(new CompilerGenerated.ActionCallable(() => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
-			else if(self.isSaveCheatChangeToDB())
+			if(isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
+				hideFailedDialog(new CompilerGenerated.ActionCallable(() => mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
+			else if(isSaveCheatChangeToDB())
 				mainScript.openShop("You have no Actions left.\nDo you want to get more?");
 		}
 		else mainScript.DoUndoTurn(isSaveCheatChangeToDB());
@@ -709,10 +705,9 @@ public class AbsInterface
 		if(!(completeMap == null) && !isPlayHowTo && isHintEnabled()){
 			if(hintCount<=0)
 			{
-				AbsInterface self = this;
-				if(self.isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
-					hideFailedDialog(new CompilerGenerated.ActionCallable(() => self.mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
-				else if(self.isSaveCheatChangeToDB())
+				if(isSaveCheatChangeToDB() && mainScript.gameStatus == BoxColtroller.GAME_FALE)
+					hideFailedDialog(new CompilerGenerated.ActionCallable(() => mainScript.openShop("You have no Actions left.\nDo you want to get more?")));
+				else if(isSaveCheatChangeToDB())
 					mainScript.openShop("You have no Actions left.\nDo you want to get more?");
 					
 				isHintPlay = false;
