@@ -421,10 +421,10 @@ public class AbsInterface
 		
 		float iindicatorHeight = colbMaxHeight;
 		float maxStepsCount = stepCountEdge;
-		float iHeight = (iindicatorHeight/maxStepsCount);
+		float stepHeight = (iindicatorHeight/maxStepsCount);
 		
 		// Stored for createFlashFunction, which places its flash at the top of this fill.
-		finalBackgroundHeight = ((float)(steps-powerUpAddedCount)) * iHeight;
+		finalBackgroundHeight = ((float)(steps-powerUpAddedCount)) * stepHeight;
 		
 		HOTween.To(mainScript.stepIndicatorTransform, 0.5f, new TweenParms().Prop("sizeDelta", new Vector2(mainScript.stepIndicatorTransform.sizeDelta.x, finalBackgroundHeight)).Ease(EaseType.EaseOutCubic));
 		
