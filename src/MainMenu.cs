@@ -21,11 +21,11 @@ public class MainMenu : MonoBehaviour
 		bool toggled = musicToggle.isOn;
 		// Turning the toggle on fades music in from 0 to 0.25, and turning it off fades it out.
 		// The player is resumed or paused only once the volume tween completes.
-		float vol0 = toggled?0.0f:0.25f;
-		float vol1 = toggled?0.25f:0.0f;
+		float fromVolume = toggled?0.0f:0.25f;
+		float toVolume = toggled?0.25f:0.0f;
 		// The fourth argument is used as the tween duration. At 0 the volume jumps straight to its
 		// target before the callback runs.
-		changeSoundsVolume(music, vol0, vol1, 0, new CallbackCallable(() => {
+		changeSoundsVolume(music, fromVolume, toVolume, 0, new CallbackCallable(() => {
 			if(toggled)	music.Play();
 			else		music.Pause();
 		}));
@@ -191,9 +191,9 @@ public class MainMenu : MonoBehaviour
 		soundsToggle.isOn = Utils.isSoundActive();
 		
 		bool toggled = musicToggle.isOn;
-		float vol0 = toggled?0.0f:0.25f;
-		float vol1 = toggled?0.25f:0.0f;
-		changeSoundsVolume(music, vol0, vol1, 0, new CallbackCallable(() => {
+		float fromVolume = toggled?0.0f:0.25f;
+		float toVolume = toggled?0.25f:0.0f;
+		changeSoundsVolume(music, fromVolume, toVolume, 0, new CallbackCallable(() => {
 			if(toggled)	music.Play();
 			else		music.Pause();
 		}));
