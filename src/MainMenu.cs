@@ -413,11 +413,10 @@ public class MainMenu : MonoBehaviour
 		// All layout scaling assumes a 1024-unit wide design. For example, a 1366-wide container
 		// gives a factor of about 1.334.
 		mullForInterface = w / 1024f;
-		float mull = w;
-		float extraOffset = (mull - 1024) / 2f;
+		float extraOffset = (w - 1024) / 2f;
 		// This always works out to -512 whatever the width: -w/2 + (w-1024)/2. For example, with w
 		// = 1366, -683 + 171 = -512.
-		float offsetX = -mull/2f + extraOffset;
+		float offsetX = -w/2f + extraOffset;
 		
 		Vector3 crystalPosition = leafCrystalContainer.transform.localPosition;
 		crystalPosition.x = offsetX;
