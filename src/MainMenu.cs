@@ -736,20 +736,20 @@ public class MainMenu : MonoBehaviour
 	//Create light container
 	private void createLights()
 	{
-		// a is a float so that i/a divides as a float. For i = 2 and 5 rays, the phase is 0.4 and
+		// rayCount is a float so that i/rayCount divides as a float. For i = 2 and 5 rays, the phase is 0.4 and
 		// the base y scale is 0.84.
-		float a = lightCounts;
+		float rayCount = lightCounts;
 		rays = new LightRay[lightCounts];
 		for(int i=0; i < lightCounts; i++)
 		{
-			GameObject obj = Instantiate(Resources.Load("MainMenu/LightRay", typeof(GameObject))) as GameObject;
+			GameObject ray = Instantiate(Resources.Load("MainMenu/LightRay", typeof(GameObject))) as GameObject;
 				
-			obj.transform.parent = lightsContainer;
-			obj.transform.localPosition = Vector3.zero;
+			ray.transform.parent = lightsContainer;
+			ray.transform.localPosition = Vector3.zero;
 			
 			// The speed is random from 1.3 to 1.6. dx swings between -50 and 50 times the scale
 			// factor.
-			rays[i] = new LightRay(obj.transform, i/a, i/a*0.1f+0.8f, 1.3f + UnityEngine.Random.value*0.3f, Mathf.Cos(i / a*100*mullForInterface) * 50*mullForInterface);
+			rays[i] = new LightRay(ray.transform, i/rayCount, i/rayCount*0.1f+0.8f, 1.3f + UnityEngine.Random.value*0.3f, Mathf.Cos(i / rayCount*100*mullForInterface) * 50*mullForInterface);
 		}
 	}
 	
