@@ -781,7 +781,7 @@ public class MainMenu : MonoBehaviour
 	/// </summary>
 	private void addLeafToContainer(int k, Transform leafContainer, float mull, Hashtable i)
 	{
-			GameObject obj = Instantiate(Resources.Load("MainMenu/Leaf", typeof(GameObject)) as GameObject) as GameObject;
+			GameObject obj = Instantiate(Resources.Load("MainMenu/Leaf", typeof(GameObject)) as GameObject);
 			GameObject child0 = obj.transform.Find("LeafImage").gameObject;
 			Image img = child0.GetComponent(typeof(Image)) as Image;
 			img.sprite = Resources.Load("MainMenu/" + i["id"], typeof(Sprite)) as Sprite;
