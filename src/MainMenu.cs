@@ -779,42 +779,42 @@ public class MainMenu : MonoBehaviour
 	/// Table x and y are in design units with y growing downward. Offsets are in the sprite's
 	/// native pixels.
 	/// </summary>
-	private void addLeafToContainer(int k, Transform leafContainer, float mull, Hashtable i)
+	private void addLeafToContainer(int k, Transform leafContainer, float mull, Hashtable leafData)
 	{
-			GameObject obj = Instantiate(Resources.Load("MainMenu/Leaf", typeof(GameObject)) as GameObject);
-			GameObject child0 = obj.transform.Find("LeafImage").gameObject;
-			Image img = child0.GetComponent(typeof(Image)) as Image;
-			img.sprite = Resources.Load("MainMenu/" + i["id"], typeof(Sprite)) as Sprite;
+			GameObject leaf = Instantiate(Resources.Load("MainMenu/Leaf", typeof(GameObject)) as GameObject);
+			GameObject leafImageObject = leaf.transform.Find("LeafImage").gameObject;
+			Image img = leafImageObject.GetComponent(typeof(Image)) as Image;
+			img.sprite = Resources.Load("MainMenu/" + leafData["id"], typeof(Sprite)) as Sprite;
 			img.SetNativeSize();
 			
-			Vector2 originalSize = (child0.transform as RectTransform).sizeDelta;
-			(child0.transform as RectTransform).sizeDelta = (child0.transform as RectTransform).sizeDelta / 1.7f;
-			Vector2 modifedSize = (child0.transform as RectTransform).sizeDelta;
+			Vector2 originalSize = (leafImageObject.transform as RectTransform).sizeDelta;
+			(leafImageObject.transform as RectTransform).sizeDelta = (leafImageObject.transform as RectTransform).sizeDelta / 1.7f;
+			Vector2 modifedSize = (leafImageObject.transform as RectTransform).sizeDelta;
 			
-			obj.transform.parent = leafContainer;
-			obj.transform.localScale = Vector3.one;
+			leaf.transform.parent = leafContainer;
+			leaf.transform.localScale = Vector3.one;
 			
-			float y = Convert.ToSingle(i["y"]);
-			float x = Convert.ToSingle(i["x"]);
+			float y = Convert.ToSingle(leafData["y"]);
+			float x = Convert.ToSingle(leafData["x"]);
 			
 			x *= mull;
 			
-			float offset_y = Convert.ToSingle(i["offset_y"]);
-			float offset_x = Convert.ToSingle(i["offset_x"]);
-			float rotation = Convert.ToSingle(i["rotation"]);
+			float offset_y = Convert.ToSingle(leafData["offset_y"]);
+			float offset_x = Convert.ToSingle(leafData["offset_x"]);
+			float rotation = Convert.ToSingle(leafData["rotation"]);
 			// Table angles are clockwise, and Unity's z rotation is counterclockwise.
 			rotation = -rotation;
-			Vector3 angles = obj.transform.eulerAngles;
+			Vector3 angles = leaf.transform.eulerAngles;
 			angles.z = rotation;
-			obj.transform.eulerAngles = angles;
+			leaf.transform.eulerAngles = angles;
 			
 			// y is negated because UI local y points up.
-			obj.transform.localPosition = new Vector3(x, -y, 0);
-			child0.transform.localPosition = new Vector3(offset_x / originalSize.x * modifedSize.x, -offset_y /  originalSize.y * modifedSize.y, 1);
+			leaf.transform.localPosition = new Vector3(x, -y, 0);
+			leafImageObject.transform.localPosition = new Vector3(offset_x / originalSize.x * modifedSize.x, -offset_y /  originalSize.y * modifedSize.y, 1);
 			
 			// The speed is random from 0.5 to 1, and the phase from 0 to 1. The x stored here is
 			// already scaled.
-			myLeafs[k] = new Leaf(obj.transform, UnityEngine.Random.value * 0.5f + 0.5f, UnityEngine.Random.value, x, rotation);
+			myLeafs[k] = new Leaf(leaf.transform, UnityEngine.Random.value * 0.5f + 0.5f, UnityEngine.Random.value, x, rotation);
 	}
 	
 	//move leaf animation
