@@ -471,9 +471,9 @@ public class MainMenu : MonoBehaviour
 	{
 		Debug.Log("OnRuneClick");
 		
-		Transform transform = bonusDialog.transform.Find("Bonuses");
+		Transform bonusSlots = bonusDialog.transform.Find("Bonuses");
 		// Bonus slots are named from 1, while currentDayBonus counts from 0.
-		Transform runeTransform = transform.Find("Bonus" + (currentDayBonus + 1)).Find("Container");
+		Transform runeTransform = bonusSlots.Find("Bonus" + (currentDayBonus + 1)).Find("Container");
 		
 		(runeTransform.Find("content").GetComponent(typeof(Animator)) as Animator).Play("RuneAnim");
 		(runeTransform.Find("content").Find("Image").GetComponent(typeof(Animator)) as Animator).SetTrigger("RuneClicked");
@@ -481,8 +481,8 @@ public class MainMenu : MonoBehaviour
 	
 	public virtual void OnRuneAnimComplited()
 	{
-		Transform transform = bonusDialog.transform.Find("Bonuses");
-		Transform runeTransform = transform.Find("Bonus" + (currentDayBonus + 1)).Find("Container");
+		Transform bonusSlots = bonusDialog.transform.Find("Bonuses");
+		Transform runeTransform = bonusSlots.Find("Bonus" + (currentDayBonus + 1)).Find("Container");
 		CanvasGroup obj;
 		
 		(runeTransform.Find("content").Find("back").gameObject).SetActive(false);
@@ -556,7 +556,7 @@ public class MainMenu : MonoBehaviour
 			//open next day awarded bonus
 			int bonusDialogOpenedCount = Utils.getBonusDialogOpenedCount();
 			
-			Transform transform = bonusDialog.transform.Find("Bonuses");
+			Transform bonusSlots = bonusDialog.transform.Find("Bonuses");
 			string awardedBonuses = Utils.getAwardedBonuses();
 			// Range with int bounds excludes the maximum, so the index is from 0 to 4 here.
 			int randomIndex = UnityEngine.Random.Range(0, bonuses[bonusDialogOpenedCount].Length);
@@ -611,7 +611,7 @@ public class MainMenu : MonoBehaviour
 			// bonuses[i].
 			for(int i = 0; i < splittedAwardedBonuses.Length && i < 5; ++i)
 			{
-				Transform item = transform.Find("Bonus" + (i + 1));
+				Transform item = bonusSlots.Find("Bonus" + (i + 1));
 				Transform runeTransform = item.Find("Container");
 				Transform award = runeTransform.Find("Award");
 				Transform coinsAward = runeTransform.Find("CoinsAward");
