@@ -483,17 +483,17 @@ public class MainMenu : MonoBehaviour
 	{
 		Transform bonusSlots = bonusDialog.transform.Find("Bonuses");
 		Transform runeTransform = bonusSlots.Find("Bonus" + (currentDayBonus + 1)).Find("Container");
-		CanvasGroup obj;
+		CanvasGroup awardGroup;
 		
 		(runeTransform.Find("content").Find("back").gameObject).SetActive(false);
 		
 		// currentDayBonusIsCoin is set only by procesBonusDialog, so this must run after it.
 		if(currentDayBonusIsCoin)
-			obj = runeTransform.Find("CoinsAward").GetComponent(typeof(CanvasGroup)) as CanvasGroup;
+			awardGroup = runeTransform.Find("CoinsAward").GetComponent(typeof(CanvasGroup)) as CanvasGroup;
 		else
-			obj = runeTransform.Find("Award").GetComponent(typeof(CanvasGroup)) as CanvasGroup;
+			awardGroup = runeTransform.Find("Award").GetComponent(typeof(CanvasGroup)) as CanvasGroup;
 			
-		HOTween.To(obj, 0.5f, new TweenParms().Prop("alpha", 1));
+		HOTween.To(awardGroup, 0.5f, new TweenParms().Prop("alpha", 1));
 
 		// The Ok button becomes usable only after the rune animation completes.
 		GameObject ok = bonusDialog.transform.Find("Buttons").Find("Ok").gameObject;
@@ -673,8 +673,8 @@ public class MainMenu : MonoBehaviour
 			Utils.setAwardedBonuses(awardedBonuses);
 			
 			//Play dialog animation
-			Animator animf = bonusDialog.GetComponent(typeof(Animator)) as Animator;
-			animf.Play("Start");
+			Animator bonusDialogAnimator = bonusDialog.GetComponent(typeof(Animator)) as Animator;
+			bonusDialogAnimator.Play("Start");
 		}
 		
 		// The open date is recorded on every call, whether or not the dialog was shown.
