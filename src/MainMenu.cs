@@ -848,25 +848,25 @@ public class MainMenu : MonoBehaviour
 		{
 			counter ++;
 			
-			float S = 5*mullForInterface;
+			float shadowSwing = 5*mullForInterface;
 			Vector3 shadowPosition = textShadow.position;
 			// counter/50 gives a period of about 314 frames, about 5.2 s at 60 fps. The shadow
 			// swings ±5 design units, scaled.
-			shadowPosition.x = savedShadowPosition.x + Mathf.Cos(counter / 50f) * S;
+			shadowPosition.x = savedShadowPosition.x + Mathf.Cos(counter / 50f) * shadowSwing;
 			textShadow.position = shadowPosition;
 			shadowPosition = textShadow.position;
 			// x is written first, then y is read back and written separately.
-			shadowPosition.y = savedShadowPosition.y + Mathf.Cos(counter / 50f) * S*0.5f + S*0.8f;
+			shadowPosition.y = savedShadowPosition.y + Mathf.Cos(counter / 50f) * shadowSwing*0.5f + shadowSwing*0.8f;
 			textShadow.position = shadowPosition;
 			
 			for(int i = 0; i < rays.Length; i ++)
 			{
 				float dx = rays[i].getDx();
 				
-				float dy300 = 300 *mullForInterface;
+				float rayCenterX = 300 *mullForInterface;
 				
 				// Rays are centred 300 design units right of the container and swing by their dx.
-				float x = dy300 + dx * Mathf.Cos(counter * rays[i].getSpeed() / 30f + rays[i].getPhase() * Mathf.PI);
+				float x = rayCenterX + dx * Mathf.Cos(counter * rays[i].getSpeed() / 30f + rays[i].getPhase() * Mathf.PI);
 				
 				Vector3 rayPosition = rays[i].getTransform().localPosition;
 				rayPosition.x = x;
