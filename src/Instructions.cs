@@ -126,9 +126,9 @@ public class Instructions : MonoBehaviour, OnTabSelectedCallback
 		return ( (start - end).magnitude<30);
 	}
 	
-	private void  RayCastToObjectWithExecute ( Vector2 position2  ){
+	private void  RayCastToObjectWithExecute ( Vector2 position  ){
 		PointerEventData p = new PointerEventData(EventSystem.current);
-		p.position = position2;
+		p.position = position;
 		var results = new List<RaycastResult>();
 		EventSystem.current.RaycastAll(p, results);
 		// Only the first hit tagged "TabItem" receives the click.
