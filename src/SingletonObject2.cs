@@ -13,8 +13,8 @@ public class SingletonObject2 : MonoBehaviour {
 	public virtual void Awake (){
 		// A later copy destroys its own GameObject immediately, so only the first instance
 		// survives scene loads and Instance always points to it.
-		if(Instance != null )UnityEngine.Object.DestroyImmediate(((UnityEngine.Component)this).gameObject); else { 
-		UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) ((UnityEngine.Component) this).gameObject );
+		if(Instance != null )UnityEngine.Object.DestroyImmediate(gameObject); else { 
+		UnityEngine.Object.DontDestroyOnLoad(gameObject);
 		Instance = this;
 		}
 	}
