@@ -22,8 +22,7 @@ new Skin("cave", new Skin.RockSkin(new UnityScript.Lang.Array(new[]{"Stage1/stou
 	public static Skin getSkin(int level){
 		return new Func<Skin>(delegate 
 		 {
-			var tmp = RuntimeServices.Coerce(StagesSkins.skins[level], typeof(Skin));
-			return (Skin) tmp;
+			return (Skin) RuntimeServices.Coerce(StagesSkins.skins[level], typeof(Skin));
 		   }).Invoke();
 	}
 }
