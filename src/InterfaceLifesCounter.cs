@@ -40,8 +40,8 @@ public class InterfaceLifesCounter : MonoBehaviour, OnLifesCountListener
 	}
 	
 	public virtual void timeTick ( int secondsLeft  ){
-		// Shows elapsed time rather than time left: with timeNeedToEllipsed 1800 and secondsLeft
-		// 1725, 75 seconds have passed, shown as 01:15.
+		// Shows elapsed time rather than time left: with timeNeedToEllipsed 120 and secondsLeft
+		// 45, 75 seconds have passed, shown as 01:15.
 		int minutes = (LifeCounter.timeNeedToEllipsed - secondsLeft)/60;
 		int seconds = LifeCounter.timeNeedToEllipsed - secondsLeft - 60*minutes;
 		if(minutes< 10) minuteCounterText.text = "0" + minutes;
