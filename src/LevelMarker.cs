@@ -240,8 +240,7 @@ public class LevelMarker {
 			self.crystalContainer.SetActive(true);
 			Color __color = self.markerNumberText.color;
 			__color.a = 1f;
-			Color __nextColor = __color;
-			self.markerNumberText.color = __nextColor;
+			self.markerNumberText.color = __color;
 		}
 		else if (((object)(newState)).Equals(MarkerState.@NEED_TO_PASSED))
 		{
@@ -250,16 +249,14 @@ public class LevelMarker {
 			self.crystalContainer.SetActive(false);
 			Color __color = self.markerNumberText.color;
 			__color.a = 1f;
-			Color __nextColor = __color;
-			self.markerNumberText.color = __nextColor;
+			self.markerNumberText.color = __color;
 		}
 		else if (((object)(newState)).Equals(MarkerState.@LOCK))
 		{
 			self.glass.SetActive(false);
 			Color __color = self.markerNumberText.color;
 			__color.a = 0f;
-			Color __nextColor = __color;
-			self.markerNumberText.color = __nextColor;
+			self.markerNumberText.color = __color;
 			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonLockMaterial", typeof(Material)) as Material);
 			self.crystalContainer.SetActive(false);
 			self.lockContainer.SetActive(true);
@@ -313,8 +310,7 @@ public class LevelMarker {
 			// present on each crystal.
 			Color ___color = __image.color;
 			___color.a = 0f;
-			Color __nextColor = ___color;
-			__image.color = __nextColor;
+			__image.color = ___color;
 		}
 		self.state = MarkerState.@PASSED;
 	}
@@ -357,8 +353,7 @@ public class LevelMarker {
 		self.lockContainer.SetActive(false);
 		Color ___color = self.markerNumberText.color;
 		___color.a = 1f;
-		Color __nextColor = ___color;
-		self.markerNumberText.color = __nextColor;
+		self.markerNumberText.color = ___color;
 		self.markerNumberText.transform.gameObject.SetActive(true);
 		__brigtennesMatrialShowed = true;
 		}
