@@ -135,7 +135,7 @@ public class LevelMarker {
 		// width is about 0.06, the row starts at about -0.03, and hole centres fall at about
 		// -0.02, 0 and 0.02.
 		float containerWidth = (crystalWidth * crystalsCount) + ((crystalsCount - 1) * crystalMargin);
-		float startX = (float)(-containerWidth / 2);
+		float startX = -containerWidth / 2;
 		foreach (GameObject __crystal in crystals)
 		{
 			GameObject __hole = (__crystalHoles[__k] as GameObject);
@@ -143,8 +143,8 @@ public class LevelMarker {
 			// container.
 			__hole.transform.SetParent(crystalContainer.transform, false);
 			__hole.transform.localPosition = Vector3.zero;
-			__hole.transform.Translate(new Vector3(startX + crystalWidth / 2, (float)(-0.017578125f * scale), (float)0));
-			startX += (float)(crystalWidth + crystalMargin);
+			__hole.transform.Translate(new Vector3(startX + crystalWidth / 2, -0.017578125f * scale, (float)0));
+			startX += crystalWidth + crystalMargin;
 			__crystal.SetActive(false);
 			__k++;
 		}
@@ -330,7 +330,7 @@ public class LevelMarker {
 		// column is stage % 4 and the row is stage / 4. For example x = 0.4 gives frame 6, column
 		// 2, row 1, offset (0.5, 0.75).
 		DOTween.To(new DOGetter<float>(GetEndValue), delegate(float x) {
-		int __stage = (int)(x / (float)__materioalStagesUrvposWidth);
+		int __stage = (int)(x / __materioalStagesUrvposWidth);
 		int __row = __stage / __materioalStagesLength;
 		int __next = __stage % __materioalStagesLength;
 		Vector2 __uv = new Vector2((float)__next * __materioalStagesuvposHeight, 1 - __row * __materioalStagesuvposHeight);
@@ -339,7 +339,7 @@ public class LevelMarker {
 		// divides by zero and ends up clamped by Mathf.Lerp.
 		if (__stage < 6)
 		{
-		__brightnessMaterial.SetFloat("_Alpha", (float)(Mathf.Lerp(0 * 10, 0.5f, (x * 10) / (__stage / 16f))));
+		__brightnessMaterial.SetFloat("_Alpha", Mathf.Lerp(0 * 10, 0.5f, (x * 10) / (__stage / 16f)));
 		}
 		else
 		{
@@ -357,8 +357,8 @@ public class LevelMarker {
 		self.markerNumberText.transform.gameObject.SetActive(true);
 		__brigtennesMatrialShowed = true;
 		}
-		__brightnessMaterial.SetFloat("_Alpha", (float)(Mathf.Lerp(0.5f, 0 * 10, x)));
-		__flashMaterial.SetFloat("_Alpha", (float)(Mathf.Lerp(1f, 0 * 10, x)));
+		__brightnessMaterial.SetFloat("_Alpha", Mathf.Lerp(0.5f, 0 * 10, x));
+		__flashMaterial.SetFloat("_Alpha", Mathf.Lerp(1f, 0 * 10, x));
 		}}, 1f, (float)duration).SetEase(Ease.OutCubic).OnComplete(HideFlashEffects);
 		self.state = MarkerState.@NEED_TO_PASSED;
 	}
