@@ -103,7 +103,7 @@ public class LevelMarker {
 		}
 		self.glass = self.marker.transform.Find("Glass").gameObject;
 		crystalContainer = self.marker.transform.Find("CrystalContainer").gameObject;
-		if (((System.Object)self.state).Equals(MarkerState.@PASSED))
+		if (self.state == MarkerState.@PASSED)
 		{
 			glass.SetActive(true);
 			// The container is kept active while holes are found and placed; for markers that are
@@ -150,7 +150,7 @@ public class LevelMarker {
 		}
 		// Only passed markers show crystal slots on build; the others get them through
 		// ChangeMarkerState or the unlock animation.
-		if (!((System.Object)self.state).Equals(MarkerState.@PASSED))
+		if (self.state != MarkerState.@PASSED)
 		{
 			crystalContainer.SetActive(false);
 		}
@@ -242,7 +242,7 @@ public class LevelMarker {
 			__color.a = 1f;
 			self.markerNumberText.color = __color;
 		}
-		else if (((object)(newState)).Equals(MarkerState.@NEED_TO_PASSED))
+		else if (newState == MarkerState.@NEED_TO_PASSED)
 		{
 			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/AnimationBackground", typeof(Material)) as Material);
 			self.glass.SetActive(false);
@@ -251,7 +251,7 @@ public class LevelMarker {
 			__color.a = 1f;
 			self.markerNumberText.color = __color;
 		}
-		else if (((object)(newState)).Equals(MarkerState.@LOCK))
+		else if (newState == MarkerState.@LOCK)
 		{
 			self.glass.SetActive(false);
 			Color __color = self.markerNumberText.color;
