@@ -128,7 +128,7 @@ public class Splash : MonoBehaviour {
 		HighwayEvents.OnStateSyncFailed = new System.Action<Grow.Highway.StateSyncErrorCode, System.String>(this.onStateSyncFailed);
 		SoomlaStore.Initialize(new MyStoreAssets());
 		Soomla.Profile.SoomlaProfile.Initialize();
-		image = (RuntimeServices.Coerce(((Component)this).GetComponent(typeof(Image)), typeof(Image)) as Image);
+		image = (RuntimeServices.Coerce(GetComponent(typeof(Image)), typeof(Image)) as Image);
 		var gav3 = GameObject.Find("GAv3");
 		if(gav3 != null ){
 			googleAnalytics = (RuntimeServices.Coerce(gav3.GetComponent(typeof(GoogleAnalyticsV3)), typeof(GoogleAnalyticsV3)) as GoogleAnalyticsV3);
