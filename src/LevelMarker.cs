@@ -87,7 +87,7 @@ public class LevelMarker {
 		}
 		// Passed markers never show the lock again, so it is destroyed. ChangeMarkerState to LOCK
 		// uses lockContainer afterwards, so it must not be called on a marker built as passed.
-		if (System.Object.Equals(self.state, MarkerState.@PASSED))
+		if (self.state == MarkerState.@PASSED)
 		{
 			UnityEngine.Object.Destroy(self.lockContainer);
 		}
@@ -96,7 +96,7 @@ public class LevelMarker {
 		self.background.sharedMaterial = (Resources.Load(__materialPath, typeof(Material)) as Material);
 		brightnessRenderer = (MeshRenderer)self.marker.transform.Find("BritnessHelper").GetComponent(typeof(MeshRenderer));
 		flashRenderer = (MeshRenderer)self.marker.transform.Find("Flash").GetComponent(typeof(MeshRenderer));
-		if (System.Object.Equals(self.state, MarkerState.@NEED_TO_PASSED))
+		if (self.state == MarkerState.@NEED_TO_PASSED)
 		{
 			LevelsMapMarkerAnimator __animator = (LevelsMapMarkerAnimator)self.background.gameObject.AddComponent(typeof(LevelsMapMarkerAnimator));
 		__animator.maxItems = 56;
@@ -233,7 +233,7 @@ public class LevelMarker {
 		{
 			UnityEngine.Object.Destroy(__animator);
 		}
-		if (System.Object.Equals(newState, MarkerState.@PASSED))
+		if (newState == MarkerState.@PASSED)
 		{
 			self.glass.SetActive(true);
 			self.background.sharedMaterial = (Resources.Load("levels-map/Level1Background/NewBackground/Material/ButtonBackMaterial", typeof(Material)) as Material);
