@@ -1181,30 +1181,18 @@ public class TutorialInterface : AbsInterface
         UndoButton.SetActive(true);
         powerBarCanvasGroup.alpha = 1f;
         buttonContainerCanvasGroup.alpha = 1f;
-        float a;
-        Color color;
-        float a2;
-        Color color2;
-        float a3;
-        Color color3;
-        float a4;
-        Color color4;
-        a = 1f;
-        color = ((Image)(HintButton.GetComponent(typeof(Image)))).color;
-        color.a = a;
-        ((Image)(HintButton.GetComponent(typeof(Image)))).color = color;
-        a2 = 1f;
-        color2 = ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
-        color2.a = a2;
-        ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color = color2;
-        a3 = 1f;
-        color3 = ((Image)(UndoButton.GetComponent(typeof(Image)))).color;
-        color3.a = a3;
-        ((Image)(UndoButton.GetComponent(typeof(Image)))).color = color3;
-        a4 = 1f;
-        color4 = ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
-        color4.a = a4;
-        ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color = color4;
+        Color hintImageColor = ((Image)(HintButton.GetComponent(typeof(Image)))).color;
+        hintImageColor.a = 1f;
+        ((Image)(HintButton.GetComponent(typeof(Image)))).color = hintImageColor;
+        Color hintTextColor = ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
+        hintTextColor.a = 1f;
+        ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color = hintTextColor;
+        Color undoImageColor = ((Image)(UndoButton.GetComponent(typeof(Image)))).color;
+        undoImageColor.a = 1f;
+        ((Image)(UndoButton.GetComponent(typeof(Image)))).color = undoImageColor;
+        Color undoTextColor = ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
+        undoTextColor.a = 1f;
+        ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color = undoTextColor;
         mainScript.RuneContainer.SetActive(false);
         ((CanvasGroup)(mainScript.RuneContainer.GetComponent(typeof(CanvasGroup)))).alpha = 1f;
     }
@@ -1226,36 +1214,24 @@ public class TutorialInterface : AbsInterface
             powerBarCanvasGroup.alpha = 0;
         if (!interfceState.getIsButtonsShow().getIsShow())
             buttonContainerCanvasGroup.alpha = 0;
-        int a;
-        Color color;
-        int a2;
-        Color color2;
-        int a3;
-        Color color3;
-        int a4;
-        Color color4;
         if (!interfceState.getHintState().getIsShow())
         {
-            a = 0;
-            color = ((Image)(HintButton.GetComponent(typeof(Image)))).color;
-            color.a = a;
-            ((Image)(HintButton.GetComponent(typeof(Image)))).color = color;
-            a2 = 0;
-            color2 = ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
-            color2.a = a2;
-            ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color = color2;
+            Color hintImageColor = ((Image)(HintButton.GetComponent(typeof(Image)))).color;
+            hintImageColor.a = 0;
+            ((Image)(HintButton.GetComponent(typeof(Image)))).color = hintImageColor;
+            Color hintTextColor = ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
+            hintTextColor.a = 0;
+            ((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))).color = hintTextColor;
         }
 
         if (!interfceState.getUndoState().getIsShow())
         {
-            a3 = 0;
-            color3 = ((Image)(UndoButton.GetComponent(typeof(Image)))).color;
-            color3.a = a3;
-            ((Image)(UndoButton.GetComponent(typeof(Image)))).color = color3;
-            a4 = 0;
-            color4 = ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
-            color4.a = a4;
-            ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color = color4;
+            Color undoImageColor = ((Image)(UndoButton.GetComponent(typeof(Image)))).color;
+            undoImageColor.a = 0;
+            ((Image)(UndoButton.GetComponent(typeof(Image)))).color = undoImageColor;
+            Color undoTextColor = ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color;
+            undoTextColor.a = 0;
+            ((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))).color = undoTextColor;
         }
         if (!interfceState.getRuneCounterState().getIsShow())
             ((CanvasGroup)(mainScript.RuneContainer.GetComponent(typeof(CanvasGroup)))).alpha = 0;
