@@ -1550,9 +1550,8 @@ public class TutorialInterface : AbsInterface
         {
             GameObject gameObject = ((GameObject)(Resources.Load(imageName, typeof(GameObject))));
             tutorialTextImage.sprite = ((Image)(gameObject.GetComponent(typeof(Image)))).sprite;
-            float a = 1f;
             Color color = tutorialTextImage.color;
-            color.a = a;
+            color.a = 1f;
             tutorialTextImage.color = color;
             Vector2 imageSize = tutorialMainInfo[tutorialLevel].GetDialogItems()[tutorialDialogTextItem].getImageSize();
             // A page with no explicit size has a zero-length vector, below 0.5, so it falls back
@@ -1580,14 +1579,12 @@ public class TutorialInterface : AbsInterface
         }
         else
         {
-            float x2 = tutorialSvaedTextSize;
-            Vector2 vector2 = tutorialTextRectTransform.sizeDelta;
-            vector2.x = x2;
-            tutorialTextRectTransform.sizeDelta = vector2;
-            float a2 = 0f;
-            Color color2 = tutorialTextImage.color;
-            color2.a = a2;
-            tutorialTextImage.color = color2;
+            Vector2 vector = tutorialTextRectTransform.sizeDelta;
+            vector.x = tutorialSvaedTextSize;
+            tutorialTextRectTransform.sizeDelta = vector;
+            Color color = tutorialTextImage.color;
+            color.a = 0f;
+            tutorialTextImage.color = color;
             // The sprite is cleared together with alpha 0, so a later image page always sets a new
             // sprite before showing it.
             tutorialTextImage.sprite = null;
