@@ -399,23 +399,23 @@ public class TutorialInterface : AbsInterface
     /// </summary>
     private void processPauseButtons()
     {
-        GameObject gameObject = mainScript.pauseContainer.transform.Find("MainButtonsContainer").gameObject;
-        GameObject gameObject2 = gameObject.transform.Find("InstractionButton").gameObject;
-        Vector3 vector = gameObject2.transform.localPosition;
-        UnityEngine.Object.Destroy(gameObject2);
-        gameObject2 = ((GameObject)(UnityEngine.Object.Instantiate(((GameObject)(Resources.Load("TutorialAssets/NextStepButton", typeof(GameObject)))))));
-        gameObject2.transform.SetParent(gameObject.transform);
-        gameObject2.transform.localScale = Vector3.one;
-        gameObject2.transform.localPosition = vector;
-        ((Button)(gameObject2.GetComponent(typeof(Button)))).onClick.AddListener(OnNextTutorialPressed);
-        gameObject2 = gameObject.transform.Find("MainMenuButton").gameObject;
-        vector = gameObject2.transform.localPosition;
-        UnityEngine.Object.Destroy(gameObject2);
-        gameObject2 = ((GameObject)(UnityEngine.Object.Instantiate(((GameObject)(Resources.Load("TutorialAssets/QuitTutorialButton", typeof(GameObject)))))));
-        gameObject2.transform.SetParent(gameObject.transform);
-        gameObject2.transform.localPosition = vector;
-        gameObject2.transform.localScale = Vector3.one;
-        ((Button)(gameObject2.GetComponent(typeof(Button)))).onClick.AddListener(OnQuitTutorialPressed);
+        GameObject buttonsContainer = mainScript.pauseContainer.transform.Find("MainButtonsContainer").gameObject;
+        GameObject button = buttonsContainer.transform.Find("InstractionButton").gameObject;
+        Vector3 buttonPosition = button.transform.localPosition;
+        UnityEngine.Object.Destroy(button);
+        button = ((GameObject)(UnityEngine.Object.Instantiate(((GameObject)(Resources.Load("TutorialAssets/NextStepButton", typeof(GameObject)))))));
+        button.transform.SetParent(buttonsContainer.transform);
+        button.transform.localScale = Vector3.one;
+        button.transform.localPosition = buttonPosition;
+        ((Button)(button.GetComponent(typeof(Button)))).onClick.AddListener(OnNextTutorialPressed);
+        button = buttonsContainer.transform.Find("MainMenuButton").gameObject;
+        buttonPosition = button.transform.localPosition;
+        UnityEngine.Object.Destroy(button);
+        button = ((GameObject)(UnityEngine.Object.Instantiate(((GameObject)(Resources.Load("TutorialAssets/QuitTutorialButton", typeof(GameObject)))))));
+        button.transform.SetParent(buttonsContainer.transform);
+        button.transform.localPosition = buttonPosition;
+        button.transform.localScale = Vector3.one;
+        ((Button)(button.GetComponent(typeof(Button)))).onClick.AddListener(OnQuitTutorialPressed);
     }
 
     /// <summary>
