@@ -429,17 +429,17 @@ public class TutorialInterface : AbsInterface
         tutorialPrevButton = transform.Find("PrevTutorial").gameObject;
         tutorialNextButton = transform.Find("NextTutorial").gameObject;
         Button button = ((Button)(tutorialPrevButton.GetComponent(typeof(Button))));
-        Button button2 = ((Button)(tutorialNextButton.GetComponent(typeof(Button))));
+        Button nextButton = ((Button)(tutorialNextButton.GetComponent(typeof(Button))));
         button.interactable = false;
-        button2.interactable = true;
-        Image image = ((Image)(button2.GetComponent(typeof(Image))));
+        nextButton.interactable = true;
+        Image image = ((Image)(nextButton.GetComponent(typeof(Image))));
         image.color = new Color(1f, 1f, 1f, 1f);
         image = ((Image)(button.GetComponent(typeof(Image))));
         image.color = new Color(0.5f, 0.5f, 0.5f, 1f);
         button.onClick.RemoveAllListeners();
-        button2.onClick.RemoveAllListeners();
+        nextButton.onClick.RemoveAllListeners();
         button.onClick.AddListener(OnPrevPressed);
-        button2.onClick.AddListener(OnNextPressed);
+        nextButton.onClick.AddListener(OnNextPressed);
     }
 
     /// <summary>
