@@ -1246,13 +1246,13 @@ public class TutorialInterface : AbsInterface
     {
         mainScript.failedContainer.SetActive(false);
         TutorialInterfaceViewState interfceState = tutorialMainInfo[tutorialLevel].GetInterfceState();
-        float num = 0;
+        float revealDelay = 0;
         if (interfceState.getIsShowPowerBar().getIsNeedToShow())
         {
             mainScript.StepCounter.transform.localScale = interfaceScale * 0.8f;
-            HOTween.To(powerBarCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic).Delay(num));
-            HOTween.To(mainScript.StepCounter.transform, 0.5f, new TweenParms().Prop("localScale", interfaceScale).Ease(EaseType.EaseInCubic).Delay(num));
-            num += 0.5f;
+            HOTween.To(powerBarCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            HOTween.To(mainScript.StepCounter.transform, 0.5f, new TweenParms().Prop("localScale", interfaceScale).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            revealDelay += 0.5f;
             showArrowToPowerBar();
         }
 
@@ -1260,20 +1260,20 @@ public class TutorialInterface : AbsInterface
         {
             Debug.Log("Hi im here");
             HintButton.transform.localScale = 0.8f * Vector3.one;
-            HOTween.To(((Image)(HintButton.GetComponent(typeof(Image)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(num));
-            HOTween.To(((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(num));
-            HOTween.To(HintButton.transform, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInCubic).Delay(num));
-            num += 0.5f;
+            HOTween.To(((Image)(HintButton.GetComponent(typeof(Image)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            HOTween.To(((Text)(HintButton.transform.Find("Text").GetComponent(typeof(Text)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            HOTween.To(HintButton.transform, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            revealDelay += 0.5f;
         }
 
         if (interfceState.getUndoState().getIsNeedToShow())
         {
             Debug.Log("Hi im here");
             UndoButton.transform.localScale = 0.8f * Vector3.one;
-            HOTween.To(((Image)(UndoButton.GetComponent(typeof(Image)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(num));
-            HOTween.To(((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(num));
-            HOTween.To(UndoButton.transform, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInCubic).Delay(num));
-            num += 0.5f;
+            HOTween.To(((Image)(UndoButton.GetComponent(typeof(Image)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            HOTween.To(((Text)(UndoButton.transform.Find("Text").GetComponent(typeof(Text)))), 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f)).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            HOTween.To(UndoButton.transform, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInCubic).Delay(revealDelay));
+            revealDelay += 0.5f;
             // The undo arrow is delayed by 1 s so it appears after the earlier reveals have had
             // time to play.
             showArrowToUndoButton(1f);
