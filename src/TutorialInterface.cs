@@ -1449,11 +1449,11 @@ public class TutorialInterface : AbsInterface
         mainScript.setIsGamePauseOpen(true);
         HOTween.To(tutorialCompleteDialogCanvasGroup, 0.5f, new TweenParms().Prop("alpha", 1).Ease(EaseType.EaseInCubic));
         HOTween.To(tutorialCompliteDialogTransform, 0.5f, new TweenParms().Prop("localScale", dialogsScale).Ease(EaseType.EaseInCubic));
-        GameObject gameObject2 = GameObject.Find("GAv3");
-        if (gameObject2 != null)
+        GameObject analyticsObject = GameObject.Find("GAv3");
+        if (analyticsObject != null)
         {
-            GoogleAnalyticsV3 googleAnalyticsV = ((GoogleAnalyticsV3)(gameObject2.GetComponent(typeof(GoogleAnalyticsV3))));
-            googleAnalyticsV.LogEvent(new EventHitBuilder().SetEventCategory("Tutorial Complete"));
+            GoogleAnalyticsV3 googleAnalytics = ((GoogleAnalyticsV3)(analyticsObject.GetComponent(typeof(GoogleAnalyticsV3))));
+            googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Tutorial Complete"));
             Kochava.FireEvent("Tutorial Complete", "True");
         }
     }
